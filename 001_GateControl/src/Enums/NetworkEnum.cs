@@ -1,0 +1,12 @@
+namespace GateControl.Enums
+{
+    /// <summary>
+    /// None is the last value, not zero, so a default NetworkEnum means Wifi, not "no connection".
+    /// </summary>
+    public enum NetworkEnum
+    {
+        Wifi = 0,
+        Mobile = 1,
+        None = 2
+    }
+}

@@ -1,0 +1,14 @@
+namespace GateControl.Enums
+{
+    /// <summary>
+    /// ERROR is a real member, so callers must test for it explicitly instead of relying on a
+    /// default; the default value is A.
+    /// </summary>
+    public enum PermissionEnum
+    {
+        A = 0,
+        M = 1,
+        U = 2,
+        ERROR = 3
+    }
+}

@@ -1,0 +1,13 @@
+namespace GateControl.Enums
+{
+    /// <summary>
+    /// The numbers rise with the role, so numeric comparisons order User below Admin below
+    /// SuperAdmin.
+    /// </summary>
+    public enum RuleEnum
+    {
+        User = 0,
+        Admin = 1,
+        SuperAdmin = 2
+    }
+}

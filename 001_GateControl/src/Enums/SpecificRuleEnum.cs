@@ -1,0 +1,12 @@
+namespace GateControl.Enums
+{
+    /// <summary>
+    /// None is zero, so an item without a specific rule reads as None.
+    /// </summary>
+    public enum SpecificRuleEnum
+    {
+        None = 0,
+        Accepted = 1,
+        Denied = 2
+    }
+}

@@ -1,0 +1,64 @@
+namespace GateControl.Enums
+{
+    /// <summary>
+    /// Numeric values are codes, not a dense range; an int received from outside may match no
+    /// member, so casting it does not validate it.
+    /// </summary>
+    public enum StatusCodesEnum
+    {
+        /// <summary>
+        /// The codes 0 to 5 cover input and cell validation errors.
+        /// </summary>
+        NoEntitlement = 0,      // 000 - Nincs használati jog
+        UniqueValue = 1,        // 001 - Az adott cella vagy sor egyedi értékkel bír
+        WrongSize = 2,          // 002 - Az adott input mérete helytelen
+        WrongFormat = 3,        // 003 - Hibás adatformátum
+        MissingMandatoryCell = 4,   // 004 - Hinányzó kötelező cella
+        NotFoundCellReference = 5,  // 005 - Cellahivatkozas szemantikailag hibás
+
+        NotFoundSchema = 101,   // 101 - Nem található a hivatkozott belépési séma
+
+        NoSRDEVID = 201,        // 201 - Nincs SRDEVID
+        NoSRCAUTH = 202,        // 202 - Nincs SRCAUTH
+
+        OfflineDevice = 304,    // 304 - Offline készülék
+
+        NotFoundUserNameOrPhoneNumber = 403,    // 403 - Nem létezik felhasználónév vagy telefonszám
+        NoUserName = 404,       // 404 - Felhasználó név és telefon szám is hiányzik
+
+        NoDate = 405,           // 405 - Nincs dátum megadva
+        ErrorDuringTransmission = 406,  // 406 - Hiba történt a küldés / fogadás során
+        NotAttributableToApplication = 407,  // 407 - Nem alkalmazáshoz rendelhető
+
+        NoEnoughRecord = 408,   // 408 - Nincs elég rekord
+
+        NoSuchCell = 409,       // 409 - Ilyen cella nem létezik
+
+        WrongNameFormat = 410,  // 410 - Hibás név formátum + / -
+
+        /// <summary>
+        /// 4101 is a separate code with its own value, not 410 plus a suffix; the members are not
+        /// in numeric order.
+        /// </summary>
+        AlreadyExistOrOtherError = 4101,    // Már létezik ez a felhasználónév vagy másik hiba történt
+
+        NoOnlineGateControlDevice = 411,    // 411 - No online GateControl device
+
+        /// <summary>
+        /// DefaultStatus is 999, not zero, so a default-initialised field holds NoEntitlement
+        /// rather than DefaultStatus.
+        /// </summary>
+        DefaultStatus = 999,    // default status
+
+        UnknowError = 666,      // 666 - Ismeretlen hiba
+        Error = 607,            // 607 - Hiba
+        NoMorePlaceInUserTable = 501,   // 501 - Nincs hely a felhasználók tábládban
+
+        /// <summary>
+        /// Both 600 and 601 are kept as separate members; a check meant to match either value must
+        /// test both.
+        /// </summary>
+        IncorrectServerResponse = 600,      // 600 - Hibás szerver válasz
+        IncorrectServerResponse2 = 601      // 601 - Hibás szerver válasz
+    }
+}

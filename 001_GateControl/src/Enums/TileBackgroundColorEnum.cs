@@ -1,0 +1,17 @@
+namespace GateControl.Enums
+{
+    /// <summary>
+    /// Blue is zero and is what an unset tile colour holds.
+    /// </summary>
+    public enum TileBackgroundColorEnum
+    {
+        Blue = 0,
+        Black = 1,
+        Dark = 2,
+        Green = 3,
+        Yellow = 4,
+        Purple = 5,
+        Red = 6,
+        Turquoise = 7
+    }
+}

@@ -1,0 +1,7 @@
+namespace GateControl.Utils
+{
+    public class Doorbell
+    {
+        public string Simid { get; set; }
+    }
+}

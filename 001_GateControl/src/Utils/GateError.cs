@@ -1,0 +1,7 @@
+namespace GateControl.Utils
+{
+    public class GateError
+    {
+        public string Simid { get; set; }
+    }
+}

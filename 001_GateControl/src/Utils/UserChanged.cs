@@ -1,0 +1,7 @@
+namespace GateControl.Utils
+{
+    public class UserChanged
+    {
+        public string Simid { get; set; }
+    }
+}
