@@ -10,6 +10,11 @@ namespace GateControl.Enums
         AcceptUser = 1,
         AcceptCall = 2, 
         AcceptOther = 3,
-        Denied = 4
+        Denied = 4,
+        Open = 5,
+        OpenTime = 6,
+        PIN = 7,
+        PINTime = 8,
+        Blocked = 9
     }
 }

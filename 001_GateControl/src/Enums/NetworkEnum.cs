@@ -7,6 +7,11 @@ namespace GateControl.Enums
     {
         Wifi = 0,
         Mobile = 1,
-        None = 2
+        None = 2,
+        Available = 3,
+        Online = 4,
+        Cellular = 5,
+        TurnedOff = 6,
+        NotReached = 7
     }
 }

@@ -7,6 +7,8 @@ namespace GateControl.Enums
     {
         WP = 0,
         Android = 1,
-        IOS = 2
+        IOS = 2,
+        iOS = IOS,
+        Android0 = 3
     }
 }

@@ -9,6 +9,13 @@ namespace GateControl.Enums
         A = 0,
         M = 1,
         U = 2,
-        ERROR = 3
+        ERROR = 3,
+        Admin = 4,
+        Member = 5,
+        Master = 6,
+        User = 7,
+        Unknown = 8,
+        Missing = 9,
+        NOINFO = 10
     }
 }

@@ -8,6 +8,14 @@ namespace GateControl.Enums
     {
         User = 0,
         Admin = 1,
-        SuperAdmin = 2
+        SuperAdmin = 2,
+        user = User,
+        master = Admin,
+        manager = Admin,
+        administrator = SuperAdmin,
+        access = SuperAdmin,
+        Open = 3,
+        PIN = 4,
+        PINTime = 5
     }
 }

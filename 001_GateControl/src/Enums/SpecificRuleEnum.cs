@@ -7,6 +7,14 @@ namespace GateControl.Enums
     {
         None = 0,
         Accepted = 1,
-        Denied = 2
+        Denied = 2,
+        none = None,
+        addition = Accepted,
+        accepted = Accepted,
+        deletion = Denied,
+        denied = Denied,
+        Open = 3,
+        OpenTime = 4,
+        Block = 5
     }
 }

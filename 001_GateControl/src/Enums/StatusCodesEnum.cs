@@ -59,6 +59,47 @@ namespace GateControl.Enums
         /// test both.
         /// </summary>
         IncorrectServerResponse = 600,      // 600 - Hibás szerver válasz
-        IncorrectServerResponse2 = 601      // 601 - Hibás szerver válasz
+        IncorrectServerResponse2 = 601,     // 601 - Hibás szerver válasz
+
+        // Statuses the app sets itself; numbered apart from the device codes above.
+        ElementHasBeenAlreadyModified = 1000,
+        ElementHasChangedPreviously = 1001,
+        EmptyNameField = 1002,
+        ErrAppComFWVerErr = 1003,
+        ErrServerOffline = 1004,
+        ErrorDateFormat = 1005,
+        ErrorDirectoryTable = 1006,
+        ErrorIdNumberMustBe404 = 1007,
+        ErrorInAppcodeList = 1008,
+        ErrorTemplate = 1009,
+        FullRegistratedPhoneNumber = 1010,
+        GCModeUndermaintenanceOrFault = 1011,
+        IdentifiedError = 1012,
+        InvaLidNumberOfItemIsZero = 1013,
+        Messagesendingerror = 1014,
+        NoDataFound = 1015,
+        NoDataToDelete = 1016,
+        NoMoreReservedPlaces = 1017,
+        STATUS_ERROR_EXCEPTION = 1018,
+        STATUS_ERROR_INTERN = 1019,
+        STATUS_ERROR_INTERN_READING = 1020,
+        STATUS_ERROR_RULE = 1021,
+        UndefinedError = 1022,
+        Unknownerror = 1023,
+        UserNameNullResult = 1024,
+        AnotherRegistration = 1025,
+        ContainsError = 1026,
+        DatabaseSizeLimit = 1027,
+        DontExistInTable = 1028,
+        Empty = 1029,
+        ItemIsInvalid = 1030,
+        MissingParameters = 1031,
+        NoResponse = 1032,
+        NotExistRegistration = 1033,
+        PushFailed = 1034,
+        PushPartialSuccessed = 1035,
+        UnhandledException = 1036,
+        UnknownItem = 1037,
+        WrongPwdOrExistRegistratedPhoneNumber = 1038
     }
 }

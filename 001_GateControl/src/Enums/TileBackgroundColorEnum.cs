@@ -12,6 +12,12 @@ namespace GateControl.Enums
         Yellow = 4,
         Purple = 5,
         Red = 6,
-        Turquoise = 7
+        Turquoise = 7,
+        White = 8,
+        Gray = 9,
+        DarkGray = 10,
+        BlackGradient = 11,
+        GreenGradient = 12,
+        WhiteGradient = 13
     }
 }

@@ -1,6 +1,7 @@
 using GateControl.Enums;
 using GateControl.InitParams;
 using GateControl.ViewModels;
+using MvvmCross;
 using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
 using System;
@@ -14,10 +15,10 @@ namespace GateControl.Services
     public class NavigationService
     {
         /// <summary>
-        /// Never assigned in the code here, so Value is reached on a null field unless it is set
-        /// elsewhere.
+        /// Resolved on first use, once the platform has registered its navigation service.
         /// </summary>
-        private readonly Lazy<IMvxNavigationService> _navigationService;
+        private readonly Lazy<IMvxNavigationService> _navigationService =
+            new Lazy<IMvxNavigationService>(() => Mvx.IoCProvider.Resolve<IMvxNavigationService>());
 
         private static NavigationService instance;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using MvvmCross;
-using MvvmCross.Platform.IoC;
+using MvvmCross.IoC;
 
 namespace GateControl.Services
 {

@@ -47,25 +47,25 @@ namespace GateControl.Utils
                     1,
                     1,
                     TypeEnum.NC,
-                    StatusEnum.OFF, 
+                    (int)StatusEnum.OFF, 
                     result.DeviceStatus.In1 == "1" ? true : false),
                 new InputItem(
                     2,
                     2,
                     TypeEnum.NC,
-                    StatusEnum.OFF, 
+                    (int)StatusEnum.OFF, 
                     result.DeviceStatus.In2 == "1" ? true : false),
                 new InputItem(
                     3,
                     3,
                     TypeEnum.NC,
-                    StatusEnum.OFF, 
+                    (int)StatusEnum.OFF, 
                     result.DeviceStatus.In3 == "1" ? true : false),
                 new InputItem(
                     4,
                     4,
                     TypeEnum.NC,
-                    StatusEnum.OFF, 
+                    (int)StatusEnum.OFF, 
                     result.DeviceStatus.In4 == "1" ? true : false),
             };
 

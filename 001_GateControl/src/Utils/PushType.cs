@@ -6,6 +6,9 @@ namespace GateControl.Utils
     /// </summary>
     public enum PushType
     {
-        NewRegistration, UserChange, DeniedUser, AcceptedUser, DeniedUserForAdmin, AcceptedUserForAdmin, GateError, Ring, OpenFailed, GateErrorInOpenOrClose
+        NewRegistration, UserChange, DeniedUser, AcceptedUser, DeniedUserForAdmin, AcceptedUserForAdmin, GateError, Ring, OpenFailed, GateErrorInOpenOrClose,
+        UserDeleted, Closed, Gate, Offline, InvalidPushTokenError,
+        // The push service's names for the parsed types.
+        AddUser = NewRegistration, UserChangedSimId = UserChange
     }
 }

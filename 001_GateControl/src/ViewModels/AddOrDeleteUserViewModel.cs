@@ -4,11 +4,10 @@ using System.Collections.ObjectModel;
 using System.Globalization;
 using GateControl.Enums;
 using GateControl.InitParams;
-using GateControl.Methods;
-using GateControl.Methods.Bases;
 using GateControl.Models;
 using GateControl.Services;
 using GateControl.ViewModels.Bases;
+using MvvmCross;
 using MvvmCross.Commands;
 using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
@@ -282,7 +281,7 @@ namespace GateControl.ViewModels
                         UserItem.GCSchemeList = TellService.GetEntrySchema(nbi, false);
                     else
                     {
-                        var user = TellService.GetUser(nbi, UserItem.Name);
+                        var gcUser = TellService.GetUser(nbi, UserItem.Name);
 
                         if (!string.IsNullOrEmpty(TellService.ActProblemText))
                         {
@@ -291,7 +290,7 @@ namespace GateControl.ViewModels
                             TellService.ActProblemText = string.Empty;
                         }
                         else {
-                            UserItem = user;
+                            UserItem = gcUser;
                             SelectedRule = UserItem.Rule;
                             SelectedSpecificRule = UserItem.SpecificRule; 
                         }

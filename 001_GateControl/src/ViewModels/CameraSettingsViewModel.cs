@@ -1,4 +1,3 @@
-using GateControl.CommonDatas.Controllers;
 using GateControl.Enums;
 using GateControl.InitParams;
 using GateControl.Messages;

@@ -7,7 +7,6 @@ using GateControl.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GateControl.Localization;
 using GateControl.Models;
 using GateControl.Enums;
 using GateControl.Messages;

@@ -139,7 +139,7 @@ namespace GateControl.ViewModels
 	                            {
 	                                // Re-reads the scheme list from the device so the stored copy
 	                                // matches what the controller actually holds.
-	                                var entrySchemaList = TellService.GetEntrySchema(GcItem);
+	                                var entrySchemaList = TellService.GetEntrySchema(GcItem, false);
 	                                GcItem.GCSchemeList = new List<EntrySchemeItem>(entrySchemaList);
 	                                var buttonList = Settings.SavedNewButtonList;
 	                                // Finds the saved controller by SimId; SingleOrDefault throws
@@ -184,7 +184,7 @@ namespace GateControl.ViewModels
 	                            }
 	                            else
 	                            {
-	                                var entrySchemaList = TellService.GetEntrySchema(GcItem);
+	                                var entrySchemaList = TellService.GetEntrySchema(GcItem, false);
 	                                GcItem.GCSchemeList = new List<EntrySchemeItem>(entrySchemaList);
 	                                var buttonList = Settings.SavedNewButtonList;
 	                                var savedGc =

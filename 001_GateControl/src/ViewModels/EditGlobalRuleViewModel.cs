@@ -7,7 +7,6 @@ using GateControl.Enums;
 using GateControl.InitParams;
 using GateControl.Messages;
 using GateControl.Models;
-using GateControl.Resources;
 using GateControl.Services;
 using GateControl.ViewModels.Bases;
 using MvvmCross;

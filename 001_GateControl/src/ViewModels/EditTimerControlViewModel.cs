@@ -4,7 +4,6 @@ using GateControl.Messages;
 using GateControl.Models;
 using GateControl.Services;
 using System;
-using GateControl.local;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using System.Collections.ObjectModel;

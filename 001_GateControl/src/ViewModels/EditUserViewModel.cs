@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Newtonsoft.Json;
-using GateControl.local;
 using GateControl.Messages;
 using System.Threading.Tasks;
 using GateControl.Utils;

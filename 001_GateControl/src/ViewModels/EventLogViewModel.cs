@@ -330,7 +330,7 @@ namespace GateControl.ViewModels
 					}
 					TellService.ActProblemText = string.Empty;
 				});
-			}, forceInvocation: true);
+			}, true);
 		}
 
 		public MvxCommand ListInverseCommand
@@ -420,7 +420,7 @@ namespace GateControl.ViewModels
 					}
 					TellService.ActProblemText = string.Empty;
 				});
-			}, forceInvocation: true);
+			}, true);
 		}
 
 		/// <summary>
@@ -549,7 +549,7 @@ namespace GateControl.ViewModels
 									originalEventList = new ObservableCollection<EventLogItem>(EventLogList);
 									reserveEventList(originalEventList);
 									RaisePropertyChanged(() => EventLogList);
-								}, forceInvocation: true);
+								}, true);
 							}
 						}
 					}
@@ -687,10 +687,10 @@ namespace GateControl.ViewModels
 						{
 							DialogService.HideProgressBar();
 							DialogService.ShowDialogBox(SharedTextSource.GetText("Internet"), SharedTextSource.GetText("InternetText"));
-						}, forceInvocation: true);
+						}, true);
 					}
 				});
-			}, forceInvocation: true);
+			}, true);
 		}
 
 		/// <summary>

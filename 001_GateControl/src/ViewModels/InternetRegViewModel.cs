@@ -11,7 +11,6 @@ using MvvmCross.Plugin.Messenger;
 using GateControl.Messages;
 using GateControl.Models;
 using GateControl.ViewModels.Bases;
-using GateControl.ViewModels.Items;
 using GateControl.InitParams;
 using GateControl.Services;
 

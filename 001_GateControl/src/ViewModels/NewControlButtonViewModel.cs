@@ -511,7 +511,7 @@ namespace GateControl.ViewModels
                         {
                             MessengerService.Publish(new UnselectMessage(this));
                             MessengerService.Publish(new MenuVisibleMessage(this, false));
-                            MessengerService.Publish(new IosDeselectMessage(this));
+                            MessengerService.Publish(new IosDeselectMessage(this, null));
                             DialogService.HideProgressBar();
 
                             CancelExecute();

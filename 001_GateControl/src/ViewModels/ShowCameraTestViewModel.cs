@@ -1,7 +1,6 @@
 using System;
 using GateControl.Enums;
 using GateControl.InitParams;
-using GateControl.Resources;
 using GateControl.Services;
 using GateControl.ViewModels.Bases;
 using MvvmCross.Commands;

@@ -5,7 +5,6 @@ using GateControl.ViewModels.Bases;
 using MvvmCross.Commands;
 using MvvmCross.Navigation;
 using MvvmCross.Plugin.Messenger;
-using GateControl.Resources;
 using System.Threading.Tasks;
 using GateControl.InitParams;
 using GateControl.Utils;

@@ -5,7 +5,6 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using GateControl.Enums;
 using GateControl.Models;
-using GateControl.Resources;
 using GateControl.Services;
 using GateControl.Utils;
 using GateControl.ViewModels.Bases;

@@ -4,7 +4,7 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading.Tasks;
-using GateControl.Droid.Encryptions;
+using GateControl.Encryptions;
 using GateControl.Droid.ErrorCodes;
 using GateControl.Enums;
 using GateControl.Messages;

@@ -1,5 +1,5 @@
 using Android.Runtime;
-using GateControl.Droid.Encryptions;
+using GateControl.Encryptions;
 using GateControl.Droid.ErrorCodes;
 using GateControl.Enums;
 using GateControl.Models;

@@ -13,7 +13,7 @@ using GateControl.Enums;
 using System.Collections.ObjectModel;
 using System.Globalization;
 
-using GateControl.Droid.Encryptions;
+using GateControl.Encryptions;
 using GateControl.Droid.ErrorCodes;
 using GateControl.Utils;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Linq;
 using System.Text.RegularExpressions;
-using GateControl.Droid.Encryptions;
+using GateControl.Encryptions;
 using GateControl.Enums;
 using GateControl.Models;
 using GateControl.Services;

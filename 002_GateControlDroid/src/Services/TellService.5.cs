@@ -8,7 +8,7 @@ namespace GateControl.Droid.Services
     using MvvmCross.Platform;
     using Newtonsoft.Json;
 
-    using GateControl.Droid.Encryptions;
+    using GateControl.Encryptions;
     using ErrorCodes;
     using GateControl.Services;
     using Messages;

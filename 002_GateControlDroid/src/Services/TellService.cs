@@ -5,7 +5,7 @@ using GateControl.Models;
 using GateControl.Services;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
-using GateControl.Droid.Encryptions;
+using GateControl.Encryptions;
 using GateControl.Enums;
 using GateControl.Messages;
 using System.Collections.Generic;

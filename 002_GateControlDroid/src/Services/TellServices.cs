@@ -1,6 +1,6 @@
 using Android.Content;
 using GateControl.Droid.ErrorCodes;
-using GateControl.Droid.Encryptions;
+using GateControl.Encryptions;
 using GateControl.Enums;
 using GateControl.Models;
 using GateControl.Services;

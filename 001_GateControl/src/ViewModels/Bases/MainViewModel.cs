@@ -80,6 +80,13 @@ namespace GateControl.ViewModels.Bases
         {
         }
 
+        /// <summary>
+        /// Screens that take no parameter keep this; the others override it to store theirs.
+        /// </summary>
+        public override void Prepare(InitParameters parameter)
+        {
+        }
+
         public MainViewModel(IViewModelParams viewModelParams)
         {
             DialogService = viewModelParams.DialogService;

@@ -1,12 +1,12 @@
 using System;
 
-namespace GateControl.Droid.Encryptions
+namespace GateControl.Encryptions
 {
     /// <summary>
     /// Table-driven CRC-8 with polynomial 0xD5. It starts at 0 and uses no reflection and no final
     /// XOR.
     /// </summary>
-    static class Crc8
+    public static class Crc8
     {
         static byte[] table;
         const byte poly = 0xD5;

@@ -1,4 +1,4 @@
-namespace GateControl.Droid.Encryptions
+namespace GateControl.Encryptions
 {
     /// <summary>
     /// The four initial MD5 state words, each kept as an unsigned 32-bit value.

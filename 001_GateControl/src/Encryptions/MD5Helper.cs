@@ -1,6 +1,6 @@
 using System;
 
-namespace GateControl.Droid.Encryptions
+namespace GateControl.Encryptions
 {
     /// <summary>
     /// Holds the four 32-bit MD5 chaining words, which start at the RFC 1321 initial values.

@@ -1,0 +1,8 @@
+namespace GateControl.Enums
+{
+    public enum DirectionEnum
+    {
+        Left,
+        Right
+    }
+}

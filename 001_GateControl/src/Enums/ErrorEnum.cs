@@ -1,0 +1,7 @@
+namespace GateControl.Enums
+{
+    public enum ErrorEnum
+    {
+        Error
+    }
+}

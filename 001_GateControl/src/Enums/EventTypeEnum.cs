@@ -1,0 +1,10 @@
+namespace GateControl.Enums
+{
+    public enum EventTypeEnum
+    {
+        LogSms,
+        LogAlarm,
+        LogDenied,
+        LogCall
+    }
+}

@@ -1,0 +1,9 @@
+namespace GateControl.Enums
+{
+    public enum FirstDayOfWeekEnum
+    {
+        Localization,
+        Monday,
+        Sunday
+    }
+}

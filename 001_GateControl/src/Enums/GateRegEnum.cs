@@ -1,0 +1,8 @@
+namespace GateControl.Enums
+{
+    public enum GateRegEnum
+    {
+        R12,
+        R24
+    }
+}

@@ -1,0 +1,12 @@
+using MvvmCross.Plugin.Messenger;
+
+namespace GateControl.Messages
+{
+    public class AndroidCloseViewMessage : MvxMessage
+    {
+        public AndroidCloseViewMessage(object sender)
+            : base(sender)
+        {
+        }
+    }
+}

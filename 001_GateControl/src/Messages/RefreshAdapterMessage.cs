@@ -1,0 +1,16 @@
+using GateControl.Models;
+using MvvmCross.Plugin.Messenger;
+
+namespace GateControl.Messages
+{
+    public class RefreshAdapterMessage : MvxMessage
+    {
+        public NewButtonItem nbitem { get; set; }
+
+        public RefreshAdapterMessage(object sender, NewButtonItem nbitem)
+            : base(sender)
+        {
+            nbitem = nbitem;
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using MvvmCross.Plugin.Messenger;
+
+namespace GateControl.Messages
+{
+    public class RefreshMainScreenListMessage : MvxMessage
+    {
+        public bool IsUnselect { get; set; }
+        public string SimId { get; set; }
+
+        public RefreshMainScreenListMessage(object sender, bool isUnselect, string simId = null)
+            : base(sender)
+        {
+            IsUnselect = isUnselect;
+            SimId = simId;
+        }
+    }
+}
