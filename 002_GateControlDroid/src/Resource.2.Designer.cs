@@ -1034,6 +1034,279 @@ namespace GateControl.Droid
 			private Drawable()
 			{
 			}
+			
+			// aapt resource value: 0x7F060153
+			public const int ActiveSquareIcon = 2131099987;
+			
+			// aapt resource value: 0x7F060154
+			public const int BlacBackgroundChanged = 2131099988;
+			
+			// aapt resource value: 0x7F060155
+			public const int BlackCalendarBackground = 2131099989;
+			
+			// aapt resource value: 0x7F060156
+			public const int BlackChangedBackground = 2131099990;
+			
+			// aapt resource value: 0x7F060157
+			public const int BlackGradientChangedBackground = 2131099991;
+			
+			// aapt resource value: 0x7F060158
+			public const int DarkBackground = 2131099992;
+			
+			// aapt resource value: 0x7F060159
+			public const int DarkCalendarBackground = 2131099993;
+			
+			// aapt resource value: 0x7F06015A
+			public const int DarkChangedBackground = 2131099994;
+			
+			// aapt resource value: 0x7F06015B
+			public const int DarkGrayChangedBackground = 2131099995;
+			
+			// aapt resource value: 0x7F06015C
+			public const int DarkLeftMenuBackground = 2131099996;
+			
+			// aapt resource value: 0x7F06015D
+			public const int DarkRightMenuBackground = 2131099997;
+			
+			// aapt resource value: 0x7F06015E
+			public const int GrayChangedBackground = 2131099998;
+			
+			// aapt resource value: 0x7F06015F
+			public const int GreenBackground = 2131099999;
+			
+			// aapt resource value: 0x7F060160
+			public const int GreenCalendarBackground = 2131100000;
+			
+			// aapt resource value: 0x7F060161
+			public const int GreenChangedBackground = 2131100001;
+			
+			// aapt resource value: 0x7F060162
+			public const int GreenGradientChangedBackground = 2131100002;
+			
+			// aapt resource value: 0x7F060163
+			public const int GreenLeftMenuBackground = 2131100003;
+			
+			// aapt resource value: 0x7F060164
+			public const int GreenRightMenuBackground = 2131100004;
+			
+			// aapt resource value: 0x7F060165
+			public const int InactiveSquareIcon = 2131100005;
+			
+			// aapt resource value: 0x7F060166
+			public const int LockOpen = 2131100006;
+			
+			// aapt resource value: 0x7F060167
+			public const int WhiteCalendarBackground = 2131100007;
+			
+			// aapt resource value: 0x7F060168
+			public const int WhiteChangedBackground = 2131100008;
+			
+			// aapt resource value: 0x7F060169
+			public const int WhiteGradientChangedBackground = 2131100009;
+			
+			// aapt resource value: 0x7F06016A
+			public const int alarm = 2131100010;
+			
+			// aapt resource value: 0x7F06016B
+			public const int background_blue_action_item = 2131100011;
+			
+			// aapt resource value: 0x7F06016C
+			public const int black = 2131100012;
+			
+			// aapt resource value: 0x7F06016D
+			public const int blue_wallpaper = 2131100013;
+			
+			// aapt resource value: 0x7F06016E
+			public const int calendar_selectable = 2131100014;
+			
+			// aapt resource value: 0x7F06016F
+			public const int calendar_today = 2131100015;
+			
+			// aapt resource value: 0x7F060170
+			public const int default_wallpaper = 2131100016;
+			
+			// aapt resource value: 0x7F060171
+			public const int drawer_cz = 2131100017;
+			
+			// aapt resource value: 0x7F060172
+			public const int drawer_eng = 2131100018;
+			
+			// aapt resource value: 0x7F060173
+			public const int drawer_hu = 2131100019;
+			
+			// aapt resource value: 0x7F060174
+			public const int drawer_pl = 2131100020;
+			
+			// aapt resource value: 0x7F060175
+			public const int drawer_sk = 2131100021;
+			
+			// aapt resource value: 0x7F060176
+			public const int eyeOff = 2131100022;
+			
+			// aapt resource value: 0x7F060177
+			public const int eyeOn = 2131100023;
+			
+			// aapt resource value: 0x7F060178
+			public const int eyeTamper = 2131100024;
+			
+			// aapt resource value: 0x7F060179
+			public const int gate_item_default = 2131100025;
+			
+			// aapt resource value: 0x7F06017A
+			public const int globe_grey600_24dp = 2131100026;
+			
+			// aapt resource value: 0x7F06017B
+			public const int hg_close = 2131100027;
+			
+			// aapt resource value: 0x7F06017C
+			public const int hg_open = 2131100028;
+			
+			// aapt resource value: 0x7F06017D
+			public const int house = 2131100029;
+			
+			// aapt resource value: 0x7F06017E
+			public const int ic_block = 2131100030;
+			
+			// aapt resource value: 0x7F06017F
+			public const int ic_error = 2131100031;
+			
+			// aapt resource value: 0x7F060180
+			public const int ic_event_history = 2131100032;
+			
+			// aapt resource value: 0x7F060181
+			public const int ic_exit_app = 2131100033;
+			
+			// aapt resource value: 0x7F060182
+			public const int ic_gate = 2131100034;
+			
+			// aapt resource value: 0x7F060183
+			public const int ic_gate_reg_12v = 2131100035;
+			
+			// aapt resource value: 0x7F060184
+			public const int ic_gate_reg_24v = 2131100036;
+			
+			// aapt resource value: 0x7F060185
+			public const int ic_information = 2131100037;
+			
+			// aapt resource value: 0x7F060186
+			public const int ic_mobile_screen_share = 2131100038;
+			
+			// aapt resource value: 0x7F060187
+			public const int ic_palette = 2131100039;
+			
+			// aapt resource value: 0x7F060188
+			public const int ic_password = 2131100040;
+			
+			// aapt resource value: 0x7F060189
+			public const int ic_password_24dp = 2131100041;
+			
+			// aapt resource value: 0x7F06018A
+			public const int ic_person = 2131100042;
+			
+			// aapt resource value: 0x7F06018B
+			public const int ic_settings = 2131100043;
+			
+			// aapt resource value: 0x7F06018C
+			public const int ic_sign_in_account = 2131100044;
+			
+			// aapt resource value: 0x7F06018D
+			public const int ic_sign_out = 2131100045;
+			
+			// aapt resource value: 0x7F06018E
+			public const int ic_tv = 2131100046;
+			
+			// aapt resource value: 0x7F06018F
+			public const int layout_background_black = 2131100047;
+			
+			// aapt resource value: 0x7F060190
+			public const int layout_background_red = 2131100048;
+			
+			// aapt resource value: 0x7F060191
+			public const int layout_background_standart = 2131100049;
+			
+			// aapt resource value: 0x7F060192
+			public const int layout_background_teal = 2131100050;
+			
+			// aapt resource value: 0x7F060193
+			public const int listview_selector_green = 2131100051;
+			
+			// aapt resource value: 0x7F060194
+			public const int lock_open = 2131100052;
+			
+			// aapt resource value: 0x7F060195
+			public const int lock_plus = 2131100053;
+			
+			// aapt resource value: 0x7F060196
+			public const int notification_white_24dp = 2131100054;
+			
+			// aapt resource value: 0x7F060197
+			public const int power_0 = 2131100055;
+			
+			// aapt resource value: 0x7F060198
+			public const int power_1 = 2131100056;
+			
+			// aapt resource value: 0x7F060199
+			public const int power_2 = 2131100057;
+			
+			// aapt resource value: 0x7F06019A
+			public const int power_3 = 2131100058;
+			
+			// aapt resource value: 0x7F06019B
+			public const int power_4 = 2131100059;
+			
+			// aapt resource value: 0x7F06019C
+			public const int power_5 = 2131100060;
+			
+			// aapt resource value: 0x7F06019D
+			public const int red = 2131100061;
+			
+			// aapt resource value: 0x7F06019E
+			public const int selected_item_background = 2131100062;
+			
+			// aapt resource value: 0x7F06019F
+			public const int signalStrengthGsmGrey1 = 2131100063;
+			
+			// aapt resource value: 0x7F0601A0
+			public const int signalStrengthGsmGrey2 = 2131100064;
+			
+			// aapt resource value: 0x7F0601A1
+			public const int signalStrengthGsmGrey3 = 2131100065;
+			
+			// aapt resource value: 0x7F0601A2
+			public const int signalStrengthGsmGrey4 = 2131100066;
+			
+			// aapt resource value: 0x7F0601A3
+			public const int signalStrengthGsmGrey5 = 2131100067;
+			
+			// aapt resource value: 0x7F0601A4
+			public const int standart = 2131100068;
+			
+			// aapt resource value: 0x7F0601A5
+			public const int support_layout_design_black = 2131100069;
+			
+			// aapt resource value: 0x7F0601A6
+			public const int support_layout_design_red = 2131100070;
+			
+			// aapt resource value: 0x7F0601A7
+			public const int support_layout_design_standard = 2131100071;
+			
+			// aapt resource value: 0x7F0601A8
+			public const int support_layout_design_teal = 2131100072;
+			
+			// aapt resource value: 0x7F0601A9
+			public const int support_layout_right_design_black = 2131100073;
+			
+			// aapt resource value: 0x7F0601AA
+			public const int support_layout_right_design_red = 2131100074;
+			
+			// aapt resource value: 0x7F0601AB
+			public const int support_layout_right_design_standard = 2131100075;
+			
+			// aapt resource value: 0x7F0601AC
+			public const int support_layout_right_design_teal = 2131100076;
+			
+			// aapt resource value: 0x7F0601AD
+			public const int teal = 2131100077;
 		}
 		
 		public partial class Id
@@ -2031,6 +2304,357 @@ namespace GateControl.Droid
 			private Id()
 			{
 			}
+			
+			// aapt resource value: 0x7F070148
+			public const int ApplyModuleSettingsButton = 2131165512;
+			
+			// aapt resource value: 0x7F070149
+			public const int CancelButton = 2131165513;
+			
+			// aapt resource value: 0x7F07014A
+			public const int CloseButton = 2131165514;
+			
+			// aapt resource value: 0x7F07014B
+			public const int ContactNumber = 2131165515;
+			
+			// aapt resource value: 0x7F07014C
+			public const int DateOfStart = 2131165516;
+			
+			// aapt resource value: 0x7F07014D
+			public const int DayNameTextView = 2131165517;
+			
+			// aapt resource value: 0x7F07014E
+			public const int DescriptionTextView = 2131165518;
+			
+			// aapt resource value: 0x7F07014F
+			public const int DeviceRegistrationListView = 2131165519;
+			
+			// aapt resource value: 0x7F070150
+			public const int EditTextTitle = 2131165520;
+			
+			// aapt resource value: 0x7F070151
+			public const int FromDateButton = 2131165521;
+			
+			// aapt resource value: 0x7F070152
+			public const int GCListView = 2131165522;
+			
+			// aapt resource value: 0x7F070153
+			public const int HolidaysFragment_Calendar = 2131165523;
+			
+			// aapt resource value: 0x7F070154
+			public const int HolidaysFragment_ClearAction_Button = 2131165524;
+			
+			// aapt resource value: 0x7F070155
+			public const int HolidaysFragment_SaveAction_Button = 2131165525;
+			
+			// aapt resource value: 0x7F070156
+			public const int HolidaysFragment_Spinner = 2131165526;
+			
+			// aapt resource value: 0x7F070157
+			public const int IconsGridView = 2131165527;
+			
+			// aapt resource value: 0x7F070158
+			public const int InputActivityTextView = 2131165528;
+			
+			// aapt resource value: 0x7F070159
+			public const int InputStatusImage = 2131165529;
+			
+			// aapt resource value: 0x7F07015A
+			public const int InputTextView = 2131165530;
+			
+			// aapt resource value: 0x7F07015B
+			public const int OutName = 2131165531;
+			
+			// aapt resource value: 0x7F07015C
+			public const int OutState_Image = 2131165532;
+			
+			// aapt resource value: 0x7F07015D
+			public const int OutState_Text = 2131165533;
+			
+			// aapt resource value: 0x7F07015E
+			public const int PictureImageView = 2131165534;
+			
+			// aapt resource value: 0x7F07015F
+			public const int RadioGroupRenderVideoPlayerView = 2131165535;
+			
+			// aapt resource value: 0x7F070160
+			public const int RegDevButton = 2131165536;
+			
+			// aapt resource value: 0x7F070161
+			public const int SaveButton = 2131165537;
+			
+			// aapt resource value: 0x7F070162
+			public const int SecondSpinner = 2131165538;
+			
+			// aapt resource value: 0x7F070163
+			public const int StatusFragment_InputsListView = 2131165539;
+			
+			// aapt resource value: 0x7F070164
+			public const int StatusFragment_OutputsListView = 2131165540;
+			
+			// aapt resource value: 0x7F070165
+			public const int StatusFragment_ReloadAction_Button = 2131165541;
+			
+			// aapt resource value: 0x7F070166
+			public const int StatusFragment_RestartAction_Button = 2131165542;
+			
+			// aapt resource value: 0x7F070167
+			public const int StatusFragment_Spinner = 2131165543;
+			
+			// aapt resource value: 0x7F070168
+			public const int StatusFragment_SwipeContainer = 2131165544;
+			
+			// aapt resource value: 0x7F070169
+			public const int SwitchButton = 2131165545;
+			
+			// aapt resource value: 0x7F07016A
+			public const int TitleTextView = 2131165546;
+			
+			// aapt resource value: 0x7F07016B
+			public const int ToDateButton = 2131165547;
+			
+			// aapt resource value: 0x7F07016C
+			public const int ToastHeader = 2131165548;
+			
+			// aapt resource value: 0x7F07016D
+			public const int ToastMessage = 2131165549;
+			
+			// aapt resource value: 0x7F07016E
+			public const int TryButton = 2131165550;
+			
+			// aapt resource value: 0x7F07016F
+			public const int VideoPlayerText = 2131165551;
+			
+			// aapt resource value: 0x7F070170
+			public const int VideoTestButton = 2131165552;
+			
+			// aapt resource value: 0x7F070171
+			public const int addOrDeleteRuleSpinner = 2131165553;
+			
+			// aapt resource value: 0x7F070172
+			public const int addOrDeleteSpecifiedRuleSpinner = 2131165554;
+			
+			// aapt resource value: 0x7F070173
+			public const int addOrDeleteUserTitle = 2131165555;
+			
+			// aapt resource value: 0x7F070174
+			public const int button_layout = 2131165556;
+			
+			// aapt resource value: 0x7F070175
+			public const int change_background_image = 2131165557;
+			
+			// aapt resource value: 0x7F070176
+			public const int container = 2131165558;
+			
+			// aapt resource value: 0x7F070177
+			public const int day1Monday = 2131165559;
+			
+			// aapt resource value: 0x7F070178
+			public const int day2Tuesday = 2131165560;
+			
+			// aapt resource value: 0x7F070179
+			public const int day3Wednesday = 2131165561;
+			
+			// aapt resource value: 0x7F07017A
+			public const int day4Thursday = 2131165562;
+			
+			// aapt resource value: 0x7F07017B
+			public const int day5Friday = 2131165563;
+			
+			// aapt resource value: 0x7F07017C
+			public const int day6Saturday = 2131165564;
+			
+			// aapt resource value: 0x7F07017D
+			public const int day7Sunday = 2131165565;
+			
+			// aapt resource value: 0x7F07017E
+			public const int deleteButton = 2131165566;
+			
+			// aapt resource value: 0x7F07017F
+			public const int dialog_progress_cancel_button = 2131165567;
+			
+			// aapt resource value: 0x7F070180
+			public const int dialog_progress_text_view = 2131165568;
+			
+			// aapt resource value: 0x7F070181
+			public const int doButton = 2131165569;
+			
+			// aapt resource value: 0x7F070182
+			public const int editBtn = 2131165570;
+			
+			// aapt resource value: 0x7F070183
+			public const int editButton = 2131165571;
+			
+			// aapt resource value: 0x7F070184
+			public const int editGlobalFromDateButton = 2131165572;
+			
+			// aapt resource value: 0x7F070185
+			public const int editGlobalSecuritySpinner = 2131165573;
+			
+			// aapt resource value: 0x7F070186
+			public const int editGlobalUntilDateButton = 2131165574;
+			
+			// aapt resource value: 0x7F070187
+			public const int edit_days_of_week_list = 2131165575;
+			
+			// aapt resource value: 0x7F070188
+			public const int emailTextView = 2131165576;
+			
+			// aapt resource value: 0x7F070189
+			public const int endDate_button = 2131165577;
+			
+			// aapt resource value: 0x7F07018A
+			public const int eventLogTypesSpinner = 2131165578;
+			
+			// aapt resource value: 0x7F07018B
+			public const int filter_button = 2131165579;
+			
+			// aapt resource value: 0x7F07018C
+			public const int friday = 2131165580;
+			
+			// aapt resource value: 0x7F07018D
+			public const int fromTimeButton = 2131165581;
+			
+			// aapt resource value: 0x7F07018E
+			public const int gridView = 2131165582;
+			
+			// aapt resource value: 0x7F07018F
+			public const int headerView = 2131165583;
+			
+			// aapt resource value: 0x7F070190
+			public const int helpButton = 2131165584;
+			
+			// aapt resource value: 0x7F070191
+			public const int iconElement = 2131165585;
+			
+			// aapt resource value: 0x7F070192
+			public const int icon_button_image = 2131165586;
+			
+			// aapt resource value: 0x7F070193
+			public const int iconsGridView = 2131165587;
+			
+			// aapt resource value: 0x7F070194
+			public const int iconsViewClose = 2131165588;
+			
+			// aapt resource value: 0x7F070195
+			public const int imageView = 2131165589;
+			
+			// aapt resource value: 0x7F070196
+			public const int img_close = 2131165590;
+			
+			// aapt resource value: 0x7F070197
+			public const int leftMainView = 2131165591;
+			
+			// aapt resource value: 0x7F070198
+			public const int linearLayoutContainer = 2131165592;
+			
+			// aapt resource value: 0x7F070199
+			public const int listView1 = 2131165593;
+			
+			// aapt resource value: 0x7F07019A
+			public const int list_view = 2131165594;
+			
+			// aapt resource value: 0x7F07019B
+			public const int list_view_sort = 2131165595;
+			
+			// aapt resource value: 0x7F07019C
+			public const int media_player = 2131165596;
+			
+			// aapt resource value: 0x7F07019D
+			public const int mediaplayer = 2131165597;
+			
+			// aapt resource value: 0x7F07019E
+			public const int monday = 2131165598;
+			
+			// aapt resource value: 0x7F07019F
+			public const int month = 2131165599;
+			
+			// aapt resource value: 0x7F0701A0
+			public const int monthNumberPicker = 2131165600;
+			
+			// aapt resource value: 0x7F0701A1
+			public const int newButton = 2131165601;
+			
+			// aapt resource value: 0x7F0701A2
+			public const int next_month = 2131165602;
+			
+			// aapt resource value: 0x7F0701A3
+			public const int next_pic_button = 2131165603;
+			
+			// aapt resource value: 0x7F0701A4
+			public const int prev_month = 2131165604;
+			
+			// aapt resource value: 0x7F0701A5
+			public const int pwd_edit = 2131165605;
+			
+			// aapt resource value: 0x7F0701A6
+			public const int reg_button = 2131165606;
+			
+			// aapt resource value: 0x7F0701A7
+			public const int rightMainView = 2131165607;
+			
+			// aapt resource value: 0x7F0701A8
+			public const int ruleSpinner = 2131165608;
+			
+			// aapt resource value: 0x7F0701A9
+			public const int saturday = 2131165609;
+			
+			// aapt resource value: 0x7F0701AA
+			public const int schemeSpinner = 2131165610;
+			
+			// aapt resource value: 0x7F0701AB
+			public const int selectText = 2131165611;
+			
+			// aapt resource value: 0x7F0701AC
+			public const int shemaListView = 2131165612;
+			
+			// aapt resource value: 0x7F0701AD
+			public const int specificRuleSpinner = 2131165613;
+			
+			// aapt resource value: 0x7F0701AE
+			public const int spinner1 = 2131165614;
+			
+			// aapt resource value: 0x7F0701AF
+			public const int spinner_log_type = 2131165615;
+			
+			// aapt resource value: 0x7F0701B0
+			public const int spinner_security = 2131165616;
+			
+			// aapt resource value: 0x7F0701B1
+			public const int startDate_button = 2131165617;
+			
+			// aapt resource value: 0x7F0701B2
+			public const int sunday = 2131165618;
+			
+			// aapt resource value: 0x7F0701B3
+			public const int thursday = 2131165619;
+			
+			// aapt resource value: 0x7F0701B4
+			public const int toTimeButton = 2131165620;
+			
+			// aapt resource value: 0x7F0701B5
+			public const int tuesday = 2131165621;
+			
+			// aapt resource value: 0x7F0701B6
+			public const int tv_button_gate_name = 2131165622;
+			
+			// aapt resource value: 0x7F0701B7
+			public const int userNameEdit = 2131165623;
+			
+			// aapt resource value: 0x7F0701B8
+			public const int username_edit = 2131165624;
+			
+			// aapt resource value: 0x7F0701B9
+			public const int webTextView = 2131165625;
+			
+			// aapt resource value: 0x7F0701BA
+			public const int wednesday = 2131165626;
+			
+			// aapt resource value: 0x7F0701BB
+			public const int year = 2131165627;
+			
+			// aapt resource value: 0x7F0701BC
+			public const int yearMonth = 2131165628;
 		}
 		
 		public partial class Integer

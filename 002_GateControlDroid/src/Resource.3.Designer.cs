@@ -413,6 +413,102 @@ namespace GateControl.Droid
 			private Layout()
 			{
 			}
+			
+			// aapt resource value: 0x7F090081
+			public const int ActivityPasswordView = 2131296385;
+			
+			// aapt resource value: 0x7F090082
+			public const int CalendarItemLayout = 2131296386;
+			
+			// aapt resource value: 0x7F090083
+			public const int CameraSettingsLayout = 2131296387;
+			
+			// aapt resource value: 0x7F090084
+			public const int HolidaysFragment = 2131296388;
+			
+			// aapt resource value: 0x7F090085
+			public const int NumberPickerLayout = 2131296389;
+			
+			// aapt resource value: 0x7F090086
+			public const int RadioButtonStyle = 2131296390;
+			
+			// aapt resource value: 0x7F090087
+			public const int StatusFragment = 2131296391;
+			
+			// aapt resource value: 0x7F090088
+			public const int VideoPlayerRenderView = 2131296392;
+			
+			// aapt resource value: 0x7F090089
+			public const int activity_configure_app_widget = 2131296393;
+			
+			// aapt resource value: 0x7F09008A
+			public const int addOrDeleteUserLayout = 2131296394;
+			
+			// aapt resource value: 0x7F09008B
+			public const int application_log_filter = 2131296395;
+			
+			// aapt resource value: 0x7F09008C
+			public const int backgroundViewLayout = 2131296396;
+			
+			// aapt resource value: 0x7F09008D
+			public const int datetimepicker_dialog = 2131296397;
+			
+			// aapt resource value: 0x7F09008E
+			public const int dialog_camera_login = 2131296398;
+			
+			// aapt resource value: 0x7F09008F
+			public const int dialog_event_log = 2131296399;
+			
+			// aapt resource value: 0x7F090090
+			public const int dialog_progress_with_cancel = 2131296400;
+			
+			// aapt resource value: 0x7F090091
+			public const int dialog_users_filter = 2131296401;
+			
+			// aapt resource value: 0x7F090092
+			public const int edit_timer_layout = 2131296402;
+			
+			// aapt resource value: 0x7F090093
+			public const int entry_schemes = 2131296403;
+			
+			// aapt resource value: 0x7F090094
+			public const int event_log_filter = 2131296404;
+			
+			// aapt resource value: 0x7F090095
+			public const int fragment_left_menu = 2131296405;
+			
+			// aapt resource value: 0x7F090096
+			public const int fragment_right_menu = 2131296406;
+			
+			// aapt resource value: 0x7F090097
+			public const int global_rule = 2131296407;
+			
+			// aapt resource value: 0x7F090098
+			public const int icon_item = 2131296408;
+			
+			// aapt resource value: 0x7F090099
+			public const int item_gate_and_house = 2131296409;
+			
+			// aapt resource value: 0x7F09009A
+			public const int item_output = 2131296410;
+			
+			// aapt resource value: 0x7F09009B
+			public const int new_button_item = 2131296411;
+			
+			// aapt resource value: 0x7F09009C
+			public const int settings = 2131296412;
+			
+			// aapt resource value: 0x7F09009D
+			public const int timer_control = 2131296413;
+			
+			// aapt resource value: 0x7F09009E
+			public const int toast = 2131296414;
+			
+			// aapt resource value: 0x7F09009F
+			public const int users = 2131296415;
+			
+			// aapt resource value: 0x7F0900A0
+			public const int widget_layout = 2131296416;
 		}
 
 		public class Raw
@@ -734,6 +830,15 @@ namespace GateControl.Droid
 			private String()
 			{
 			}
+			
+			// aapt resource value: 0x7F0B005D
+			public const int A_kapu_offline_allapotba_kerult = 2131427421;
+			
+			// aapt resource value: 0x7F0B005E
+			public const int A_kapu_offline_hatarozatlan_ideig_fut = 2131427422;
+			
+			// aapt resource value: 0x7F0B005F
+			public const int Asterisk = 2131427423;
 		}
 	}
 }

@@ -567,6 +567,524 @@ namespace GateControl.Droid
 			private Styleable()
 			{
 			}
+			
+			public static int[] ActionBar;
+			
+			public static int[] ActionBarLayout;
+			
+			public static int[] ActionMenuItemView;
+			
+			public static int[] ActionMenuView;
+			
+			public static int[] ActionMode;
+			
+			public static int[] ActivityChooserView;
+			
+			public static int[] AlertDialog;
+			
+			public static int[] AnimatedStateListDrawableCompat;
+			
+			public static int[] AnimatedStateListDrawableItem;
+			
+			public static int[] AnimatedStateListDrawableTransition;
+			
+			public static int[] AppCompatImageView;
+			
+			public static int[] AppCompatSeekBar;
+			
+			public static int[] AppCompatTextHelper;
+			
+			public static int[] AppCompatTextView;
+			
+			public static int[] AppCompatTheme;
+			
+			public static int[] ButtonBarLayout;
+			
+			public static int[] ColorStateListItem;
+			
+			public static int[] CompoundButton;
+			
+			public static int[] CoordinatorLayout;
+			
+			public static int[] CustomFonts;
+			
+			public static int[] DayIndex;
+			
+			public static int[] DrawerArrowToggle;
+			
+			public static int[] FontFamily;
+			
+			public static int[] FontFamilyFont;
+			
+			public static int[] GradientColor;
+			
+			public static int[] GradientColorItem;
+			
+			public static int[] LinearLayoutCompat;
+			
+			public static int[] ListPopupWindow;
+			
+			public static int[] LoadingImageView;
+			
+			public static int[] MenuGroup;
+			
+			public static int[] MenuItem;
+			
+			public static int[] MenuView;
+			
+			public static int[] MvxBinding;
+			
+			public static int[] MvxControl;
+			
+			public static int[] MvxExpandableListView;
+			
+			public static int[] MvxImageView;
+			
+			public static int[] MvxListView;
+			
+			public static int[] PopupWindow;
+			
+			public static int[] PopupWindowBackgroundState;
+			
+			public static int[] RecycleListView;
+			
+			public static int[] SearchView;
+			
+			public static int[] SignInButton;
+			
+			public static int[] SlidingMenu;
+			
+			public static int[] Spinner;
+			
+			public static int[] StateListDrawable;
+			
+			public static int[] StateListDrawableItem;
+			
+			public static int[] SwitchCompat;
+			
+			public static int[] TextAppearance;
+			
+			public static int[] Toolbar;
+			
+			public static int[] View;
+			
+			public static int[] ViewBackgroundHelper;
+			
+			public static int[] ViewStubCompat;
+			
+			public const int ColorStateListItem_alpha = 0;
+			
+			public const int ColorStateListItem_android_alpha = 1;
+			
+			public const int ColorStateListItem_android_color = 2;
+			
+			public const int CoordinatorLayout_Layout = 0;
+			
+			public const int CoordinatorLayout_Layout_android_layout_gravity = 1;
+			
+			public const int CoordinatorLayout_Layout_layout_anchor = 2;
+			
+			public const int CoordinatorLayout_Layout_layout_anchorGravity = 3;
+			
+			public const int CoordinatorLayout_Layout_layout_behavior = 4;
+			
+			public const int CoordinatorLayout_Layout_layout_dodgeInsetEdges = 5;
+			
+			public const int CoordinatorLayout_Layout_layout_insetEdge = 6;
+			
+			public const int CoordinatorLayout_Layout_layout_keyline = 7;
+			
+			public const int CoordinatorLayout_keylines = 8;
+			
+			public const int CoordinatorLayout_statusBarBackground = 9;
+			
+			public const int FontFamilyFont_android_font = 0;
+			
+			public const int FontFamilyFont_android_fontStyle = 1;
+			
+			public const int FontFamilyFont_android_fontVariationSettings = 2;
+			
+			public const int FontFamilyFont_android_fontWeight = 3;
+			
+			public const int FontFamilyFont_android_ttcIndex = 4;
+			
+			public const int FontFamilyFont_font = 5;
+			
+			public const int FontFamilyFont_fontStyle = 6;
+			
+			public const int FontFamilyFont_fontVariationSettings = 7;
+			
+			public const int FontFamilyFont_fontWeight = 8;
+			
+			public const int FontFamilyFont_ttcIndex = 9;
+			
+			public const int FontFamily_fontProviderAuthority = 0;
+			
+			public const int FontFamily_fontProviderCerts = 1;
+			
+			public const int FontFamily_fontProviderFetchStrategy = 2;
+			
+			public const int FontFamily_fontProviderFetchTimeout = 3;
+			
+			public const int FontFamily_fontProviderPackage = 4;
+			
+			public const int FontFamily_fontProviderQuery = 5;
+			
+			public const int GradientColorItem_android_color = 0;
+			
+			public const int GradientColorItem_android_offset = 1;
+			
+			public const int GradientColor_android_centerColor = 0;
+			
+			public const int GradientColor_android_centerX = 1;
+			
+			public const int GradientColor_android_centerY = 2;
+			
+			public const int GradientColor_android_endColor = 3;
+			
+			public const int GradientColor_android_endX = 4;
+			
+			public const int GradientColor_android_endY = 5;
+			
+			public const int GradientColor_android_gradientRadius = 6;
+			
+			public const int GradientColor_android_startColor = 7;
+			
+			public const int GradientColor_android_startX = 8;
+			
+			public const int GradientColor_android_startY = 9;
+			
+			public const int GradientColor_android_tileMode = 10;
+			
+			public const int GradientColor_android_type = 11;
+			
+			public const int LinearLayoutCompat_Layout = 0;
+			
+			public const int MvxBinding_MvxBind = 0;
+			
+			public const int MvxBinding_MvxLang = 1;
+			
+			public const int MvxControl_MvxTemplate = 0;
+			
+			public const int MvxExpandableListView_MvxGroupItemTemplate = 0;
+			
+			public const int MvxListView_MvxDropDownItemTemplate = 0;
+			
+			public const int MvxListView_MvxItemTemplate = 1;
+			
+			public const int SlidingMenu_behindOffset = 0;
+			
+			public const int SlidingMenu_behindScrollScale = 1;
+			
+			public const int SlidingMenu_behindWidth = 2;
+			
+			public const int SlidingMenu_fadeDegree = 3;
+			
+			public const int SlidingMenu_fadeEnabled = 4;
+			
+			public const int SlidingMenu_mode = 5;
+			
+			public const int SlidingMenu_selectorDrawable = 6;
+			
+			public const int SlidingMenu_selectorEnabled = 7;
+			
+			public const int SlidingMenu_shadowDrawable = 8;
+			
+			public const int SlidingMenu_shadowWidth = 9;
+			
+			public const int SlidingMenu_touchModeAbove = 10;
+			
+			public const int SlidingMenu_touchModeBehind = 11;
+			
+			public const int SlidingMenu_viewAbove = 12;
+			
+			public const int SlidingMenu_viewBehind = 13;
+		}
+		
+		public partial class Attribute
+		{
+			
+			// aapt resource value: 0x7F02012D
+			public const int MvxBind = 2130837805;
+			
+			// aapt resource value: 0x7F02012E
+			public const int MvxDropDownItemTemplate = 2130837806;
+			
+			// aapt resource value: 0x7F02012F
+			public const int MvxGroupItemTemplate = 2130837807;
+			
+			// aapt resource value: 0x7F020130
+			public const int MvxItemTemplate = 2130837808;
+			
+			// aapt resource value: 0x7F020131
+			public const int MvxLang = 2130837809;
+			
+			// aapt resource value: 0x7F020132
+			public const int MvxTemplate = 2130837810;
+			
+			// aapt resource value: 0x7F020133
+			public const int alpha = 2130837811;
+			
+			// aapt resource value: 0x7F020134
+			public const int behindOffset = 2130837812;
+			
+			// aapt resource value: 0x7F020135
+			public const int behindScrollScale = 2130837813;
+			
+			// aapt resource value: 0x7F020136
+			public const int behindWidth = 2130837814;
+			
+			// aapt resource value: 0x7F020137
+			public const int coordinatorLayoutStyle = 2130837815;
+			
+			// aapt resource value: 0x7F020138
+			public const int fadeDegree = 2130837816;
+			
+			// aapt resource value: 0x7F020139
+			public const int fadeEnabled = 2130837817;
+			
+			// aapt resource value: 0x7F02013A
+			public const int font = 2130837818;
+			
+			// aapt resource value: 0x7F02013B
+			public const int fontProviderAuthority = 2130837819;
+			
+			// aapt resource value: 0x7F02013C
+			public const int fontProviderCerts = 2130837820;
+			
+			// aapt resource value: 0x7F02013D
+			public const int fontProviderFetchStrategy = 2130837821;
+			
+			// aapt resource value: 0x7F02013E
+			public const int fontProviderFetchTimeout = 2130837822;
+			
+			// aapt resource value: 0x7F02013F
+			public const int fontProviderPackage = 2130837823;
+			
+			// aapt resource value: 0x7F020140
+			public const int fontProviderQuery = 2130837824;
+			
+			// aapt resource value: 0x7F020141
+			public const int fontStyle = 2130837825;
+			
+			// aapt resource value: 0x7F020142
+			public const int fontVariationSettings = 2130837826;
+			
+			// aapt resource value: 0x7F020143
+			public const int fontWeight = 2130837827;
+			
+			// aapt resource value: 0x7F020144
+			public const int keylines = 2130837828;
+			
+			// aapt resource value: 0x7F020145
+			public const int layout_anchor = 2130837829;
+			
+			// aapt resource value: 0x7F020146
+			public const int layout_anchorGravity = 2130837830;
+			
+			// aapt resource value: 0x7F020147
+			public const int layout_behavior = 2130837831;
+			
+			// aapt resource value: 0x7F020148
+			public const int layout_dodgeInsetEdges = 2130837832;
+			
+			// aapt resource value: 0x7F020149
+			public const int layout_insetEdge = 2130837833;
+			
+			// aapt resource value: 0x7F02014A
+			public const int layout_keyline = 2130837834;
+			
+			// aapt resource value: 0x7F02014B
+			public const int mode = 2130837835;
+			
+			// aapt resource value: 0x7F02014C
+			public const int selectorDrawable = 2130837836;
+			
+			// aapt resource value: 0x7F02014D
+			public const int selectorEnabled = 2130837837;
+			
+			// aapt resource value: 0x7F02014E
+			public const int shadowDrawable = 2130837838;
+			
+			// aapt resource value: 0x7F02014F
+			public const int shadowWidth = 2130837839;
+			
+			// aapt resource value: 0x7F020150
+			public const int statusBarBackground = 2130837840;
+			
+			// aapt resource value: 0x7F020151
+			public const int touchModeAbove = 2130837841;
+			
+			// aapt resource value: 0x7F020152
+			public const int touchModeBehind = 2130837842;
+			
+			// aapt resource value: 0x7F020153
+			public const int ttcIndex = 2130837843;
+			
+			// aapt resource value: 0x7F020154
+			public const int viewAbove = 2130837844;
+			
+			// aapt resource value: 0x7F020155
+			public const int viewBehind = 2130837845;
+		}
+		
+		public partial class Color
+		{
+			
+			// aapt resource value: 0x7F040000
+			public const int colorPrimary = 2130968576;
+			
+			// aapt resource value: 0x7F040001
+			public const int color_bg = 2130968577;
+			
+			// aapt resource value: 0x7F040002
+			public const int layoutBackgroundColor = 2130968578;
+			
+			// aapt resource value: 0x7F040003
+			public const int notification_action_color_filter = 2130968579;
+			
+			// aapt resource value: 0x7F040004
+			public const int notification_icon_bg_color = 2130968580;
+			
+			// aapt resource value: 0x7F040005
+			public const int notification_material_background_media_default_color = 2130968581;
+			
+			// aapt resource value: 0x7F040006
+			public const int primary_text_default_material_dark = 2130968582;
+			
+			// aapt resource value: 0x7F040007
+			public const int ripple_material_light = 2130968583;
+			
+			// aapt resource value: 0x7F040008
+			public const int secondary_text_default_material_dark = 2130968584;
+			
+			// aapt resource value: 0x7F040009
+			public const int secondary_text_default_material_light = 2130968585;
+		}
+		
+		public partial class Dimension
+		{
+			
+			// aapt resource value: 0x7F050000
+			public const int compat_button_inset_horizontal_material = 2131034112;
+			
+			// aapt resource value: 0x7F050001
+			public const int compat_button_inset_vertical_material = 2131034113;
+			
+			// aapt resource value: 0x7F050002
+			public const int compat_button_padding_horizontal_material = 2131034114;
+			
+			// aapt resource value: 0x7F050003
+			public const int compat_button_padding_vertical_material = 2131034115;
+			
+			// aapt resource value: 0x7F050004
+			public const int compat_control_corner_material = 2131034116;
+			
+			// aapt resource value: 0x7F050005
+			public const int compat_notification_large_icon_max_height = 2131034117;
+			
+			// aapt resource value: 0x7F050006
+			public const int compat_notification_large_icon_max_width = 2131034118;
+			
+			// aapt resource value: 0x7F050007
+			public const int notification_action_icon_size = 2131034119;
+			
+			// aapt resource value: 0x7F050008
+			public const int notification_action_text_size = 2131034120;
+			
+			// aapt resource value: 0x7F050009
+			public const int notification_big_circle_margin = 2131034121;
+			
+			// aapt resource value: 0x7F05000A
+			public const int notification_content_margin_start = 2131034122;
+			
+			// aapt resource value: 0x7F05000B
+			public const int notification_large_icon_height = 2131034123;
+			
+			// aapt resource value: 0x7F05000C
+			public const int notification_large_icon_width = 2131034124;
+			
+			// aapt resource value: 0x7F05000D
+			public const int notification_main_column_padding_top = 2131034125;
+			
+			// aapt resource value: 0x7F05000E
+			public const int notification_media_narrow_margin = 2131034126;
+			
+			// aapt resource value: 0x7F05000F
+			public const int notification_right_icon_size = 2131034127;
+			
+			// aapt resource value: 0x7F050010
+			public const int notification_right_side_padding_top = 2131034128;
+			
+			// aapt resource value: 0x7F050011
+			public const int notification_small_icon_background_padding = 2131034129;
+			
+			// aapt resource value: 0x7F050012
+			public const int notification_small_icon_size_as_large = 2131034130;
+			
+			// aapt resource value: 0x7F050013
+			public const int notification_subtext_size = 2131034131;
+			
+			// aapt resource value: 0x7F050014
+			public const int notification_top_pad = 2131034132;
+			
+			// aapt resource value: 0x7F050015
+			public const int notification_top_pad_large_text = 2131034133;
+			
+			// aapt resource value: 0x7F050016
+			public const int subtitle_corner_radius = 2131034134;
+			
+			// aapt resource value: 0x7F050017
+			public const int subtitle_outline_width = 2131034135;
+			
+			// aapt resource value: 0x7F050018
+			public const int subtitle_shadow_offset = 2131034136;
+			
+			// aapt resource value: 0x7F050019
+			public const int subtitle_shadow_radius = 2131034137;
+		}
+		
+		public partial class Style
+		{
+			
+			// aapt resource value: 0x7F0C0000
+			public const int TextAppearance_Compat_Notification = 2131492864;
+			
+			// aapt resource value: 0x7F0C0001
+			public const int TextAppearance_Compat_Notification_Info = 2131492865;
+			
+			// aapt resource value: 0x7F0C0002
+			public const int TextAppearance_Compat_Notification_Info_Media = 2131492866;
+			
+			// aapt resource value: 0x7F0C0003
+			public const int TextAppearance_Compat_Notification_Line2 = 2131492867;
+			
+			// aapt resource value: 0x7F0C0004
+			public const int TextAppearance_Compat_Notification_Line2_Media = 2131492868;
+			
+			// aapt resource value: 0x7F0C0005
+			public const int TextAppearance_Compat_Notification_Media = 2131492869;
+			
+			// aapt resource value: 0x7F0C0006
+			public const int TextAppearance_Compat_Notification_Time = 2131492870;
+			
+			// aapt resource value: 0x7F0C0007
+			public const int TextAppearance_Compat_Notification_Time_Media = 2131492871;
+			
+			// aapt resource value: 0x7F0C0008
+			public const int TextAppearance_Compat_Notification_Title = 2131492872;
+			
+			// aapt resource value: 0x7F0C0009
+			public const int TextAppearance_Compat_Notification_Title_Media = 2131492873;
+			
+			// aapt resource value: 0x7F0C000A
+			public const int Widget_Compat_NotificationActionContainer = 2131492874;
+			
+			// aapt resource value: 0x7F0C000B
+			public const int Widget_Compat_NotificationActionText = 2131492875;
+			
+			// aapt resource value: 0x7F0C000C
+			public const int Widget_Support_CoordinatorLayout = 2131492876;
 		}
 	}
 }

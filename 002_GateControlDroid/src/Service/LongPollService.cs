@@ -563,7 +563,7 @@ namespace GateControl.Droid.Service
                 ep.RemoteEndPoint = new System.Net.DnsEndPoint(host, port);
                 ep.Completed += (o, e) => done.Set();
                 done.Reset();
-                s.ConnectAsync(ep);
+                if (!s.ConnectAsync(ep)) done.Set();
                 return done.WaitOne(10000 /*no more than 10 seconds*/ );
             }
             catch (Exception ex)
@@ -592,7 +592,7 @@ namespace GateControl.Droid.Service
                     ep.Completed += (o, e) => done.Set();
                     ep.SetBuffer(System.Text.Encoding.UTF8.GetBytes(data), 0, System.Text.Encoding.UTF8.GetBytes(data).Length);
                     done.Reset();
-                    s.SendAsync(ep);
+                    if (!s.SendAsync(ep)) done.Set();
                     return done.WaitOne();
                 }
                 catch (Exception ex)
@@ -615,7 +615,7 @@ namespace GateControl.Droid.Service
                         RemoteEndPoint = s.RemoteEndPoint,
                     };
                     ep.SetBuffer(new byte[1024], 0, 1024);
-                    ep.Completed += (o, e) =>
+                    EventHandler<SocketAsyncEventArgs> onReceived = (o, e) =>
                     {
                         //Received a message from the server
                         if (e.SocketError == SocketError.Success)
@@ -624,8 +624,9 @@ namespace GateControl.Droid.Service
                         }
                         done.Set();
                     };
+                    ep.Completed += onReceived;
                     done.Reset();
-                    s.ReceiveAsync(ep);
+                    if (!s.ReceiveAsync(ep)) onReceived(s, ep);
                     done.WaitOne(timeoutMillisecond);
                 }
                 catch 

@@ -1330,7 +1330,7 @@ namespace GateControl.Droid.Service
                     );
 
                 Done.Reset();
-                _s.ConnectAsync(socketEventArg);
+                if (!_s.ConnectAsync(socketEventArg)) Done.Set();
                 bool result = Done.WaitOne(10000);
                 return result;
             }
@@ -1370,7 +1370,7 @@ namespace GateControl.Droid.Service
                     byte[] buffer = Encoding.UTF8.GetBytes(data);
                     socketEventArg.SetBuffer(buffer, 0, buffer.Length);
                     Done.Reset();
-                    _s.SendAsync(socketEventArg);
+                    if (!_s.SendAsync(socketEventArg)) Done.Set();
                     bool result = Done.WaitOne();
 
                     return result;
@@ -1399,7 +1399,7 @@ namespace GateControl.Droid.Service
 
                     sarg.SetBuffer(new byte[1024], 0, 1024);
 
-                    sarg.Completed += (s, e) =>
+                    EventHandler<SocketAsyncEventArgs> onReceived = (s, e) =>
                     {
                         if (e.SocketError == SocketError.Success)
                         {
@@ -1411,9 +1411,10 @@ namespace GateControl.Droid.Service
 
 
                     };
+                    sarg.Completed += onReceived;
 
                     Done.Reset();
-                    _s.ReceiveAsync(sarg);
+                    if (!_s.ReceiveAsync(sarg)) onReceived(_s, sarg);
                     Done.WaitOne(timeoutMillisecond);
                 }
                 catch (Exception)

@@ -158,15 +158,16 @@ namespace GateControl.Droid.Services
                 s = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                 SocketAsyncEventArgs e = new SocketAsyncEventArgs();
                 e.RemoteEndPoint = new DnsEndPoint(host, port);
-                // The Completed handler signals the shared done event. The connect result is only
-                // whether it finished within 10 seconds, and the socket error is not checked.
+                // The Completed handler signals the shared done event; it is not raised when the
+                // connect completes synchronously (false), so done is then set here. The result is
+                // only whether it finished within 10 seconds; the socket error is not checked.
                 e.Completed += delegate (object o, SocketAsyncEventArgs e2)
                 {
                     done.Set();
                 }; //lambda function
                 done.Reset();
 
-                s.ConnectAsync(e);
+                if (!s.ConnectAsync(e)) done.Set();
 
                 bool result = done.WaitOne(10000); //10 sec
                 return result;
@@ -212,7 +213,7 @@ namespace GateControl.Droid.Services
                 e.SetBuffer(Encoding.UTF8.GetBytes(data), 0, Encoding.UTF8.GetBytes(data).Length);
 
                 done.Reset();
-                this.s.SendAsync(e);
+                if (!this.s.SendAsync(e)) done.Set();
 
                 // Send waits with no time limit for the send to complete.
                 result = done.WaitOne();
@@ -241,7 +242,7 @@ namespace GateControl.Droid.Services
                 SocketAsyncEventArgs e = new SocketAsyncEventArgs();
                 e.RemoteEndPoint = s.RemoteEndPoint;
                 e.SetBuffer(new Byte[1024], 0, 1024);
-                e.Completed += delegate (object o, SocketAsyncEventArgs ev)
+                EventHandler<SocketAsyncEventArgs> onReceived = delegate (object o, SocketAsyncEventArgs ev)
                 {
                     if (ev.SocketError == SocketError.Success)
                     {
@@ -251,9 +252,10 @@ namespace GateControl.Droid.Services
                     }
                     done.Set();
                 };
+                e.Completed += onReceived;
                 done.Reset();
 
-                s.ReceiveAsync(e);
+                if (!s.ReceiveAsync(e)) onReceived(s, e);
                 // On timeout received stays empty, which sets isContinueOperation to false below.
                 done.WaitOne(timeoutMillisecond);
             }
