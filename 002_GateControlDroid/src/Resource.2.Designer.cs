@@ -1307,6 +1307,15 @@ namespace GateControl.Droid
 			
 			// aapt resource value: 0x7F0601AD
 			public const int teal = 2131100077;
+			
+			// aapt resource value: 0x7F0601AE
+			public const int background_green_round_action_view = 2131100078;
+			
+			// aapt resource value: 0x7F0601AF
+			public const int background_red_round_action_view = 2131100079;
+			
+			// aapt resource value: 0x7F0601B0
+			public const int input_sabotage = 2131100080;
 		}
 		
 		public partial class Id
@@ -2655,6 +2664,36 @@ namespace GateControl.Droid
 			
 			// aapt resource value: 0x7F0701BC
 			public const int yearMonth = 2131165628;
+			
+			// aapt resource value: 0x7F0701BF
+			public const int ScanBarcodeButtonInternet = 2131165631;
+			
+			// aapt resource value: 0x7F0701C1
+			public const int SimID = 2131165633;
+			
+			// aapt resource value: 0x7F0701CB
+			public const int expButton = 2131165643;
+			
+			// aapt resource value: 0x7F0701CC
+			public const int helpButton1 = 2131165644;
+			
+			// aapt resource value: 0x7F0701CD
+			public const int helpButton2 = 2131165645;
+			
+			// aapt resource value: 0x7F0701CE
+			public const int helpButton3 = 2131165646;
+			
+			// aapt resource value: 0x7F0701CF
+			public const int helpButton4 = 2131165647;
+			
+			// aapt resource value: 0x7F0701D0
+			public const int helpButton5 = 2131165648;
+			
+			// aapt resource value: 0x7F0701D1
+			public const int helpButton6 = 2131165649;
+			
+			// aapt resource value: 0x7F0701D2
+			public const int helpButton7 = 2131165650;
 		}
 		
 		public partial class Integer

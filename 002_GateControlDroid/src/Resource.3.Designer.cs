@@ -509,6 +509,9 @@ namespace GateControl.Droid
 			
 			// aapt resource value: 0x7F0900A0
 			public const int widget_layout = 2131296416;
+			
+			// aapt resource value: 0x7F0900A1
+			public const int input_item = 2131296417;
 		}
 
 		public class Raw

@@ -678,7 +678,7 @@ namespace GateControl.Droid
 			
 			public const int ColorStateListItem_android_color = 2;
 			
-			public const int CoordinatorLayout_Layout = 0;
+			public static int[] CoordinatorLayout_Layout;
 			
 			public const int CoordinatorLayout_Layout_android_layout_gravity = 1;
 			
@@ -758,7 +758,7 @@ namespace GateControl.Droid
 			
 			public const int GradientColor_android_type = 11;
 			
-			public const int LinearLayoutCompat_Layout = 0;
+			public static int[] LinearLayoutCompat_Layout;
 			
 			public const int MvxBinding_MvxBind = 0;
 			

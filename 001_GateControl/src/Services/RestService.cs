@@ -29,7 +29,7 @@ namespace GateControl.Services
         /// before posting, so the header is the same for every request.
         /// </summary>
         HttpClient _client;
-        string URL = "https://api.gatecontrol.example:2030/gatecontrol/v1";
+        string URL = Settings.SavedRestServiceUrl;
         string URLCmdSuffix = "/command";
         string URLLocateDeviceSuffix = "/locateDevice";
         string userName = "<api-user>";

@@ -198,6 +198,18 @@ namespace GateControl.Services
         private const string FcmTokenKey = "fcmTokenKey";
         private static string FcmTokenDefault = JsonConvert.SerializeObject(string.Empty);
 
+        /// <summary>
+        /// Where the REST API is reached; a run points it at another server by storing this key.
+        /// </summary>
+        private const string RestServiceUrlKey = "restServiceUrlKey";
+        private static string RestServiceUrlDefault = JsonConvert.SerializeObject("https://api.gatecontrol.example:2030/gatecontrol/v1");
+
+        /// <summary>
+        /// The AES-128 key of the encrypted SMS replies and QR codes; no key is stored by default.
+        /// </summary>
+        private const string Aes128KeyKey = "aes128KeyKey";
+        private static string Aes128KeyDefault = JsonConvert.SerializeObject(string.Empty);
+
         private const string IsReSendPushRegKey = "isReSendPushRegKey";
         private static string IsReSendPushRegDefault = JsonConvert.SerializeObject(false);
 
@@ -624,6 +636,26 @@ namespace GateControl.Services
             {
                 var jsonValue = JsonConvert.SerializeObject(value);
                 AppSettings.AddOrUpdateValue(IsReSendPushRegKey, jsonValue);
+            }
+        }
+        public static string SavedRestServiceUrl
+        {
+            get => JsonConvert.DeserializeObject<string>(
+                AppSettings.GetValue(RestServiceUrlKey, RestServiceUrlDefault));
+            set
+            {
+                var jsonValue = JsonConvert.SerializeObject(value);
+                AppSettings.AddOrUpdateValue(RestServiceUrlKey, jsonValue);
+            }
+        }
+        public static string SavedAes128Key
+        {
+            get => JsonConvert.DeserializeObject<string>(
+                AppSettings.GetValue(Aes128KeyKey, Aes128KeyDefault));
+            set
+            {
+                var jsonValue = JsonConvert.SerializeObject(value);
+                AppSettings.AddOrUpdateValue(Aes128KeyKey, jsonValue);
             }
         }
     }

@@ -13,12 +13,12 @@ namespace GateControl.Utils
     {
         private static readonly Random random = new Random();
 
-        public static DeviceInformation NewButtonItemConvert(NewButtonItem item)
+        public static DeviceInformation NewButtonItemConvert(this NewButtonItem item)
         {
             return new DeviceInformation(item.SimId, item.IpAddress, item.Port, item.GateOpeningTimeLimit);
         }
 
-        public static string GetErrorMessageKeyFromResponseStatus(ResponseStatusEnum responseStatus)
+        public static string GetErrorMessageKeyFromResponseStatus(this ResponseStatusEnum responseStatus)
         {
             switch (responseStatus)
             {
@@ -93,7 +93,7 @@ namespace GateControl.Utils
               .Select(s => s[random.Next(s.Length)]).ToArray());
         }
 
-        public static int GetIndexFromString(string name)
+        public static int GetIndexFromString(this string name)
         {
             var cleanString = "";
 

@@ -12,6 +12,8 @@ namespace GateControl.Droid.Service
     using GateControl.Services;
     using GateControl.Utils;
     using MvvmCross;
+    // The app's R, not the library's Resource class that the MvvmCross namespace also holds.
+    using Resource = GateControl.Droid.Resource;
     using MvvmCross.Droid.Support.V4;
     using MvvmCross.Localization;
     using MvvmCross.Platforms.Android;

@@ -93,7 +93,7 @@ namespace GateControl.Droid.Service
                 }
 
                 Task.Delay(500).Wait();
-                if (!Services.Settings.IsWaiting)
+                if (!GateControl.Services.Settings.IsWaiting)
                 {
                     Initialization(gcItem);
                     nbitem = gcItem;
@@ -110,7 +110,7 @@ namespace GateControl.Droid.Service
 
         public void StatusBodyFirst()
         {
-            if (!Services.Settings.IsWaiting)
+            if (!GateControl.Services.Settings.IsWaiting)
             {
                 var lastStampValue = nbitem.StatusTimeStamp;
                 message = "SRGETDEVICESTATUS=T=0";
@@ -133,7 +133,7 @@ namespace GateControl.Droid.Service
 
         public void StatusBody()
         {
-            if (!Services.Settings.IsWaiting)
+            if (!GateControl.Services.Settings.IsWaiting)
             {
                 var lastStampValue = nbitem.StatusTimeStamp;
                 message = "SRGETDEVICESTATUS=T=" + lastStampValue;

@@ -51,7 +51,7 @@ namespace GateControl.Droid.Service
 
         public string GetRegistrationId()
         {
-            return Services.Settings.SavedFcmToken;
+            return GateControl.Services.Settings.SavedFcmToken;
         }
 
         public void SendTestMessageToEmail(string msg)
@@ -84,10 +84,10 @@ namespace GateControl.Droid.Service
 
 			try
 			{
-                if (string.IsNullOrEmpty(Services.Settings.SaveAndroidAppId))
+                if (string.IsNullOrEmpty(GateControl.Services.Settings.SaveAndroidAppId))
                 {
-					Services.Settings.SaveAndroidAppId = generateUniqueAppId();
-                    return GetHashString(Services.Settings.SaveAndroidAppId);
+					GateControl.Services.Settings.SaveAndroidAppId = generateUniqueAppId();
+                    return GetHashString(GateControl.Services.Settings.SaveAndroidAppId);
                 }
 			}
 			catch (exceptions.Exception ex)
@@ -102,7 +102,7 @@ namespace GateControl.Droid.Service
 				}
 			}
 
-			return GetHashString(Services.Settings.SaveAndroidAppId);
+			return GetHashString(GateControl.Services.Settings.SaveAndroidAppId);
 		}
 
 		public string GetWidgetShaCode()

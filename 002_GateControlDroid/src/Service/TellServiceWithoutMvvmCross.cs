@@ -5593,7 +5593,7 @@ namespace GateControl.Droid.Service
         {
             List<EntrySchemeItem> list = new List<EntrySchemeItem>();
 
-            foreach (NewButtonItem item in Services.Settings.SavedNewButtonList)
+            foreach (NewButtonItem item in GateControl.Services.Settings.SavedNewButtonList)
             {
                 if ((item.SimId == simID))
                 {

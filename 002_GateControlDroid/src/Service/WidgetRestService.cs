@@ -13,6 +13,9 @@ using GateControl.Enums;
 
 namespace GateControl.Droid.Service
 {
+    // Inside this namespace a bare Helper would name the GateControl.Droid.Helper namespace.
+    using Helper = GateControl.Droid.Utils.Helper;
+
 	/// <summary>
 	/// Sends an open command for one gate output to the web service and reports the outcome through
 	/// a caller-supplied handler.
@@ -37,6 +40,8 @@ namespace GateControl.Droid.Service
 		{
 			this._client = new HttpClient();
 			this.context = context;
+			// The REST address setting the app shares; the URL above when none is stored.
+			URL = AppSettings.GetInstance(context).ReadValue(AppSettings.RestServiceUrlKey, URL);
 			_phoneInformations = new PushNotificationService(context);
 
 		}
@@ -50,7 +55,7 @@ namespace GateControl.Droid.Service
 
 			string deviceName = _phoneInformations.GetDeviceName();
 			string appId = _phoneInformations.GetShaCode();
-			string gateCertPub = _phoneInformations.X509Certificate();
+			_phoneInformations.X509Certificate();
 
 			var byteArray = Encoding.UTF8.GetBytes(this.userName + ":" + this.pwd);
 			AuthenticationHeaderValue headValue = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(byteArray));

@@ -32,7 +32,7 @@ namespace GateControl.Droid.Services
                 // The CRC covers only the message text, including its trailing CRLF. The opener
                 // and closing bytes are added around message + crc afterwards and are never part
                 // of the checksum.
-                crc = GateControl.Droid.Encryptions.Crc8.ComputeChecksum(System.Text.Encoding.UTF8.GetBytes(message));
+                crc = GateControl.Encryptions.Crc8.ComputeChecksum(System.Text.Encoding.UTF8.GetBytes(message));
                 Send(OpenerByte + message + crc + ClosingByte);
                 serverResponse = Receive();
                 Console.WriteLine("globalRule serverResponse: " + serverResponse);
@@ -189,7 +189,7 @@ namespace GateControl.Droid.Services
                         // range selects records by start and count.
                         message = "CM" + nbitem.SchemaTable + "::${name}&c$''::[+" + keyValue.Key.ToString() + "," + keyValue.Value.ToString() + "]::{<__INDEXL()?><()?>}\r\n";
 
-                        crc = GateControl.Droid.Encryptions.Crc8.ComputeChecksum(System.Text.Encoding.UTF8.GetBytes(message));
+                        crc = GateControl.Encryptions.Crc8.ComputeChecksum(System.Text.Encoding.UTF8.GetBytes(message));
                         Send(OpenerByte + message + crc + ClosingByte);
                         serverResponse = Receive();
                         // A reply without an OK or ERROR terminator stops paging. Schemes already
@@ -315,7 +315,7 @@ namespace GateControl.Droid.Services
                                             + esItem.DaysList[6].FromTime.ToString("HH:mm", System.Globalization.CultureInfo.InvariantCulture) + "-" + esItem.DaysList[6].ToTime.ToString("HH:mm", System.Globalization.CultureInfo.InvariantCulture) + "><hol="
                                             + esItem.DaysList[7].FromTime.ToString("HH:mm", System.Globalization.CultureInfo.InvariantCulture) + "-" + esItem.DaysList[7].ToTime.ToString("HH:mm", System.Globalization.CultureInfo.InvariantCulture) + ">\r\n"
                                             ;
-                crc = GateControl.Droid.Encryptions.Crc8.ComputeChecksum(System.Text.Encoding.UTF8.GetBytes(message));
+                crc = GateControl.Encryptions.Crc8.ComputeChecksum(System.Text.Encoding.UTF8.GetBytes(message));
                 Send(OpenerByte + message + crc + ClosingByte);
                 string response = Receive();
                 if (response.Contains("OK\r\n"))
@@ -367,7 +367,7 @@ namespace GateControl.Droid.Services
                                             + esItem.DaysList[6].FromTime.ToString("HH:mm", System.Globalization.CultureInfo.InvariantCulture) + "-" + esItem.DaysList[6].ToTime.ToString("HH:mm", System.Globalization.CultureInfo.InvariantCulture) + "><hol="
                                             + esItem.DaysList[7].FromTime.ToString("HH:mm", System.Globalization.CultureInfo.InvariantCulture) + "-" + esItem.DaysList[7].ToTime.ToString("HH:mm", System.Globalization.CultureInfo.InvariantCulture) + ">\r\n"
                                             ;
-                crc = GateControl.Droid.Encryptions.Crc8.ComputeChecksum(System.Text.Encoding.UTF8.GetBytes(message));
+                crc = GateControl.Encryptions.Crc8.ComputeChecksum(System.Text.Encoding.UTF8.GetBytes(message));
                 Send(OpenerByte + message + crc + ClosingByte);
                 string response = Receive();
                 if (response.Contains("OK\r\n"))
@@ -423,7 +423,7 @@ namespace GateControl.Droid.Services
                 // Delete identifies the scheme by name alone, so the name must match the
                 // controller's entry exactly.
                 message = "CMGC => SCH.DEL:<name=" + esItem.Name + ">\r\n";
-                crc = GateControl.Droid.Encryptions.Crc8.ComputeChecksum(System.Text.Encoding.UTF8.GetBytes(message));
+                crc = GateControl.Encryptions.Crc8.ComputeChecksum(System.Text.Encoding.UTF8.GetBytes(message));
                 Send(OpenerByte + message + crc + ClosingByte);
                 string response = Receive();
                 if (response.Contains("OK\r\n"))
@@ -624,7 +624,7 @@ namespace GateControl.Droid.Services
                         }
 
 
-                        crc = GateControl.Droid.Encryptions.Crc8.ComputeChecksum(System.Text.Encoding.UTF8.GetBytes(message));
+                        crc = GateControl.Encryptions.Crc8.ComputeChecksum(System.Text.Encoding.UTF8.GetBytes(message));
                         Send(OpenerByte + message + crc + ClosingByte);
                         serverResponse = Receive();
                         if (serverResponse.Contains("OK\r\n") || serverResponse.Contains("ERROR\r\n"))

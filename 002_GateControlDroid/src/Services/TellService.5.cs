@@ -5,7 +5,7 @@ namespace GateControl.Droid.Services
     using System.Linq;
     using System.Threading.Tasks;
     using System.Text;
-    using MvvmCross.Platform;
+    using MvvmCross;
     using Newtonsoft.Json;
 
     using GateControl.Encryptions;
@@ -14,13 +14,14 @@ namespace GateControl.Droid.Services
     using Messages;
     using Models;
     using Utils;
+    using GateControl.Utils;
     using GateControl.Enums;
     using MvvmCross.Plugin.Messenger;
 
     using SocketLite.Extensions;
     using SocketLite.Services;
 
-    using static GateControl.Utils.Helpers;
+    using static GateControl.Utils.Helper;
     using ISocketLite.PCL.Interface;
 
     using static GateControl.Services.Settings;

@@ -4,7 +4,6 @@ using GateControl.Encryptions;
 using GateControl.Enums;
 using GateControl.Models;
 using GateControl.Services;
-using GateControl.Services.Interfaces;
 using GateControl.Utils;
 using MvvmCross;
 using MvvmCross.Plugin.Messenger;

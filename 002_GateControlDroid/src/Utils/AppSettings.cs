@@ -19,6 +19,7 @@ namespace GateControl.Droid.Utils
         public const string WidgetIdsKey = "widgetIdsKey";
         public const string AppIdKey = "appIdKey";
         public const string NewButtonListKey = "newButtonListKey";
+        public const string RestServiceUrlKey = "restServiceUrlKey";
 
         public const string ThemeKey = "themeKey";
         public const string BackgroundThemeKey = "backgroundThemeKey";

@@ -1,4 +1,5 @@
 using System;
+using Android.Runtime;
 using System.IO;
 using Android.App;
 using Android.Content;

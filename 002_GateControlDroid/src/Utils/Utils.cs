@@ -140,7 +140,7 @@ namespace GateControl.Droid.Utils
             return id;
         }
 
-        public static int ConvertThemes(BackgroundEnum backgroundEnum, Side side)
+        public static int ConvertThemes(this BackgroundEnum backgroundEnum, Side side)
         {
             var id = 0;
 

@@ -8,6 +8,8 @@ namespace GateControl.Droid.Views
     using Android.Views;
     using Android.Widget;
     using MvvmCross;
+    // The app's R, not the library's Resource class that the MvvmCross namespace also holds.
+    using Resource = GateControl.Droid.Resource;
     using MvvmCross.Plugin.Messenger;
     using GateControl.Droid.Service;
     using GateControl.Messages;

@@ -6,7 +6,6 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using GateControl.Converters;
 using GateControl.Droid.Utils;
 using GateControl.Models;
 using GateControl.ViewModels;

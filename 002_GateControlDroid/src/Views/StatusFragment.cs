@@ -15,6 +15,8 @@ namespace GateControl.Droid.Views
     using GateControl.ViewModels;
 
     using MvvmCross;
+    // The app's R, not the library's Resource class that the MvvmCross namespace also holds.
+    using Resource = GateControl.Droid.Resource;
     using MvvmCross.Binding.BindingContext;
     using MvvmCross.Converters;
     using MvvmCross.Droid.Support.V4;

@@ -114,7 +114,7 @@ namespace GateControl.Droid.Service.fcm
                     case UserDeleted:
                         pushAdapterByType(pushData, dataType: dataType);
                         break;
-                    case DeniedUser:
+                    case PushType.DeniedUser:
                         var deniedUser = ParseDeniedUser(pushData.ExtraData);
                         pushAdapterByType(pushData, pushData.ExtraData, dataType);
                         // MakeToast returns early in the foreground, so this text appears only
@@ -139,7 +139,7 @@ namespace GateControl.Droid.Service.fcm
                             CreateNotification(pushData, pushData.ExtraData, dataType);
                         }
                         break;
-                    case GateError:
+                    case PushType.GateError:
                         var simid = GateErrorSimId(pushData.ExtraData);
                         pushAdapterByType(pushData, simid, dataType);
                         MakeToast(pushData.Message);

@@ -16,12 +16,12 @@ namespace GateControl.Droid.Service.fcm
 			Log.Info(TAG, "Refreshed token: " + refreshedToken);
 			// A null, empty or unchanged token is not stored, so the resend flag is only raised
 			// for a real new token.
-			if (Services.Settings.SavedFcmToken != refreshedToken
+			if (GateControl.Services.Settings.SavedFcmToken != refreshedToken
 				 && !string.IsNullOrEmpty(refreshedToken))
 			{
 				Log.Info(TAG, "OnTokenRefresh() ==> new token: " + refreshedToken);
-				Services.Settings.SavedFcmToken = refreshedToken;
-				Services.Settings.SavedIsReSendPushReg = true;
+				GateControl.Services.Settings.SavedFcmToken = refreshedToken;
+				GateControl.Services.Settings.SavedIsReSendPushReg = true;
 			}
 
 			// Runs for every refresh, including null or unchanged tokens.

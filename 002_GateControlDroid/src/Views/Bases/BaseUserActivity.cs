@@ -17,7 +17,6 @@ using MvvmCross.Platforms.Android.Binding.Views;
 using System;
 using System.Collections.Generic;
 using Android.Views;
-using GateControl.Models.Request.GateOpen;
 using Android.Content.Res;
 using MediaPlayerSDK;
 using Android.Util;

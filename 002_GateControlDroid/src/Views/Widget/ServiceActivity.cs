@@ -10,6 +10,7 @@ using GateControl.Enums;
 using GateControl.Models;
 using GateControl.Droid.Service;
 using GateControl.Droid.Utils;
+using GateControl.Utils;
 using System.Threading.Tasks;
 using Android.Content.PM;
 
