@@ -57,10 +57,12 @@ namespace MvvmCross.IoC
             return IoCConstruct(type);
         }
 
-        public bool CanResolve<T>() where T : class
+        public bool CanResolve<T>() where T : class => IsRegistered(typeof(T));
+
+        private bool IsRegistered(Type type)
         {
             lock (_lock)
-                return _resolvers.ContainsKey(typeof(T));
+                return _resolvers.ContainsKey(type);
         }
 
         public T GetSingleton<T>() where T : class => Resolve<T>();
@@ -81,14 +83,15 @@ namespace MvvmCross.IoC
             => RegisterSingleton(typeof(TInterface), () => IoCConstruct(typeof(TType)));
 
         /// <summary>
-        /// Builds the type through its public constructor with the most parameters, resolving each
-        /// parameter from the container.
+        /// Builds the type through the public constructor with the most parameters that are all
+        /// registered, resolving each parameter from the container.
         /// </summary>
         public object IoCConstruct(Type type)
         {
             var constructor = type.GetConstructors(BindingFlags.Public | BindingFlags.Instance)
                 .OrderByDescending(c => c.GetParameters().Length)
-                .FirstOrDefault() ?? throw new InvalidOperationException($"No public constructor for {type.FullName}");
+                .FirstOrDefault(c => c.GetParameters().All(p => IsRegistered(p.ParameterType)))
+                ?? throw new InvalidOperationException($"No public constructor of {type.FullName} whose parameters are registered");
             var arguments = constructor.GetParameters().Select(p => Resolve(p.ParameterType)).ToArray();
             return constructor.Invoke(arguments);
         }

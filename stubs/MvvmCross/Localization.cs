@@ -110,7 +110,7 @@ namespace MvvmCross.Plugin.JsonLocalization
                 }
                 catch (Exception exception)
                 {
-                    Console.Error.WriteLine($"Text resource {path} not loaded: {exception.Message}");
+                    System.Diagnostics.Trace.TraceWarning($"Text resource {path} not loaded: {exception.Message}");
                 }
             }
         }
