@@ -193,7 +193,7 @@ namespace Android.Views
         public virtual bool PerformClick()
         {
             var handler = Click;
-            handler?.Invoke(this, EventArgs.Empty);
+            AndroidStandIn.Dispatch(() => handler?.Invoke(this, EventArgs.Empty));
             return handler != null;
         }
 

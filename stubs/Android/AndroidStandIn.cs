@@ -562,6 +562,12 @@ namespace Android.App
             failure?.Throw();
         }
 
+        /// <summary>
+        /// Runs an input event (a click, a command a bound view would run) on the main thread: the
+        /// activity starts and finishes it asks for run once it returns, as Android runs them.
+        /// </summary>
+        public static void Dispatch(Action inputEvent) => RunTransition(inputEvent);
+
         internal static void StartActivity(Context from, Intent intent, int requestCode)
         {
             if (intent == null)

@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using Android.App;
+using Android.Preferences;
+using GateControl.Models;
+using GateControl.Services;
+using MvvmCross;
+using MvvmCross.Plugin.Messenger;
+using MvvmCross.Platforms.Android.Views;
+using Newtonsoft.Json;
+
+namespace GateControl.Tests
+{
+    /// <summary>
+    /// One run of the app, started as AndroidHost starts it, beside a GateServer on free loopback
+    /// ports that the app's settings point at.
+    /// </summary>
+    public sealed class AppRun : IDisposable
+    {
+        public GateServer.GateServer Server { get; } = new GateServer.GateServer();
+
+        public AppRun(Action<AppRun> beforeStart = null)
+        {
+            Server.Start();
+            Save("restServiceUrlKey", $"http://127.0.0.1:{Server.HttpPort}/gatecontrol/v1");
+            beforeStart?.Invoke(this);
+            AndroidHost.Launcher.Start();
+        }
+
+        /// <summary>Stores a setting as the app's settings store keeps it (JSON text).</summary>
+        public void Save(string key, object value)
+            => PreferenceManager.GetDefaultSharedPreferences(Application.Context).Edit().PutString(key, JsonConvert.SerializeObject(value)).Commit();
+
+        /// <summary>The view model of the activity on top.</summary>
+        public T Top<T>() where T : class => (AndroidStandIn.TopActivity as MvxActivity)?.ViewModel as T;
+
+        /// <summary>Waits until the screen of T is on top and its view model is initialized.</summary>
+        public T WaitFor<T>() where T : class
+        {
+            Until(() => Top<T>() != null);
+            var viewModel = Top<T>();
+            Until(() => ((MvvmCross.ViewModels.IMvxViewModel)viewModel).InitializeTask?.IsCompleted != false);
+            return viewModel;
+        }
+
+        /// <summary>
+        /// Adds a gate the way the main screen does: NewGC downloads its settings from the
+        /// controller, then it joins the saved gate list and the main screen reloads it.
+        /// </summary>
+        public NewButtonItem AddGate(string name = "Home", string simId = "8936000000000000001")
+        {
+            var gate = Mvx.IoCProvider.Resolve<ITellService>().NewGC(new NewButtonItem
+            {
+                GateName = name, IpAddress = "127.0.0.1", Port = Server.TcpPort.ToString(), SimId = simId, Password = "RP0"
+            });
+            Settings.SavedNewButtonList = Settings.SavedNewButtonList.Append(gate).ToList();
+            Mvx.IoCProvider.Resolve<IMvxMessenger>().Publish(new Messages.RefreshMainScreenListMessage(this, false));
+            return gate;
+        }
+
+        public string LastDialog => (AndroidStandIn.Dialogs.LastOrDefault() as AlertDialog)?.Message;
+
+        public static void Until(Func<bool> condition, int seconds = 30)
+        {
+            var end = DateTime.UtcNow.AddSeconds(seconds);
+            while (!condition())
+            {
+                if (DateTime.UtcNow > end)
+                    throw new TimeoutException("The condition was not met in time.");
+                Thread.Sleep(20);
+            }
+        }
+
+        public void Dispose() => Server.Dispose();
+    }
+}
