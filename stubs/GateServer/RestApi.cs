@@ -124,7 +124,7 @@ namespace GateServer
                     json = Status();
                     return 200;
                 case "openGate":
-                    json = OpenGate(Text(request, "gateNum"));
+                    json = OpenGate(Text(request, "gateNum"), Text(request, "reOpenTimeoutSec"));
                     return 200;
                 default:
                     json = Errors("request/unknown-command", "unknown cmd");
@@ -169,12 +169,19 @@ namespace GateServer
             }
         }
 
-        private string OpenGate(string gateNum)
+        private string OpenGate(string gateNum, string reOpenTimeoutSec)
         {
             if (!int.TryParse(gateNum, NumberStyles.Integer, CultureInfo.InvariantCulture, out int gate) || gate < 1 || gate > 2)
             {
                 return Errors("device/invalid-gate", "no gate " + gateNum);
             }
+            // With reOpenTimeoutSec, a gate opened within that many seconds is not opened again.
+            DateTime now = DateTime.UtcNow;
+            if (int.TryParse(reOpenTimeoutSec, NumberStyles.Integer, CultureInfo.InvariantCulture, out int seconds) && now - server.OpenedAt[gate - 1] < TimeSpan.FromSeconds(seconds))
+            {
+                return Errors("device/reopened", "gate " + gate + " was opened in the last " + seconds + " s");
+            }
+            server.OpenedAt[gate - 1] = now;
             server.ToggleGate(gate);
             return Json(new Dictionary<string, object> { ["error"] = new object[0] });
         }

@@ -11,7 +11,8 @@ namespace GateControl.Enums
         Available = 3,
         Online = 4,
         Cellular = 5,
-        TurnedOff = 6,
+        // The Android network service's name for no connection, which the core reads as None.
+        TurnedOff = None,
         NotReached = 7
     }
 }

@@ -1,0 +1,69 @@
+using System.Linq;
+using Android.App;
+using Android.Content;
+using Android.Widget;
+using GateControl.Droid;
+using GateControl.Droid.Views;
+using GateControl.Services;
+using GateControl.ViewModels;
+using Xunit;
+
+namespace GateControl.Tests
+{
+    /// <summary>J5: the main screen opens a gate and shows its live state; J19: the menus.</summary>
+    public class MainScreenTests
+    {
+        [Fact]
+        public void OpeningAGateChangesItsStateOnTheMainScreen()
+        {
+            if (AppProcess.Fork(this)) return;
+            using var run = new AppRun();
+            var main = run.WaitFor<DashboardViewModel>().MainScreen;
+            run.AddGate("Home", "8936000000000000001");
+            run.AddGate("Work", "8936000000000000002");
+            // The gate's opening restriction, as its edit screen saves it.
+            var gates = Settings.SavedNewButtonList;
+            gates[1].GateOpeningTimeLimit = 30;
+            Settings.SavedNewButtonList = gates;
+            AppRun.Until(() => main.GcButtonList?.Count == 2);
+
+            // No gate selected yet: the code asks for one.
+            AndroidStandIn.Dispatch(() => main.CallCommand1.Execute());
+            Assert.Equal("Please select a gate controller first.", run.LastDialog);
+
+            var page = ((DashboardView)AndroidStandIn.TopActivity).SupportFragmentManager.Fragments.OfType<MainScreenFragment>().Single();
+            var bigGate = page.View.FindViewById<Button>(Resource.Id.bigGateOpenBtn);
+            AndroidStandIn.Dispatch(() => page.View.FindViewById<GridView>(Resource.Id.gridView).PerformItemClick(null, 1, 1));
+            // The long poll got the state (T=0) and waits for a change (T=<stamp>).
+            AppRun.Until(() => run.Server.Commands.Contains("SRGETDEVICESTATUS=T=" + run.Server.GateStamp));
+            Assert.Equal("Work", main.SelectedNewButtonItem.GateName);
+            Assert.Equal(Resource.Drawable.hg_close, bigGate.CompoundDrawableIds[1]);
+
+            // Opened over REST; the long poll brings the new state to the screen.
+            AndroidStandIn.Dispatch(() => main.CallCommand1.Execute());
+            AppRun.Until(() => bigGate.CompoundDrawableIds[1] == Resource.Drawable.hg_open);
+            Assert.True(run.Server.Gate1);
+            Assert.True(main.SelectedNewButtonItem.IsOpenBGate);
+            AppRun.Until(() => AndroidStandIn.Toasts.Any(t => t.Text.Contains("(output 1)")));
+
+            // Again within 30 s: the server answers device/reopened, and the confirmed resend goes through.
+            AndroidStandIn.Dispatch(() => main.CallCommand1.Execute());
+            AppRun.Until(() => run.LastDialog == "Do you want to send the opening command again?");
+            Assert.Contains(AndroidStandIn.Toasts, t => t.Text.Contains("already opened in the last 30 seconds"));
+            AndroidStandIn.Dispatch(() => ((AlertDialog)AndroidStandIn.CurrentDialog).PerformButtonClick(DialogButtonType.Positive));
+            AppRun.Until(() => bigGate.CompoundDrawableIds[1] == Resource.Drawable.hg_close);
+            Assert.False(run.Server.Gate1);
+            Assert.Equal(2, run.Server.Commands.Count(c => c.Contains("\"reOpenTimeoutSec\":\"30\"")));
+            Assert.Equal(3, run.Server.Commands.Count(c => c.Contains("openGate")));
+
+            // Without Internet the gate is called, after a confirmation; without a SIM it is not.
+            AndroidStandIn.NetworkConnected = false;
+            AndroidStandIn.Dispatch(() => main.CallCommand1.Execute());
+            AndroidStandIn.Dispatch(() => ((AlertDialog)AndroidStandIn.CurrentDialog).PerformButtonClick(DialogButtonType.Positive));
+            Assert.Equal("tel:+36301234567", AndroidStandIn.ExternalIntents.Single(i => i.Action == Intent.ActionDial).Data.ToString());
+            AndroidStandIn.SimState = Android.Telephony.SimState.Absent;
+            AndroidStandIn.Dispatch(() => main.CallCommand1.Execute());
+            Assert.Equal("The opening command could not be sent, and this phone has no SIM card for a call.", run.LastDialog);
+        }
+    }
+}
