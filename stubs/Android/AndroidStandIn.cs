@@ -307,6 +307,21 @@ namespace Android.App
                 return LayoutRoots.TryGetValue(layoutId, out var type) ? type : typeof(LinearLayout);
         }
 
+        private static readonly Dictionary<int, Type> ViewTypes = new Dictionary<int, Type>();
+
+        /// <summary>Makes FindViewById&lt;T&gt; of this id make a view of the given type (as its layout declares it) where that is a T.</summary>
+        public static void SetViewType(int id, Type viewType)
+        {
+            lock (Sync)
+                ViewTypes[id] = viewType;
+        }
+
+        internal static Type ViewType(int id, Type asked)
+        {
+            lock (Sync)
+                return ViewTypes.TryGetValue(id, out var type) && asked.IsAssignableFrom(type) ? type : asked;
+        }
+
         // ---- app widgets --------------------------------------------------------------------------
 
         private static readonly Dictionary<string, List<int>> WidgetIds = new Dictionary<string, List<int>>();

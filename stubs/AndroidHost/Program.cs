@@ -23,6 +23,10 @@ namespace AndroidHost
             AndroidStandIn.RegisterResources(typeof(Resource));
             // This layout's root is itself a radio button, which RenderVideoPlayerView inflates.
             AndroidStandIn.SetLayoutRoot(Resource.Layout.RadioButtonStyle, typeof(RadioButton));
+            // The bound lists and spinner the views look up as MvvmCross's own view types.
+            AndroidStandIn.SetViewType(Resource.Id.spinner_security, typeof(MvvmCross.Platforms.Android.Binding.Views.MvxSpinner));
+            AndroidStandIn.SetViewType(Resource.Id.listView1, typeof(MvvmCross.Platforms.Android.Binding.Views.MvxListView));
+            AndroidStandIn.SetViewType(Resource.Id.list_view_sort, typeof(MvvmCross.Platforms.Android.Binding.Views.MvxListView));
 
             var app = (Application)Activator.CreateInstance(typeof(MyApp), BindingFlags.Instance | BindingFlags.NonPublic, null,
                 new object[] { IntPtr.Zero, JniHandleOwnership.DoNotTransfer }, null);

@@ -4,6 +4,7 @@ using Android.Content;
 using Android.Widget;
 using GateControl.Droid;
 using GateControl.Droid.Views;
+using GateControl.Droid.Views.Bases;
 using GateControl.Services;
 using GateControl.ViewModels;
 using Xunit;
@@ -64,6 +65,51 @@ namespace GateControl.Tests
             AndroidStandIn.SimState = Android.Telephony.SimState.Absent;
             AndroidStandIn.Dispatch(() => main.CallCommand1.Execute());
             Assert.Equal("The opening command could not be sent, and this phone has no SIM card for a call.", run.LastDialog);
+        }
+
+        [Fact]
+        public void TheMenusSwitchPagesAndOpenScreens()
+        {
+            if (AppProcess.Fork(this)) return;
+            using var run = new AppRun();
+            var dashboard = run.WaitFor<DashboardViewModel>();
+            var menu = dashboard.Menu;
+            var view = (DashboardView)AndroidStandIn.TopActivity;
+            Assert.Contains(view.SupportFragmentManager.Fragments, f => f is MenuView page && page.ViewModel == menu);
+            Assert.Contains(view.SupportFragmentManager.Fragments, f => f is SecondaryMenuView page && page.ViewModel == menu);
+
+            // A gate of firmware 8000 or later brings the status entry and the global rules page.
+            run.AddGate("Old", "8936000000000000001");
+            run.Server.Version = "8.00.01";
+            run.AddGate("New", "8936000000000000002");
+            Assert.Equal(7, menu.MenuItems.Count);
+            AndroidStandIn.Dispatch(() => dashboard.MainScreen.SelectedItemCommand.Execute(dashboard.MainScreen.GcButtonList[1]));
+            Assert.Equal(8, menu.MenuItems.Count);
+
+            var pages = new[] { typeof(MainScreenFragment), typeof(EventLogFragment), typeof(GlobalRuleFragment), typeof(TimerControlFragment),
+                typeof(EntrySchemesFragment), typeof(UsersFragment), typeof(HolidaysFragment), typeof(StatusFragment) };
+            foreach (var item in menu.MenuItems.Reverse())
+            {
+                AndroidStandIn.Dispatch(() => menu.ListItemClick.Execute(item));
+                Assert.IsType(pages[item.MenuIndex], view.SupportFragmentManager.FindFragmentById(Resource.Id.contentFrame));
+                Assert.Equal(item.MenuIndex, Settings.LastSelectedMenu);
+            }
+
+            AndroidStandIn.Dispatch(() => dashboard.MainScreen.SelectedItemCommand.Execute(dashboard.MainScreen.GcButtonList[0]));
+            Assert.Equal(7, menu.MenuItems.Count);
+            AndroidStandIn.Dispatch(() => menu.ListItemClick.Execute(menu.MenuItems[2]));
+            Assert.IsType<SettingsFragment>(view.SupportFragmentManager.FindFragmentById(Resource.Id.contentFrame));
+
+            // The right menu's entries open their screens.
+            var screens = new[] { typeof(GateRegistrationViewModel), typeof(ModuleSettingsViewModel), typeof(DeviceRegistrationViewModel),
+                typeof(CheckVideoViewModel), typeof(ContactViewModel) };
+            for (int i = 0; i < screens.Length; i++)
+            {
+                AndroidStandIn.Dispatch(() => menu.RightMenuItems[i].Command.Execute(null));
+                Assert.IsType(screens[i], run.WaitFor<object>());
+                AndroidStandIn.Dispatch(() => AndroidStandIn.TopActivity.Finish());
+                Assert.Same(view, AndroidStandIn.TopActivity);
+            }
         }
     }
 }
