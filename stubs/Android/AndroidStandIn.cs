@@ -249,6 +249,9 @@ namespace Android.App
         /// <summary>Whether the video player reaches its streams (Opening→Opened→Started) or closes (Opening→Closed).</summary>
         public static bool MediaPlayerConnects { get; set; } = true;
 
+        /// <summary>Whether the video player library works on this device; when off, MediaPlayer.Open throws.</summary>
+        public static bool MediaPlayerAvailable { get; set; } = true;
+
         /// <summary>Other apps on the device; each answers any activity query (e.g. a video player list).</summary>
         public static List<InstalledApp> InstalledApps { get; } = new List<InstalledApp>();
 
@@ -887,6 +890,7 @@ namespace Android.App
             DefaultPermission = Permission.Granted;
             Use24HourFormat = true;
             MediaPlayerConnects = true;
+            MediaPlayerAvailable = true;
             Build.VERSION.SdkInt = BuildVersionCodes.P;
             AndroidEnvironment.ClearHandlers();
             SharedPreferencesStore.ClearAll();

@@ -165,7 +165,8 @@ namespace Veg.Mediaplayer.Sdk
     /// <summary>
     /// The video player view. Open records the config on the host (AndroidStandIn.MediaPlayerOpens) and moves at
     /// once Opening → Opened → Started (or Opening → Closed when AndroidStandIn.MediaPlayerConnects is off or there
-    /// is no URL), reporting each state to the callback's Status. Close moves it to Closed.
+    /// is no URL), reporting each state to the callback's Status; it throws when AndroidStandIn.MediaPlayerAvailable
+    /// is off. Close moves it to Closed.
     /// </summary>
     public class MediaPlayer : FrameLayout
     {
@@ -192,6 +193,8 @@ namespace Veg.Mediaplayer.Sdk
 
         public int Open(MediaPlayerConfig config, IMediaPlayerCallback callback)
         {
+            if (!AndroidStandIn.MediaPlayerAvailable)
+                throw new Java.Lang.RuntimeException("The video player library is not available.");
             AndroidStandIn.Record(AndroidStandIn.MediaPlayerOpenList, config);
             Config = config;
             _callback = callback;

@@ -24,6 +24,12 @@ namespace GateControl.ViewModels
             param.Builder.LoadResources(Settings.SavedLanguage.ToString());
         }
 
+        public override async System.Threading.Tasks.Task Initialize()
+        {
+            await base.Initialize();
+            Init();
+        }
+
         /// <summary>
         /// Rebuilds the camera list, then subscribes, so a message handled after this sees the
         /// current list.
