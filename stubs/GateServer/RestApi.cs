@@ -175,14 +175,17 @@ namespace GateServer
             {
                 return Errors("device/invalid-gate", "no gate " + gateNum);
             }
-            // With reOpenTimeoutSec, a gate opened within that many seconds is not opened again.
-            DateTime now = DateTime.UtcNow;
-            if (int.TryParse(reOpenTimeoutSec, NumberStyles.Integer, CultureInfo.InvariantCulture, out int seconds) && now - server.OpenedAt[gate - 1] < TimeSpan.FromSeconds(seconds))
+            lock (server.Sync)
             {
-                return Errors("device/reopened", "gate " + gate + " was opened in the last " + seconds + " s");
+                // With reOpenTimeoutSec, a gate opened within that many seconds is not opened again.
+                DateTime now = DateTime.UtcNow;
+                if (int.TryParse(reOpenTimeoutSec, NumberStyles.Integer, CultureInfo.InvariantCulture, out int seconds) && now - server.OpenedAt[gate - 1] < TimeSpan.FromSeconds(seconds))
+                {
+                    return Errors("device/reopened", "gate " + gate + " was opened in the last " + seconds + " s");
+                }
+                server.OpenedAt[gate - 1] = now;
+                server.ToggleGate(gate);
             }
-            server.OpenedAt[gate - 1] = now;
-            server.ToggleGate(gate);
             return Json(new Dictionary<string, object> { ["error"] = new object[0] });
         }
 
