@@ -249,6 +249,9 @@ namespace Android.App
         /// <summary>Whether the video player reaches its streams (Opening→Opened→Started) or closes (Opening→Closed).</summary>
         public static bool MediaPlayerConnects { get; set; } = true;
 
+        /// <summary>Whether the video player library works on this device; when off, MediaPlayer.Open throws.</summary>
+        public static bool MediaPlayerAvailable { get; set; } = true;
+
         /// <summary>Other apps on the device; each answers any activity query (e.g. a video player list).</summary>
         public static List<InstalledApp> InstalledApps { get; } = new List<InstalledApp>();
 
@@ -305,6 +308,21 @@ namespace Android.App
         {
             lock (Sync)
                 return LayoutRoots.TryGetValue(layoutId, out var type) ? type : typeof(LinearLayout);
+        }
+
+        private static readonly Dictionary<int, Type> ViewTypes = new Dictionary<int, Type>();
+
+        /// <summary>Makes FindViewById&lt;T&gt; of this id make a view of the given type (as its layout declares it) where that is a T.</summary>
+        public static void SetViewType(int id, Type viewType)
+        {
+            lock (Sync)
+                ViewTypes[id] = viewType;
+        }
+
+        internal static Type ViewType(int id, Type asked)
+        {
+            lock (Sync)
+                return ViewTypes.TryGetValue(id, out var type) && asked.IsAssignableFrom(type) ? type : asked;
         }
 
         // ---- app widgets --------------------------------------------------------------------------
@@ -872,6 +890,7 @@ namespace Android.App
             DefaultPermission = Permission.Granted;
             Use24HourFormat = true;
             MediaPlayerConnects = true;
+            MediaPlayerAvailable = true;
             Build.VERSION.SdkInt = BuildVersionCodes.P;
             AndroidEnvironment.ClearHandlers();
             SharedPreferencesStore.ClearAll();
