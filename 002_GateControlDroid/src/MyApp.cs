@@ -68,6 +68,7 @@ namespace GateControl.Droid
             // Build and revision are read as days since 2000-01-01 and two-second steps. For
             // example, build 7000 and revision 1800 give day 7000 plus 3600 seconds.
             BuildDateHelper.getInstance().BuildTime = new DateTime(2000, 1, 1).Add(new TimeSpan(TimeSpan.TicksPerDay * version.Build + TimeSpan.TicksPerSecond * 2 * version.Revision));
+            Utils.CrashReporter.Install(this);
 
         }
     }

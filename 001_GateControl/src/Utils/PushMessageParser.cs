@@ -200,6 +200,33 @@ namespace GateControl.Utils
                 return PushType.UserChange;
             }
 
+            // The push service's other types, matched as whole values: "gate", "closed" and
+            // "offline" also occur inside other words.
+            if (pushMessage.Contains("\"userdeleted\""))
+            {
+                return PushType.UserDeleted;
+            }
+
+            if (pushMessage.Contains("\"closed\""))
+            {
+                return PushType.Closed;
+            }
+
+            if (pushMessage.Contains("\"gate\""))
+            {
+                return PushType.Gate;
+            }
+
+            if (pushMessage.Contains("\"offline\""))
+            {
+                return PushType.Offline;
+            }
+
+            if (pushMessage.Contains("\"invalidpushtokenerror\""))
+            {
+                return PushType.InvalidPushTokenError;
+            }
+
             return PushType.Ring;
         }
 

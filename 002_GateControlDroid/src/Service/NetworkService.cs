@@ -49,7 +49,7 @@ namespace GateControl.Droid.Service
 				}
 			}
 
-			return NetworkEnum.TurnedOff;
+			return NetworkEnum.None;
 		}
 
 		public bool CheckSim()

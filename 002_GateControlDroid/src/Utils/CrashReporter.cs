@@ -98,6 +98,7 @@ namespace GateControl.Droid.Utils
             email.PutExtra(Intent.ExtraEmail, emailTo);
             email.PutExtra(Intent.ExtraSubject, "Crash Report");
             email.PutExtra(Intent.ExtraText, body.ToString());
+            context.StartActivity(email);
         }
         
         /// <summary>

@@ -29,6 +29,7 @@ namespace GateControl.Droid.Views
 
         private MvxSubscriptionToken _menuItemSelectedToken;
         private MvxSubscriptionToken _invalidRuleToken;
+        private MvxSubscriptionToken _pushAdapterToken;
 
         private DashboardViewModel Model => (DashboardViewModel)ViewModel;
 
@@ -57,6 +58,15 @@ namespace GateControl.Droid.Views
             _menuItemSelectedToken = messenger.Subscribe<MenuItemSelectedMessage>(message => RunOnUiThread(() => ShowPage(message.MenuIndex)));
             // A screen that finds the user has no right to it goes back to the main page.
             _invalidRuleToken = messenger.Subscribe<InvalidRuleMessage>(message => RunOnUiThread(() => ShowPage(message.Index)));
+            // A push received in the foreground: one for the dashboard selects the gate of its SIM
+            // id, one for another screen opens that screen.
+            _pushAdapterToken = messenger.Subscribe<PushAdapterMessage>(message => RunOnUiThread(() =>
+            {
+                if (message.Intent.Component?.ClassName == Java.Lang.Class.FromType(typeof(DashboardView)).Name)
+                    SelectedSimIdChangedEvent?.Invoke(message.Intent.GetStringExtra("dataKey"));
+                else if (message.Intent.Component != null)
+                    StartActivity(message.Intent);
+            }));
         }
 
         protected override void OnResume()
@@ -72,6 +82,7 @@ namespace GateControl.Droid.Views
         {
             _menuItemSelectedToken?.Dispose();
             _invalidRuleToken?.Dispose();
+            _pushAdapterToken?.Dispose();
             base.OnDestroy();
         }
 

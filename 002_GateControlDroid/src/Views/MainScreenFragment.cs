@@ -84,8 +84,8 @@ namespace GateControl.Droid.Views
                     if (index > -1)
                     {
                         _adapter.UnSelectAllItems();
-                        _adapter[index].IsSelected = true;
                         Model.SelectedItemCommand.Execute(_adapter[index]);
+                        _adapter[index].IsSelected = true;
                         _adapter.NotifyDataSetChanged();
                         return true;
                     }

@@ -50,7 +50,7 @@ namespace GateControl.Droid.Views.Widget
             string gateIndex = Intent.GetStringExtra("gateindex");
             Task.Factory.StartNew(() => 
             {
-                if (_networkService.CheckInternet() == NetworkEnum.Available)
+                if (_networkService.CheckInternet() == NetworkEnum.None)
                 {
                     Task.Factory.StartNew(() =>
                     { 
@@ -73,7 +73,7 @@ namespace GateControl.Droid.Views.Widget
 
         public void openDoor(string index, NewButtonItem selectedNewButtonItem, bool isResend)
         {
-            if (_networkService.CheckInternet() == NetworkEnum.Available)
+            if (_networkService.CheckInternet() == NetworkEnum.None)
             {
 
                 Task.Factory.StartNew(() => 

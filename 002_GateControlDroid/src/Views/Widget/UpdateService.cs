@@ -88,10 +88,8 @@ namespace GateControl.Droid.Views.Widget
 
             Task.Factory.StartNew(() =>
             {
-                // Online sends the user to the dialer and offline tries the relay command. The
-                // branches do not match their method names, so keep this order unless the checks
-                // change together.
-                if (_networkService.CheckInternet() == NetworkEnum.Online)
+                // Without a network the gate is opened by a call; otherwise by the relay command.
+                if (_networkService.CheckInternet() == NetworkEnum.None)
                 {
                     Task.Factory.StartNew(() =>
                     {
@@ -124,7 +122,7 @@ namespace GateControl.Droid.Views.Widget
         /// </summary>
         public void openDoor(string index, NewButtonItem selectedNewButtonItem, bool isResend)
         {
-            if (_networkService.CheckInternet() == NetworkEnum.Online)
+            if (_networkService.CheckInternet() == NetworkEnum.None)
             {
                 Task.Factory.StartNew(() =>
                 {

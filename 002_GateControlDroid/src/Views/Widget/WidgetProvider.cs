@@ -11,6 +11,9 @@ namespace GateControl.Droid.Views.Widget
     /// <summary>
     /// Widget configuration is kept as a list under "widgetKey" and keyed by the app widget id.
     /// </summary>
+    [BroadcastReceiver]
+    [IntentFilter(new[] { "android.appwidget.action.APPWIDGET_UPDATE" })]
+    [MetaData("android.appwidget.provider", Resource = "@xml/widget_provider")]
     public class WidgetProvider : AppWidgetProvider
     {
         public override void OnDeleted(Context context, int[] appWidgetIds)
