@@ -58,31 +58,37 @@ namespace GateControl.Droid.Views
             _menuItemSelectedToken = messenger.Subscribe<MenuItemSelectedMessage>(message => RunOnUiThread(() => ShowPage(message.MenuIndex)));
             // A screen that finds the user has no right to it goes back to the main page.
             _invalidRuleToken = messenger.Subscribe<InvalidRuleMessage>(message => RunOnUiThread(() => ShowPage(message.Index)));
-            // A push received in the foreground: one for the dashboard selects the gate of its SIM
-            // id, one for another screen opens that screen.
-            _pushAdapterToken = messenger.Subscribe<PushAdapterMessage>(message => RunOnUiThread(() =>
-            {
-                if (message.Intent.Component?.ClassName == Java.Lang.Class.FromType(typeof(DashboardView)).Name)
-                    SelectedSimIdChangedEvent?.Invoke(message.Intent.GetStringExtra("dataKey"));
-                else if (message.Intent.Component != null)
-                    StartActivity(message.Intent);
-            }));
         }
 
         protected override void OnResume()
         {
             base.OnResume();
 
+            // A push received while the dashboard is shown: one for the dashboard selects the gate
+            // of its SIM id, one for another screen opens that screen.
+            _pushAdapterToken = MvvmCross.Mvx.IoCProvider.Resolve<IMvxMessenger>().Subscribe<PushAdapterMessage>(message => RunOnUiThread(() =>
+            {
+                if (message.Intent.Component?.ClassName == Java.Lang.Class.FromType(typeof(DashboardView)).Name)
+                    SelectedSimIdChangedEvent?.Invoke(message.Intent.GetStringExtra("dataKey"));
+                else if (message.Intent.Component != null)
+                    StartActivity(message.Intent);
+            }));
+
             // A password saved at start-up is asked for here, before the dashboard is used.
             if (Settings.SavedShowPwdAndroid)
                 NavigationService.getInstance().ShowViewModel(ViewModelTypeEnum.PW);
+        }
+
+        protected override void OnPause()
+        {
+            _pushAdapterToken?.Dispose();
+            base.OnPause();
         }
 
         protected override void OnDestroy()
         {
             _menuItemSelectedToken?.Dispose();
             _invalidRuleToken?.Dispose();
-            _pushAdapterToken?.Dispose();
             base.OnDestroy();
         }
 
