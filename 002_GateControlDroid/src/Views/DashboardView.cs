@@ -29,6 +29,7 @@ namespace GateControl.Droid.Views
 
         private MvxSubscriptionToken _menuItemSelectedToken;
         private MvxSubscriptionToken _invalidRuleToken;
+        private MvxSubscriptionToken _pushAdapterToken;
 
         private DashboardViewModel Model => (DashboardViewModel)ViewModel;
 
@@ -63,9 +64,25 @@ namespace GateControl.Droid.Views
         {
             base.OnResume();
 
+            // A push received while the dashboard is shown: one for the dashboard selects the gate
+            // of its SIM id, one for another screen opens that screen.
+            _pushAdapterToken = MvvmCross.Mvx.IoCProvider.Resolve<IMvxMessenger>().Subscribe<PushAdapterMessage>(message => RunOnUiThread(() =>
+            {
+                if (message.Intent.Component?.ClassName == Java.Lang.Class.FromType(typeof(DashboardView)).Name)
+                    SelectedSimIdChangedEvent?.Invoke(message.Intent.GetStringExtra("dataKey"));
+                else if (message.Intent.Component != null)
+                    StartActivity(message.Intent);
+            }));
+
             // A password saved at start-up is asked for here, before the dashboard is used.
             if (Settings.SavedShowPwdAndroid)
                 NavigationService.getInstance().ShowViewModel(ViewModelTypeEnum.PW);
+        }
+
+        protected override void OnPause()
+        {
+            _pushAdapterToken?.Dispose();
+            base.OnPause();
         }
 
         protected override void OnDestroy()
