@@ -49,7 +49,7 @@ namespace GateControl.Droid.Service
 				}
 			}
 
-			return NetworkEnum.None;
+			return NetworkEnum.TurnedOff;
 		}
 
 		public bool CheckSim()
