@@ -52,6 +52,8 @@ namespace GateControl.Droid.Views
                 .Replace(Resource.Id.menu_frame_two, new SecondaryMenuView { ViewModel = Model.Menu })
                 .Commit();
             ShowPage(Settings.LastSelectedMenu);
+            // A gate just registered (flagged IsNewGcAdd) gets its settings downloaded here.
+            Model.MainScreen.ProccessNewRegistration();
 
             var messenger = MvvmCross.Mvx.IoCProvider.Resolve<IMvxMessenger>();
             _menuItemSelectedToken = messenger.Subscribe<MenuItemSelectedMessage>(message => RunOnUiThread(() => ShowPage(message.MenuIndex)));
