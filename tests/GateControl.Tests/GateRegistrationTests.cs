@@ -1,0 +1,228 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using Android.App;
+using Android.Content;
+using Android.Widget;
+using GateControl.Droid.Views;
+using GateControl.Models;
+using GateControl.Services;
+using GateControl.ViewModels;
+using Xunit;
+using R = GateControl.Droid.Resource;
+
+namespace GateControl.Tests
+{
+    /// <summary>J2, J3, J4, J8: adding a gate over the Internet or by SMS, editing it, this phone's registrations.</summary>
+    public class GateRegistrationTests
+    {
+        private const string Key = "0123456789abcdef";
+        private const string SimId = "8936000000000000001";
+
+        private static byte[] Encrypt(string text)
+        {
+            using var aes = Aes.Create();
+            aes.Key = Encoding.UTF8.GetBytes(Key);
+            return aes.EncryptEcb(Encoding.UTF8.GetBytes(text), PaddingMode.PKCS7);
+        }
+
+        private static IEnumerable<string> Messages => AndroidStandIn.Dialogs.OfType<AlertDialog>().Select(d => d.Message);
+
+        private static void Confirm() => AndroidStandIn.Dispatch(() => ((AlertDialog)AndroidStandIn.CurrentDialog).PerformButtonClick(DialogButtonType.Positive));
+
+        private static InternetRegViewModel OpenInternetReg(DashboardViewModel dashboard, AppRun run)
+        {
+            AndroidStandIn.Dispatch(() => dashboard.Menu.NewButtonCommand.Execute());
+            var registration = run.WaitFor<GateRegistrationViewModel>();
+            AndroidStandIn.Dispatch(() => registration.InternetRegCommand.Execute());
+            return run.WaitFor<InternetRegViewModel>();
+        }
+
+        [Fact]
+        public void J2_AGateAddedOverTheInternetIsRegisteredDownloadedAndSaved()
+        {
+            if (AppProcess.Fork(this)) return;
+            using var run = new AppRun(r =>
+            {
+                r.Save("aes128KeyKey", Key);
+                r.Save("fcmTokenKey", "token-1");
+                r.Server.Properties["PERM"] = "";
+            });
+            // The device knows the phone once ADDZ has added it.
+            run.Server.Trace = command =>
+            {
+                if (command.StartsWith("CMGC => ADDZ,")) lock (run.Server.Sync) run.Server.Properties["PERM"] = "M";
+            };
+            var internetReg = OpenInternetReg(run.WaitFor<DashboardViewModel>(), run);
+            var scan = AndroidStandIn.TopActivity.FindViewById<LinearLayout>(R.Id.ScanBarcodeButtonInternet);
+
+            AndroidStandIn.Dispatch(() => internetReg.SendCommand.Execute());
+            Assert.Equal(internetReg.SharedTextSource.GetText("EmptyText"), Messages.Last());
+            AndroidStandIn.QueueScanResult("not a code");
+            scan.PerformClick();
+            Assert.Equal(internetReg.SharedTextSource.GetText("WrongBarcode"), Messages.Last());
+
+            AndroidStandIn.QueueScanResult("127.0.0.1,2016,8936000000000000009");
+            scan.PerformClick();
+            Assert.Equal(("2016", "8936000000000000009", false), (internetReg.Port, internetReg.SimId, internetReg.IsPassword));
+            // A data-matrix code (a MAC) is located through the REST API.
+            AndroidStandIn.QueueScanResult("A1B2C3D4E5F6");
+            scan.PerformClick();
+            AppRun.Until(() => internetReg.SimId == "A1B2C3D4E5F6");
+            Assert.Equal(run.Server.TcpPort.ToString(), internetReg.Port);
+            Assert.Contains(run.Server.Commands, c => c.StartsWith("POST /gatecontrol/v1/locateDevice") && c.Contains("\"hwId\":\"A1B2C3D4E5F6\""));
+            // The AES form: hex cipher of ip,port,simid,pwdflag.
+            AndroidStandIn.QueueScanResult(Convert.ToHexString(Encrypt($"127.0.0.1,{run.Server.TcpPort},{SimId},1")));
+            scan.PerformClick();
+            Assert.Equal(("127.0.0.1", SimId, true), (internetReg.IpAddress, internetReg.SimId, internetReg.IsPassword));
+
+            internetReg.Username = "Dora";
+            internetReg.Password = "1234";
+            AndroidStandIn.Dispatch(() => internetReg.SendCommand.Execute());
+
+            AppRun.Until(() => Settings.SavedNewButtonList.Any(g => g.GCInfo != null));
+            var gate = Settings.SavedNewButtonList.Single();
+            Assert.Equal((SimId, "Dora", true, false), (gate.SimId, gate.UserName, gate.IsAdmin, gate.IsNewGcAdd));
+            Assert.NotEqual("00000000", gate.GCId);
+            Assert.Contains("SRPUSH=Android|CMOD|token-1", run.Server.Commands);
+            Assert.Contains(run.Server.Commands, c => c.StartsWith("CMGC => ADDZ,1234,") && c.EndsWith(",Dora"));
+            Assert.NotNull(run.Server.Users.Find("Dora"));
+            var dashboard = run.WaitFor<DashboardViewModel>();
+            AppRun.Until(() => dashboard.MainScreen.GcButtonList?.SingleOrDefault()?.GCId == gate.GCId);
+        }
+
+        [Fact]
+        public void J3_AGateAddedBySmsComesFromTheDecryptedReply()
+        {
+            if (AppProcess.Fork(this)) return;
+            using var run = new AppRun(r => r.Save("aes128KeyKey", Key));
+            var dashboard = run.WaitFor<DashboardViewModel>();
+            AndroidStandIn.Dispatch(() => dashboard.Menu.NewButtonCommand.Execute());
+            var registration = run.WaitFor<GateRegistrationViewModel>();
+            Assert.True(registration.IsEnableSmsReg);
+            AndroidStandIn.Dispatch(() => registration.SmsRegCommand.Execute());
+            var smsReg = run.WaitFor<SmsRegViewModel>();
+
+            AndroidStandIn.Dispatch(() => smsReg.SendCommand.Execute());
+            Assert.Matches("^APPID=[0-9A-F]{40},HWNAME=SMS$", AndroidStandIn.ExternalIntents.Last().GetStringExtra("sms_body"));
+
+            smsReg.SmsText = Convert.ToBase64String(Encrypt("127.0.0.1,2016"));
+            AndroidStandIn.Dispatch(() => smsReg.ValidationCommand.Execute());
+            AppRun.Until(() => smsReg.SmsText == "");
+            Assert.Equal(smsReg.TextSource.GetText("SmsErrorText"), Messages.Last());
+
+            smsReg.SmsText = Convert.ToBase64String(Encrypt($"127.0.0.1,{run.Server.TcpPort},{SimId}"));
+            AndroidStandIn.Dispatch(() => smsReg.ValidationCommand.Execute());
+
+            AppRun.Until(() => AndroidStandIn.TopActivity is DashboardView);
+            var gate = Settings.SavedNewButtonList.Single();
+            Assert.Equal((SimId, "Gate controller on 127.0.0.1"), (gate.SimId, gate.GCInfo));
+            Assert.Equal(gate.GCId, dashboard.MainScreen.GcButtonList.Single().GCId);
+            Assert.Contains("SRPUSH=Android|CMOD|", run.Server.Commands);
+            Assert.Single(Messages, smsReg.TextSource.GetText("SmsErrorText"));
+        }
+
+        [Fact]
+        public void J4_EditingAGateRenamesRefreshesSavesAndDeletesIt()
+        {
+            if (AppProcess.Fork(this)) return;
+            using var run = new AppRun();
+            var dashboard = run.WaitFor<DashboardViewModel>();
+            run.AddGate("Home", SimId);
+            var page = ((DashboardView)AndroidStandIn.TopActivity).SupportFragmentManager.Fragments.OfType<MainScreenFragment>().Single();
+            var grid = page.View.FindViewById<GridView>(R.Id.gridView);
+            var edit = page.View.FindViewById<Button>(R.Id.editBtn);
+            AndroidStandIn.Dispatch(() => grid.PerformItemClick(null, 0, 0));
+            edit.PerformClick();
+            var editor = run.WaitFor<NewControlButtonViewModel>();
+            var editorView = AndroidStandIn.TopActivity;
+            Assert.Equal(("Home", false), (editor.NewButton.GateName, editor.IsEdit));
+
+            // Refresh reads the permission again: the device now says A (not M).
+            lock (run.Server.Sync) run.Server.Properties["PERM"] = "A";
+            AndroidStandIn.Dispatch(() => editor.RefreshCommand.Execute());
+            AppRun.Until(() => !Settings.SavedNewButtonList.Single().IsAdmin && !AndroidStandIn.Dialogs.Last().IsShowing);
+
+            AndroidStandIn.Dispatch(() => editor.DetailsCommand.Execute());
+            var details = run.WaitFor<GateControlDetailsViewModel>();
+            Assert.Equal(SimId, details.NewButton.SimId);
+            AndroidStandIn.Dispatch(() => details.CancelCommand.Execute());
+
+            AndroidStandIn.Dispatch(() => editor.BrowseCommand.Execute());
+            run.WaitFor<IconsViewModel>();
+            var icons = AndroidStandIn.TopActivity.FindViewById<ExpandableHeightGridView>(R.Id.IconsGridView);
+            AndroidStandIn.Dispatch(() => icons.PerformItemClick(null, 1, 1));
+            Assert.Same(editorView, AndroidStandIn.TopActivity);
+            Assert.Equal("/Assets/Icons/Garage.png", editor.ImgPath);
+
+            editor.NewButton.GateName = "Garage";
+            AndroidStandIn.Dispatch(() => editor.IsGateOpenRestrictionCommand.Execute());
+            var seconds = editorView.FindViewById<Spinner>(R.Id.SecondSpinner);
+            seconds.SetSelection(0);
+            seconds.SetSelection(3);
+            AndroidStandIn.Dispatch(() => editor.SaveCommand.Execute());
+            AppRun.Until(() => AndroidStandIn.TopActivity is DashboardView);
+            var gate = Settings.SavedNewButtonList.Single();
+            Assert.Equal(("Garage", "/Assets/Icons/Garage.png", 20), (gate.GateName, gate.PicturePath, gate.GateOpeningTimeLimit));
+
+            AppRun.Until(() => edit.Enabled);
+            AndroidStandIn.Dispatch(() => grid.PerformItemClick(null, 0, 0));
+            edit.PerformClick();
+            editor = run.WaitFor<NewControlButtonViewModel>();
+            AndroidStandIn.Dispatch(() => editor.DeleteCommand.Execute());
+            Confirm();
+            AppRun.Until(() => run.Server.Commands.Any(c => c.StartsWith("CMGC => APP.DEL:<appid=")) && AndroidStandIn.TopActivity is DashboardView);
+            Assert.Empty(Settings.SavedNewButtonList);
+            Assert.Empty(dashboard.MainScreen.GcButtonList);
+        }
+
+        [Fact]
+        public void J8_APendingRegistrationIsListedSentAgainOrDeleted()
+        {
+            if (AppProcess.Fork(this)) return;
+            var old = new DeviceRegistrationItem { Name = "Old", SimId = "8936000000000000555", IpAddress = "127.0.0.1", Port = "1" };
+            using var run = new AppRun(r =>
+            {
+                r.Save("deviceRegistrationListKey", new List<DeviceRegistrationItem> { old });
+                r.Server.Properties["PERM"] = "";
+            });
+            // Without a password the user asks to be registered (USR.ADDX); the request waits on this phone's list.
+            var internetReg = OpenInternetReg(run.WaitFor<DashboardViewModel>(), run);
+            (internetReg.Username, internetReg.IpAddress, internetReg.Port, internetReg.SimId, internetReg.IsPassword) = ("Dora", "127.0.0.1", run.Server.TcpPort.ToString(), SimId, false);
+            AndroidStandIn.Dispatch(() => internetReg.SendCommand.Execute());
+            AppRun.Until(() => AndroidStandIn.Activities.Count(a => a is DashboardView) == 2);
+            Assert.Equal(new[] { "Old", "Dora" }, Settings.SavedDeviceRegistrationList.Select(d => d.Name));
+            Assert.Equal("1", run.Server.Users.Get(run.Server.Users.Find("Dora"), "inv"));
+
+            AndroidStandIn.Dispatch(() => run.WaitFor<DashboardViewModel>().Menu.DeviceRegistrationCommand.Execute());
+            var registrations = run.WaitFor<DeviceRegistrationViewModel>();
+            Assert.Equal(new[] { "Old", "Dora" }, registrations.DeviceRegistrationList.Select(d => d.Name));
+            AndroidStandIn.Dispatch(() => registrations.HelpCommand.Execute());
+            Assert.True(registrations.IsVisibleInstruction);
+
+            var list = AndroidStandIn.TopActivity.FindViewById<ListView>(R.Id.DeviceRegistrationListView);
+            AndroidStandIn.Dispatch(() => list.PerformItemClick(null, 0, 0));
+            AndroidStandIn.Dispatch(() => registrations.DeleteCommand.Execute());
+            Confirm();
+            Assert.Equal("Dora", registrations.DeviceRegistrationList.Single().Name);
+            Assert.Equal("Dora", Settings.SavedDeviceRegistrationList.Single().Name);
+
+            // Not accepted yet: sent again (push registration and USR.ADDX).
+            AndroidStandIn.Dispatch(() => list.PerformItemClick(null, 0, 0));
+            AndroidStandIn.Dispatch(() => registrations.SendCommand.Execute());
+            Confirm();
+            AppRun.Until(() => run.Server.Commands.Count(c => c.StartsWith("CMGC => USR.ADDX:<name=Dora>")) == 2);
+            AppRun.Until(() => Messages.Contains(registrations.SharedTextSource.GetText("PushTextInDeviceRegistration")));
+
+            // Accepted on the device: sending again finds the registration and adds the gate.
+            lock (run.Server.Sync) run.Server.Properties["PERM"] = "M";
+            AndroidStandIn.Dispatch(() => registrations.SendCommand.Execute());
+            Confirm();
+            AppRun.Until(() => Settings.SavedNewButtonList.Any(g => g.GCInfo != null));
+            Assert.Equal(SimId, Settings.SavedNewButtonList.Single().SimId);
+            Assert.Empty(Settings.SavedDeviceRegistrationList);
+        }
+    }
+}
