@@ -556,7 +556,7 @@ namespace GateControl.ViewModels
             get { return new MvxCommand(Connect_Execute); }
         }
         /// <summary>
-        /// Loads users without asking for permission first; it relies on isPermission as last set.
+        /// Loads users; permission is asked for while the list is empty, as in NextTenExecute.
         /// </summary>
         private void Connect_Execute()
         {
@@ -571,6 +571,11 @@ namespace GateControl.ViewModels
                     {
                         if (SelectedItem != null)
                         {
+                            if (UserList == null || UserList.Count <= 0)
+                            {
+                                isPermission = TellService.GetPermission(SelectedItem).IsMeniVisible;
+                            }
+
                             // HideProgressBar is called here from the background task, unlike
                             // NextTenExecute, which hides it on the main thread.
                             GetUsers();

@@ -1,0 +1,110 @@
+using System;
+using System.Linq;
+using Android.App;
+using Android.Content;
+using Android.Widget;
+using GateControl.Droid;
+using GateControl.Droid.Views;
+using GateControl.Enums;
+using GateControl.ViewModels;
+using MvvmCross.Platforms.Android.Binding.Views;
+using Xunit;
+
+namespace GateControl.Tests
+{
+    /// <summary>J6, J9-J12: the gate's tables, each through its dashboard page against GateServer.</summary>
+    public class GateTableTests
+    {
+        /// <summary>Adds a gate, selects it on the main screen and picks the menu's page, as the user does.</summary>
+        private static T OpenPage<T>(AppRun run, int menuIndex) where T : Android.Support.V4.App.Fragment
+        {
+            var dashboard = run.WaitFor<DashboardViewModel>();
+            run.AddGate();
+            Click(() => dashboard.MainScreen.SelectedItemCommand.Execute(dashboard.MainScreen.GcButtonList[0]));
+            Click(() => dashboard.Menu.ListItemClick.Execute(dashboard.Menu.MenuItems[menuIndex]));
+            return ((DashboardView)AndroidStandIn.TopActivity).SupportFragmentManager.Fragments.OfType<T>().Single();
+        }
+
+        private static void Click(Action command) => AndroidStandIn.Dispatch(command);
+
+        private static void Confirm() => Click(() => ((AlertDialog)AndroidStandIn.CurrentDialog).PerformButtonClick(DialogButtonType.Positive));
+
+        /// <summary>A cell of GateServer's table (null when there is no such row).</summary>
+        private static string Cell(AppRun run, string table, string key, string column)
+        {
+            lock (run.Server.Sync)
+            {
+                var rows = run.Server.Tables[table];
+                var row = rows.Find(key);
+                return row == null ? null : rows.Get(row, column);
+            }
+        }
+
+        [Fact]
+        public void UsersListFilterAddEditDelete()
+        {
+            if (AppProcess.Fork(this)) return;
+            using var run = new AppRun(r =>
+            {
+                for (int i = 4; i <= 12; i++) r.Server.Users.Add("User" + i, "+3630000000" + (i % 10));
+            });
+            var page = OpenPage<UsersFragment>(run, 5);
+            var users = (UsersViewModel)page.ViewModel;
+
+            // Connect: the schemes and the first ten of twelve users; next ten: the last two.
+            Click(() => users.ConnectCommand.Execute());
+            AppRun.Until(() => users.UserList?.Count == 10 && users.IsMoreTenItem);
+            Assert.Equal(new[] { "Workdays", "Weekend" }, users.SelectedSchemeList.Select(s => s.Name));
+            Click(() => users.NextTenCommand.Execute());
+            AppRun.Until(() => users.UserList.Count == 12);
+            Assert.Equal("User12", users.UserList.Last().Name);
+
+            // The filter dialog: name, scheme and specific rule.
+            users.UserName = "b";
+            users.IsSchemeFilterCommand.Execute();
+            users.IsSpecRulFilterCommand.Execute();
+            page.View.FindViewById<Button>(Resource.Id.filter_button).PerformClick();
+            var filter = AndroidStandIn.CurrentDialog.ContentView;
+            filter.FindViewById<Spinner>(Resource.Id.schemeSpinner).SetSelection(1);
+            filter.FindViewById<Spinner>(Resource.Id.specificRuleSpinner).SetSelection((int)SpecificRuleEnum.None);
+            filter.FindViewById<Button>(Resource.Id.okButton).PerformClick();
+            AppRun.Until(() => users.UserList?.Count == 1);
+            Assert.Equal("Bob", users.UserList[0].Name);
+            Assert.Contains("CMUSER::${name}&C$'b'<AND>${schem}&C$';Weekend;'<AND>${ovrt}&E$''::[+0,2]::{<__INDEXL()?><()?>}", run.Server.Commands);
+
+            // New user: a bad phone number is refused, then it is saved (USR.ADD) and listed.
+            Click(() => users.NewCommand.Execute());
+            var edit = run.WaitFor<EditUserViewModel>();
+            edit.UserItem.Name = "Dan";
+            edit.UserItem.PhoneNumber = "36x";
+            Click(() => edit.SaveCommand.Execute());
+            Assert.Equal(edit, run.Top<EditUserViewModel>());
+            Assert.Contains(edit.SharedTextSource.GetText("PhoneNumberError"), AndroidStandIn.Toasts.Last().Text);
+            edit.UserItem.PhoneNumber = "+36304444444";
+            Click(() => ((Activity)AndroidStandIn.TopActivity).FindViewById<ListView>(Resource.Id.shemaListView).PerformItemClick(null, 1, 1));
+            Click(() => edit.SaveCommand.Execute());
+            AppRun.Until(() => users.UserList.Any(u => u.Name == "Dan") && run.Top<DashboardViewModel>() != null);
+            Assert.Equal(";Weekend;", Cell(run, "USER", "Dan", "schem"));
+            Assert.Equal("+36304444444", Cell(run, "USER", "Dan", "phnr"));
+
+            // Edit Bob (USR.MOD): the new phone number is in the table and in the list.
+            var list = page.View.FindViewById<MvxListView>(Resource.Id.listView1);
+            Click(() => list.ItemClick.Execute(users.UserList[0]));
+            Click(() => users.EditCommand.Execute());
+            edit = run.WaitFor<EditUserViewModel>();
+            Assert.Equal("Bob", edit.UserItem.Name);
+            edit.UserItem.PhoneNumber = "+36305555555";
+            Click(() => edit.SaveCommand.Execute());
+            AppRun.Until(() => users.UserList[0].PhoneNumber == "+36305555555" && run.Top<DashboardViewModel>() != null);
+            Assert.Equal("+36305555555", Cell(run, "USER", "Bob", "phnr"));
+
+            // Delete Dan (USR.DEL) after confirming.
+            Click(() => list.ItemClick.Execute(users.UserList.Single(u => u.Name == "Dan")));
+            Click(() => users.DeleteCommand.Execute());
+            AppRun.Until(() => (AndroidStandIn.CurrentDialog as AlertDialog)?.GetButtonText(DialogButtonType.Negative) != null);
+            Confirm();
+            AppRun.Until(() => users.UserList.Count == 1);
+            Assert.Null(Cell(run, "USER", "Dan", "name"));
+        }
+    }
+}
