@@ -106,5 +106,55 @@ namespace GateControl.Tests
             AppRun.Until(() => users.UserList.Count == 1);
             Assert.Null(Cell(run, "USER", "Dan", "name"));
         }
+
+        [Fact]
+        public void TimerControlsListAddEditDelete()
+        {
+            if (AppProcess.Fork(this)) return;
+            using var run = new AppRun(r => r.Server.Timers.Add("Evening", "18:00-20:00", "18:00-20:00", "18:00-20:00", "18:00-20:00", "18:00-20:00", "", "", "", "0", "1"));
+            var page = OpenPage<TimerControlFragment>(run, 3);
+            var timers = (TimerControlViewModel)page.ViewModel;
+
+            Click(() => timers.ConnectCommand.Execute());
+            AppRun.Until(() => timers.TimerControlList?.Count == 2);
+            Assert.Equal(new[] { "Morning", "Evening" }, timers.TimerControlList.Select(t => t.Name));
+            Assert.Equal(7, timers.TimerControlList[0].DaysList[0].FromTime.Hour);
+            Assert.True(timers.TimerControlList[1].IsOut2);
+
+            // New: without a name nothing is sent; then Monday 11:00-13:00 on output 1 (TCN.ADD).
+            Click(() => timers.NewCommand.Execute());
+            var edit = run.WaitFor<EditTimerControlViewModel>();
+            Click(() => edit.SaveCommand.Execute());
+            Assert.Contains(edit.SharedTextSource.GetText("EditNameText"), AndroidStandIn.Toasts.Last().Text);
+            edit.Name = "Noon";
+            edit.DaysList[0].FromTime = new DateTime(TimeSpan.FromHours(11).Ticks);
+            edit.DaysList[0].ToTime = new DateTime(TimeSpan.FromHours(13).Ticks);
+            edit.Out1IsCheckedCommand.Execute();
+            Click(() => edit.SaveCommand.Execute());
+            AppRun.Until(() => timers.TimerControlList.Count == 3 && run.Top<DashboardViewModel>() != null);
+            Assert.Equal("11:00-13:00", Cell(run, "FSCH", "Noon", "mon"));
+            Assert.Equal("1", Cell(run, "FSCH", "Noon", "o1"));
+
+            // Edit Morning's Saturday (TCN.MOD).
+            Click(() => timers.SelectedItemCommand.Execute(timers.TimerControlList[0]));
+            Click(() => timers.EditCommand.Execute());
+            edit = run.WaitFor<EditTimerControlViewModel>();
+            Assert.Equal("Morning", edit.Name);
+            edit.DaysList[5].FromTime = new DateTime(TimeSpan.FromHours(8).Ticks);
+            edit.DaysList[5].ToTime = new DateTime(TimeSpan.FromHours(10).Ticks);
+            Click(() => edit.SaveCommand.Execute());
+            AppRun.Until(() => timers.TimerControlList[0].DaysList[5].ToTime.Hour == 10 && run.Top<DashboardViewModel>() != null);
+            Assert.Equal("08:00-10:00", Cell(run, "FSCH", "Morning", "sat"));
+            Assert.Equal("07:00-09:00", Cell(run, "FSCH", "Morning", "mon"));
+
+            // Delete Evening (TCN.DEL).
+            Click(() => timers.SelectedItemCommand.Execute(timers.TimerControlList[1]));
+            Click(() => timers.DeleteCommand.Execute());
+            AppRun.Until(() => (AndroidStandIn.CurrentDialog as AlertDialog)?.GetButtonText(DialogButtonType.Negative) != null);
+            Confirm();
+            AppRun.Until(() => timers.TimerControlList.Count == 2);
+            Assert.Null(Cell(run, "FSCH", "Evening", "name"));
+            Assert.Equal(new[] { "Morning", "Noon" }, timers.TimerControlList.Select(t => t.Name));
+        }
     }
 }
