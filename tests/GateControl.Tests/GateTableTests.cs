@@ -156,5 +156,49 @@ namespace GateControl.Tests
             Assert.Null(Cell(run, "FSCH", "Evening", "name"));
             Assert.Equal(new[] { "Morning", "Noon" }, timers.TimerControlList.Select(t => t.Name));
         }
+
+        [Fact]
+        public void EntrySchemesListAddEditDelete()
+        {
+            if (AppProcess.Fork(this)) return;
+            using var run = new AppRun();
+            var schemes = (EntrySchemesViewModel)OpenPage<EntrySchemesFragment>(run, 4).ViewModel;
+
+            Click(() => schemes.ConnectCommand.Execute());
+            AppRun.Until(() => schemes.EntrySchemeList?.Count == 2);
+            Assert.Equal(new[] { "Workdays", "Weekend" }, schemes.EntrySchemeList.Select(e => e.Name));
+            Assert.Equal(16, schemes.EntrySchemeList[0].DaysList[4].ToTime.Hour);
+
+            // New: without a name nothing is sent; then Night, 22:00-23:59 on Sunday (SCH.ADD).
+            Click(() => schemes.NewCommand.Execute());
+            var edit = run.WaitFor<EditEntrySchemeViewModel>();
+            Click(() => edit.SaveCommand.Execute());
+            Assert.Contains(edit.SharedTextSource.GetText("EditNameText"), AndroidStandIn.Toasts.Last().Text);
+            edit.Name = "Night";
+            edit.DaysList[6].FromTime = new DateTime(TimeSpan.FromHours(22).Ticks);
+            Click(() => edit.SaveCommand.Execute());
+            AppRun.Until(() => schemes.EntrySchemeList.Count == 3 && run.Top<DashboardViewModel>() != null);
+            Assert.Equal("22:00-23:59", Cell(run, "SCHEMAS", "Night", "sun"));
+            Assert.Equal("00:00-23:59", Cell(run, "SCHEMAS", "Night", "mon"));
+
+            // Edit Workdays' Friday (SCH.MOD).
+            Click(() => schemes.SelectedItemCommand.Execute(schemes.EntrySchemeList[0]));
+            Click(() => schemes.EditCommand.Execute());
+            edit = run.WaitFor<EditEntrySchemeViewModel>();
+            Assert.Equal("Workdays", edit.Name);
+            edit.DaysList[4].ToTime = new DateTime(TimeSpan.FromHours(12).Ticks);
+            Click(() => edit.SaveCommand.Execute());
+            AppRun.Until(() => schemes.EntrySchemeList[0].DaysList[4].ToTime.Hour == 12 && run.Top<DashboardViewModel>() != null);
+            Assert.Equal("08:00-12:00", Cell(run, "SCHEMAS", "Workdays", "fri"));
+
+            // Delete Weekend (SCH.DEL).
+            Click(() => schemes.SelectedItemCommand.Execute(schemes.EntrySchemeList[1]));
+            Click(() => schemes.DeleteCommand.Execute());
+            AppRun.Until(() => (AndroidStandIn.CurrentDialog as AlertDialog)?.GetButtonText(DialogButtonType.Negative) != null);
+            Confirm();
+            AppRun.Until(() => schemes.EntrySchemeList.Count == 2);
+            Assert.Null(Cell(run, "SCHEMAS", "Weekend", "name"));
+            Assert.Equal(new[] { "Workdays", "Night" }, schemes.EntrySchemeList.Select(e => e.Name));
+        }
     }
 }
