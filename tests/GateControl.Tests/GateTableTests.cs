@@ -200,5 +200,69 @@ namespace GateControl.Tests
             Assert.Null(Cell(run, "SCHEMAS", "Weekend", "name"));
             Assert.Equal(new[] { "Workdays", "Night" }, schemes.EntrySchemeList.Select(e => e.Name));
         }
+
+        /// <summary>The end date's, then the start date's picker, as EditGlobalRuleView's callbacks set them.</summary>
+        private static void PickDates(EditGlobalRuleViewModel edit, DateTime? from, DateTime to)
+        {
+            edit.ToDate = to;
+            edit.ToTime = to;
+            if (from == null) return;
+            edit.FromDate = from.Value;
+            edit.FromTime = from.Value;
+        }
+
+        [Fact]
+        public void GlobalRulesListAddEditDelete()
+        {
+            if (AppProcess.Fork(this)) return;
+            using var run = new AppRun(r =>
+            {
+                r.Server.Version = "8.00.00";
+                r.Server.GlobalRules.Add("2", "Works", "D", "2025.08.01. 00:00:00", "2025.08.15. 00:00:00", "M");
+            });
+            var rules = (GlobalRuleViewModel)OpenPage<GlobalRuleFragment>(run, 2).ViewModel;
+
+            Click(() => rules.ConnectCommand.Execute());
+            AppRun.Until(() => rules.GlobalRuleList?.Count == 2);
+            Assert.Equal(new[] { "Xmas", "Works" }, rules.GlobalRuleList.Select(g => g.Name));
+            Assert.Equal(new DateTime(2025, 8, 15), rules.GlobalRuleList[1].ToDate);
+            Assert.False(rules.GlobalRuleList[1].IsAllowed);
+
+            // New (ADD): an end before the start is refused; then Easter, allowed, for admins.
+            Click(() => rules.NewCommand.Execute());
+            var edit = run.WaitFor<EditGlobalRuleViewModel>();
+            edit.Name = "Easter";
+            edit.IsAllowedCommand.Execute();
+            PickDates(edit, null, DateTime.Now.AddDays(-3));
+            Assert.Contains(edit.SharedTextSource.GetText("ErrorToDateText"), AndroidStandIn.Toasts.Last().Text);
+            PickDates(edit, new DateTime(2030, 4, 20, 6, 0, 0), new DateTime(2030, 4, 21, 23, 0, 0));
+            Click(() => edit.SaveCommand.Execute());
+            AppRun.Until(() => rules.GlobalRuleList.Count == 3 && run.Top<DashboardViewModel>() != null);
+            var uid = rules.GlobalRuleList[2].Uid;
+            Assert.Equal("Easter", Cell(run, "GPRML", uid, "name"));
+            Assert.Equal("A", Cell(run, "GPRML", uid, "type"));
+            Assert.Equal("2030.04.20. 06:00:00", Cell(run, "GPRML", uid, "on"));
+            Assert.Equal("2030.04.21. 23:00:00", Cell(run, "GPRML", uid, "off"));
+            Assert.Equal("A", Cell(run, "GPRML", uid, "ut"));
+
+            // Edit Works (modify): renamed.
+            Click(() => rules.SelectedItemCommand.Execute(rules.GlobalRuleList[1]));
+            Click(() => rules.EditCommand.Execute());
+            edit = run.WaitFor<EditGlobalRuleViewModel>();
+            Assert.Equal("Works", edit.Name);
+            edit.Name = "Roadworks";
+            Click(() => edit.SaveCommand.Execute());
+            AppRun.Until(() => rules.GlobalRuleList[1].Name == "Roadworks" && run.Top<DashboardViewModel>() != null);
+            Assert.Equal("Roadworks", Cell(run, "GPRML", "2", "name"));
+            Assert.Equal("2025.08.15. 00:00:00", Cell(run, "GPRML", "2", "off"));
+
+            // Delete Xmas.
+            Click(() => rules.SelectedItemCommand.Execute(rules.GlobalRuleList[0]));
+            Click(() => rules.DeleteCommand.Execute());
+            AppRun.Until(() => (AndroidStandIn.CurrentDialog as AlertDialog)?.GetButtonText(DialogButtonType.Negative) != null);
+            Confirm();
+            AppRun.Until(() => rules.GlobalRuleList.Count == 2);
+            Assert.Null(Cell(run, "GPRML", "1", "name"));
+        }
     }
 }

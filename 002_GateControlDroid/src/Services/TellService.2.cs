@@ -527,7 +527,7 @@ namespace GateControl.Droid.Services
         {
             Initialization(gcItem);
             nbitem = gcItem;
-            ServerChannelOpen(gcItem.GCId, TableNameEnum.TableGCGR);
+            ServerChannelOpen(gcItem.GCId, TableNameEnum.GLOBAL);
             Mvx.IoCProvider.Resolve<IMvxMessenger>()
            .Publish(new ProgressBarTextMessage(this, SharedTextSourceSingleton.Instance.SharedTextSource.GetText("DownloadText")));
             Mvx.IoCProvider.Resolve<IMvxMessenger>()
