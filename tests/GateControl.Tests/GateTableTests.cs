@@ -5,6 +5,7 @@ using Android.Content;
 using Android.Widget;
 using GateControl.Droid;
 using GateControl.Droid.Views;
+using GateControl.Droid.Views.CustomViews;
 using GateControl.Enums;
 using GateControl.ViewModels;
 using MvvmCross.Platforms.Android.Binding.Views;
@@ -263,6 +264,41 @@ namespace GateControl.Tests
             Confirm();
             AppRun.Until(() => rules.GlobalRuleList.Count == 2);
             Assert.Null(Cell(run, "GPRML", "1", "name"));
+        }
+
+        [Fact]
+        public void HolidaysCalendarAddsAndDeletes()
+        {
+            if (AppProcess.Fork(this)) return;
+            var month = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
+            using var run = new AppRun(r => r.Server.Holidays.Add(month.AddDays(9).ToString("yyyy.MM.dd")));
+            var page = OpenPage<HolidaysFragment>(run, 6);
+            var holidays = (HolidaysViewModel)page.ViewModel;
+            var calendar = page.View.FindViewById<Droid.Views.Calendar.Calendar>(Resource.Id.HolidaysFragment_Calendar);
+            var weeks = calendar.FindViewById<ListView>(Resource.Id.list_view);
+            int[] dayIds = { Resource.Id.day1Monday, Resource.Id.day2Tuesday, Resource.Id.day3Wednesday, Resource.Id.day4Thursday, Resource.Id.day5Friday, Resource.Id.day6Saturday, Resource.Id.day7Sunday };
+            void Tap(DateTime day) => Enumerable.Range(0, weeks.Count).SelectMany(w => dayIds.Select(id => weeks.GetChildAt(w).FindViewById<ExtraButtonOnlyText>(id)))
+                .First(b => b.Date == day && b.IsEnabled).PerformClick();
+            var save = page.View.FindViewById<Button>(Resource.Id.HolidaysFragment_SaveAction_Button);
+
+            // The calendar marks the controller's days.
+            Click(() => holidays.ConnectCommand.Execute());
+            AppRun.Until(() => calendar.SelectedDates.Count == 2);
+            Assert.Equal(new[] { new DateTime(2024, 12, 25), month.AddDays(9) }, calendar.SelectedDates);
+
+            // Saving with nothing changed sends nothing.
+            Click(() => save.PerformClick());
+            AppRun.Until(() => run.LastDialog == holidays.SharedTextSource.GetText("NoChangingHolidays"));
+
+            // Unmark the 10th, mark the 3rd and the 17th, save: THL.DEL and THL.ADD.
+            Click(() => Tap(month.AddDays(9)));
+            Click(() => Tap(month.AddDays(2)));
+            Click(() => Tap(month.AddDays(16)));
+            Click(() => save.PerformClick());
+            AppRun.Until(() => holidays.HolidayList.Count == 3 && Cell(run, "HOL", month.AddDays(9).ToString("yyyy.MM.dd"), "date") == null);
+            lock (run.Server.Sync)
+                Assert.Equal(new[] { "2024.12.25", month.AddDays(2).ToString("yyyy.MM.dd"), month.AddDays(16).ToString("yyyy.MM.dd") }, run.Server.Holidays.Rows.Select(r => r[0]));
+            Assert.Equal(new[] { new DateTime(2024, 12, 25), month.AddDays(2), month.AddDays(16) }, holidays.HolidayList.Select(h => h.HolidayDate));
         }
     }
 }

@@ -67,14 +67,16 @@ namespace GateControl.Enums
         EmptyNameField = 1002,
         ErrAppComFWVerErr = 1003,
         ErrServerOffline = 1004,
-        ErrorDateFormat = 1005,
+        // The holiday saves end on these with the failed dates as text (empty when none
+        // failed): the code whose text is the message itself, as DefaultStatus.
+        ErrorDateFormat = DefaultStatus,
         ErrorDirectoryTable = 1006,
         ErrorIdNumberMustBe404 = 1007,
         ErrorInAppcodeList = 1008,
         ErrorTemplate = 1009,
         FullRegistratedPhoneNumber = 1010,
         GCModeUndermaintenanceOrFault = 1011,
-        IdentifiedError = 1012,
+        IdentifiedError = DefaultStatus,
         InvaLidNumberOfItemIsZero = 1013,
         Messagesendingerror = 1014,
         NoDataFound = 1015,
