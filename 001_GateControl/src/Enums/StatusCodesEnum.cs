@@ -67,8 +67,8 @@ namespace GateControl.Enums
         EmptyNameField = 1002,
         ErrAppComFWVerErr = 1003,
         ErrServerOffline = 1004,
-        // The holiday saves end on these with the failed dates as text (empty when none
-        // failed): the code whose text is the message itself, as DefaultStatus.
+        // The holiday saves close on these with the failed dates as the text, empty when none
+        // failed; SetStatusCode keeps the text as it stands only for DefaultStatus (999).
         ErrorDateFormat = DefaultStatus,
         ErrorDirectoryTable = 1006,
         ErrorIdNumberMustBe404 = 1007,
