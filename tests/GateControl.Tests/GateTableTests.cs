@@ -1,0 +1,304 @@
+using System;
+using System.Linq;
+using Android.App;
+using Android.Content;
+using Android.Widget;
+using GateControl.Droid;
+using GateControl.Droid.Views;
+using GateControl.Droid.Views.CustomViews;
+using GateControl.Enums;
+using GateControl.ViewModels;
+using MvvmCross.Platforms.Android.Binding.Views;
+using Xunit;
+
+namespace GateControl.Tests
+{
+    /// <summary>J6, J9-J12: the gate's tables, each through its dashboard page against GateServer.</summary>
+    public class GateTableTests
+    {
+        /// <summary>Adds a gate, selects it on the main screen and picks the menu's page, as the user does.</summary>
+        private static T OpenPage<T>(AppRun run, int menuIndex) where T : Android.Support.V4.App.Fragment
+        {
+            var dashboard = run.WaitFor<DashboardViewModel>();
+            run.AddGate();
+            Click(() => dashboard.MainScreen.SelectedItemCommand.Execute(dashboard.MainScreen.GcButtonList[0]));
+            Click(() => dashboard.Menu.ListItemClick.Execute(dashboard.Menu.MenuItems[menuIndex]));
+            return ((DashboardView)AndroidStandIn.TopActivity).SupportFragmentManager.Fragments.OfType<T>().Single();
+        }
+
+        private static void Click(Action command) => AndroidStandIn.Dispatch(command);
+
+        private static void Confirm() => Click(() => ((AlertDialog)AndroidStandIn.CurrentDialog).PerformButtonClick(DialogButtonType.Positive));
+
+        /// <summary>A cell of GateServer's table (null when there is no such row).</summary>
+        private static string Cell(AppRun run, string table, string key, string column)
+        {
+            lock (run.Server.Sync)
+            {
+                var rows = run.Server.Tables[table];
+                var row = rows.Find(key);
+                return row == null ? null : rows.Get(row, column);
+            }
+        }
+
+        [Fact]
+        public void UsersListFilterAddEditDelete()
+        {
+            if (AppProcess.Fork(this)) return;
+            using var run = new AppRun(r =>
+            {
+                for (int i = 4; i <= 12; i++) r.Server.Users.Add("User" + i, "+3630000000" + (i % 10));
+            });
+            var page = OpenPage<UsersFragment>(run, 5);
+            var users = (UsersViewModel)page.ViewModel;
+
+            // Connect: the schemes and the first ten of twelve users; next ten: the last two.
+            Click(() => users.ConnectCommand.Execute());
+            AppRun.Until(() => users.UserList?.Count == 10 && users.IsMoreTenItem);
+            Assert.Equal(new[] { "Workdays", "Weekend" }, users.SelectedSchemeList.Select(s => s.Name));
+            Click(() => users.NextTenCommand.Execute());
+            AppRun.Until(() => users.UserList.Count == 12);
+            Assert.Equal("User12", users.UserList.Last().Name);
+
+            // The filter dialog: name, scheme and specific rule.
+            users.UserName = "b";
+            users.IsSchemeFilterCommand.Execute();
+            users.IsSpecRulFilterCommand.Execute();
+            page.View.FindViewById<Button>(Resource.Id.filter_button).PerformClick();
+            var filter = AndroidStandIn.CurrentDialog.ContentView;
+            filter.FindViewById<Spinner>(Resource.Id.schemeSpinner).SetSelection(1);
+            filter.FindViewById<Spinner>(Resource.Id.specificRuleSpinner).SetSelection((int)SpecificRuleEnum.None);
+            filter.FindViewById<Button>(Resource.Id.okButton).PerformClick();
+            AppRun.Until(() => users.UserList?.Count == 1);
+            Assert.Equal("Bob", users.UserList[0].Name);
+            Assert.Contains("CMUSER::${name}&C$'b'<AND>${schem}&C$';Weekend;'<AND>${ovrt}&E$''::[+0,2]::{<__INDEXL()?><()?>}", run.Server.Commands);
+
+            // New user: a bad phone number is refused, then it is saved (USR.ADD) and listed.
+            Click(() => users.NewCommand.Execute());
+            var edit = run.WaitFor<EditUserViewModel>();
+            edit.UserItem.Name = "Dan";
+            edit.UserItem.PhoneNumber = "36x";
+            Click(() => edit.SaveCommand.Execute());
+            Assert.Equal(edit, run.Top<EditUserViewModel>());
+            Assert.Contains(edit.SharedTextSource.GetText("PhoneNumberError"), AndroidStandIn.Toasts.Last().Text);
+            edit.UserItem.PhoneNumber = "+36304444444";
+            Click(() => ((Activity)AndroidStandIn.TopActivity).FindViewById<ListView>(Resource.Id.shemaListView).PerformItemClick(null, 1, 1));
+            Click(() => edit.SaveCommand.Execute());
+            AppRun.Until(() => users.UserList.Any(u => u.Name == "Dan") && run.Top<DashboardViewModel>() != null);
+            Assert.Equal(";Weekend;", Cell(run, "USER", "Dan", "schem"));
+            Assert.Equal("+36304444444", Cell(run, "USER", "Dan", "phnr"));
+
+            // Edit Bob (USR.MOD): the new phone number is in the table and in the list.
+            var list = page.View.FindViewById<MvxListView>(Resource.Id.listView1);
+            Click(() => list.ItemClick.Execute(users.UserList[0]));
+            Click(() => users.EditCommand.Execute());
+            edit = run.WaitFor<EditUserViewModel>();
+            Assert.Equal("Bob", edit.UserItem.Name);
+            edit.UserItem.PhoneNumber = "+36305555555";
+            Click(() => edit.SaveCommand.Execute());
+            AppRun.Until(() => users.UserList[0].PhoneNumber == "+36305555555" && run.Top<DashboardViewModel>() != null);
+            Assert.Equal("+36305555555", Cell(run, "USER", "Bob", "phnr"));
+
+            // Delete Dan (USR.DEL) after confirming.
+            Click(() => list.ItemClick.Execute(users.UserList.Single(u => u.Name == "Dan")));
+            Click(() => users.DeleteCommand.Execute());
+            AppRun.Until(() => (AndroidStandIn.CurrentDialog as AlertDialog)?.GetButtonText(DialogButtonType.Negative) != null);
+            Confirm();
+            AppRun.Until(() => users.UserList.Count == 1);
+            Assert.Null(Cell(run, "USER", "Dan", "name"));
+        }
+
+        [Fact]
+        public void TimerControlsListAddEditDelete()
+        {
+            if (AppProcess.Fork(this)) return;
+            using var run = new AppRun(r => r.Server.Timers.Add("Evening", "18:00-20:00", "18:00-20:00", "18:00-20:00", "18:00-20:00", "18:00-20:00", "", "", "", "0", "1"));
+            var page = OpenPage<TimerControlFragment>(run, 3);
+            var timers = (TimerControlViewModel)page.ViewModel;
+
+            Click(() => timers.ConnectCommand.Execute());
+            AppRun.Until(() => timers.TimerControlList?.Count == 2);
+            Assert.Equal(new[] { "Morning", "Evening" }, timers.TimerControlList.Select(t => t.Name));
+            Assert.Equal(7, timers.TimerControlList[0].DaysList[0].FromTime.Hour);
+            Assert.True(timers.TimerControlList[1].IsOut2);
+
+            // New: without a name nothing is sent; then Monday 11:00-13:00 on output 1 (TCN.ADD).
+            Click(() => timers.NewCommand.Execute());
+            var edit = run.WaitFor<EditTimerControlViewModel>();
+            Click(() => edit.SaveCommand.Execute());
+            Assert.Contains(edit.SharedTextSource.GetText("EditNameText"), AndroidStandIn.Toasts.Last().Text);
+            edit.Name = "Noon";
+            edit.DaysList[0].FromTime = new DateTime(TimeSpan.FromHours(11).Ticks);
+            edit.DaysList[0].ToTime = new DateTime(TimeSpan.FromHours(13).Ticks);
+            edit.Out1IsCheckedCommand.Execute();
+            Click(() => edit.SaveCommand.Execute());
+            AppRun.Until(() => timers.TimerControlList.Count == 3 && run.Top<DashboardViewModel>() != null);
+            Assert.Equal("11:00-13:00", Cell(run, "FSCH", "Noon", "mon"));
+            Assert.Equal("1", Cell(run, "FSCH", "Noon", "o1"));
+
+            // Edit Morning's Saturday (TCN.MOD).
+            Click(() => timers.SelectedItemCommand.Execute(timers.TimerControlList[0]));
+            Click(() => timers.EditCommand.Execute());
+            edit = run.WaitFor<EditTimerControlViewModel>();
+            Assert.Equal("Morning", edit.Name);
+            edit.DaysList[5].FromTime = new DateTime(TimeSpan.FromHours(8).Ticks);
+            edit.DaysList[5].ToTime = new DateTime(TimeSpan.FromHours(10).Ticks);
+            Click(() => edit.SaveCommand.Execute());
+            AppRun.Until(() => timers.TimerControlList[0].DaysList[5].ToTime.Hour == 10 && run.Top<DashboardViewModel>() != null);
+            Assert.Equal("08:00-10:00", Cell(run, "FSCH", "Morning", "sat"));
+            Assert.Equal("07:00-09:00", Cell(run, "FSCH", "Morning", "mon"));
+
+            // Delete Evening (TCN.DEL).
+            Click(() => timers.SelectedItemCommand.Execute(timers.TimerControlList[1]));
+            Click(() => timers.DeleteCommand.Execute());
+            AppRun.Until(() => (AndroidStandIn.CurrentDialog as AlertDialog)?.GetButtonText(DialogButtonType.Negative) != null);
+            Confirm();
+            AppRun.Until(() => timers.TimerControlList.Count == 2);
+            Assert.Null(Cell(run, "FSCH", "Evening", "name"));
+            Assert.Equal(new[] { "Morning", "Noon" }, timers.TimerControlList.Select(t => t.Name));
+        }
+
+        [Fact]
+        public void EntrySchemesListAddEditDelete()
+        {
+            if (AppProcess.Fork(this)) return;
+            using var run = new AppRun();
+            var schemes = (EntrySchemesViewModel)OpenPage<EntrySchemesFragment>(run, 4).ViewModel;
+
+            Click(() => schemes.ConnectCommand.Execute());
+            AppRun.Until(() => schemes.EntrySchemeList?.Count == 2);
+            Assert.Equal(new[] { "Workdays", "Weekend" }, schemes.EntrySchemeList.Select(e => e.Name));
+            Assert.Equal(16, schemes.EntrySchemeList[0].DaysList[4].ToTime.Hour);
+
+            // New: without a name nothing is sent; then Night, 22:00-23:59 on Sunday (SCH.ADD).
+            Click(() => schemes.NewCommand.Execute());
+            var edit = run.WaitFor<EditEntrySchemeViewModel>();
+            Click(() => edit.SaveCommand.Execute());
+            Assert.Contains(edit.SharedTextSource.GetText("EditNameText"), AndroidStandIn.Toasts.Last().Text);
+            edit.Name = "Night";
+            edit.DaysList[6].FromTime = new DateTime(TimeSpan.FromHours(22).Ticks);
+            Click(() => edit.SaveCommand.Execute());
+            AppRun.Until(() => schemes.EntrySchemeList.Count == 3 && run.Top<DashboardViewModel>() != null);
+            Assert.Equal("22:00-23:59", Cell(run, "SCHEMAS", "Night", "sun"));
+            Assert.Equal("00:00-23:59", Cell(run, "SCHEMAS", "Night", "mon"));
+
+            // Edit Workdays' Friday (SCH.MOD).
+            Click(() => schemes.SelectedItemCommand.Execute(schemes.EntrySchemeList[0]));
+            Click(() => schemes.EditCommand.Execute());
+            edit = run.WaitFor<EditEntrySchemeViewModel>();
+            Assert.Equal("Workdays", edit.Name);
+            edit.DaysList[4].ToTime = new DateTime(TimeSpan.FromHours(12).Ticks);
+            Click(() => edit.SaveCommand.Execute());
+            AppRun.Until(() => schemes.EntrySchemeList[0].DaysList[4].ToTime.Hour == 12 && run.Top<DashboardViewModel>() != null);
+            Assert.Equal("08:00-12:00", Cell(run, "SCHEMAS", "Workdays", "fri"));
+
+            // Delete Weekend (SCH.DEL).
+            Click(() => schemes.SelectedItemCommand.Execute(schemes.EntrySchemeList[1]));
+            Click(() => schemes.DeleteCommand.Execute());
+            AppRun.Until(() => (AndroidStandIn.CurrentDialog as AlertDialog)?.GetButtonText(DialogButtonType.Negative) != null);
+            Confirm();
+            AppRun.Until(() => schemes.EntrySchemeList.Count == 2);
+            Assert.Null(Cell(run, "SCHEMAS", "Weekend", "name"));
+            Assert.Equal(new[] { "Workdays", "Night" }, schemes.EntrySchemeList.Select(e => e.Name));
+        }
+
+        /// <summary>The end date's, then the start date's picker, as EditGlobalRuleView's callbacks set them.</summary>
+        private static void PickDates(EditGlobalRuleViewModel edit, DateTime? from, DateTime to)
+        {
+            edit.ToDate = to;
+            edit.ToTime = to;
+            if (from == null) return;
+            edit.FromDate = from.Value;
+            edit.FromTime = from.Value;
+        }
+
+        [Fact]
+        public void GlobalRulesListAddEditDelete()
+        {
+            if (AppProcess.Fork(this)) return;
+            using var run = new AppRun(r =>
+            {
+                r.Server.Version = "8.00.00";
+                r.Server.GlobalRules.Add("2", "Works", "D", "2025.08.01. 00:00:00", "2025.08.15. 00:00:00", "M");
+            });
+            var rules = (GlobalRuleViewModel)OpenPage<GlobalRuleFragment>(run, 2).ViewModel;
+
+            Click(() => rules.ConnectCommand.Execute());
+            AppRun.Until(() => rules.GlobalRuleList?.Count == 2);
+            Assert.Equal(new[] { "Xmas", "Works" }, rules.GlobalRuleList.Select(g => g.Name));
+            Assert.Equal(new DateTime(2025, 8, 15), rules.GlobalRuleList[1].ToDate);
+            Assert.False(rules.GlobalRuleList[1].IsAllowed);
+
+            // New (ADD): an end before the start is refused; then Easter, allowed, for admins.
+            Click(() => rules.NewCommand.Execute());
+            var edit = run.WaitFor<EditGlobalRuleViewModel>();
+            edit.Name = "Easter";
+            edit.IsAllowedCommand.Execute();
+            PickDates(edit, null, DateTime.Now.AddDays(-3));
+            Assert.Contains(edit.SharedTextSource.GetText("ErrorToDateText"), AndroidStandIn.Toasts.Last().Text);
+            PickDates(edit, new DateTime(2030, 4, 20, 6, 0, 0), new DateTime(2030, 4, 21, 23, 0, 0));
+            Click(() => edit.SaveCommand.Execute());
+            AppRun.Until(() => rules.GlobalRuleList.Count == 3 && run.Top<DashboardViewModel>() != null);
+            var uid = rules.GlobalRuleList[2].Uid;
+            Assert.Equal("Easter", Cell(run, "GPRML", uid, "name"));
+            Assert.Equal("A", Cell(run, "GPRML", uid, "type"));
+            Assert.Equal("2030.04.20. 06:00:00", Cell(run, "GPRML", uid, "on"));
+            Assert.Equal("2030.04.21. 23:00:00", Cell(run, "GPRML", uid, "off"));
+            Assert.Equal("A", Cell(run, "GPRML", uid, "ut"));
+
+            // Edit Works (modify): renamed.
+            Click(() => rules.SelectedItemCommand.Execute(rules.GlobalRuleList[1]));
+            Click(() => rules.EditCommand.Execute());
+            edit = run.WaitFor<EditGlobalRuleViewModel>();
+            Assert.Equal("Works", edit.Name);
+            edit.Name = "Roadworks";
+            Click(() => edit.SaveCommand.Execute());
+            AppRun.Until(() => rules.GlobalRuleList[1].Name == "Roadworks" && run.Top<DashboardViewModel>() != null);
+            Assert.Equal("Roadworks", Cell(run, "GPRML", "2", "name"));
+            Assert.Equal("2025.08.15. 00:00:00", Cell(run, "GPRML", "2", "off"));
+
+            // Delete Xmas.
+            Click(() => rules.SelectedItemCommand.Execute(rules.GlobalRuleList[0]));
+            Click(() => rules.DeleteCommand.Execute());
+            AppRun.Until(() => (AndroidStandIn.CurrentDialog as AlertDialog)?.GetButtonText(DialogButtonType.Negative) != null);
+            Confirm();
+            AppRun.Until(() => rules.GlobalRuleList.Count == 2);
+            Assert.Null(Cell(run, "GPRML", "1", "name"));
+        }
+
+        [Fact]
+        public void HolidaysCalendarAddsAndDeletes()
+        {
+            if (AppProcess.Fork(this)) return;
+            var month = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
+            using var run = new AppRun(r => r.Server.Holidays.Add(month.AddDays(9).ToString("yyyy.MM.dd")));
+            var page = OpenPage<HolidaysFragment>(run, 6);
+            var holidays = (HolidaysViewModel)page.ViewModel;
+            var calendar = page.View.FindViewById<Droid.Views.Calendar.Calendar>(Resource.Id.HolidaysFragment_Calendar);
+            var weeks = calendar.FindViewById<ListView>(Resource.Id.list_view);
+            int[] dayIds = { Resource.Id.day1Monday, Resource.Id.day2Tuesday, Resource.Id.day3Wednesday, Resource.Id.day4Thursday, Resource.Id.day5Friday, Resource.Id.day6Saturday, Resource.Id.day7Sunday };
+            void Tap(DateTime day) => Enumerable.Range(0, weeks.Count).SelectMany(w => dayIds.Select(id => weeks.GetChildAt(w).FindViewById<ExtraButtonOnlyText>(id)))
+                .First(b => b.Date == day && b.IsEnabled).PerformClick();
+            var save = page.View.FindViewById<Button>(Resource.Id.HolidaysFragment_SaveAction_Button);
+
+            // The calendar marks the controller's days.
+            Click(() => holidays.ConnectCommand.Execute());
+            AppRun.Until(() => calendar.SelectedDates.Count == 2);
+            Assert.Equal(new[] { new DateTime(2024, 12, 25), month.AddDays(9) }, calendar.SelectedDates);
+
+            // Saving with nothing changed sends nothing.
+            Click(() => save.PerformClick());
+            AppRun.Until(() => run.LastDialog == holidays.SharedTextSource.GetText("NoChangingHolidays"));
+
+            // Unmark the 10th, mark the 3rd and the 17th, save: THL.DEL and THL.ADD.
+            Click(() => Tap(month.AddDays(9)));
+            Click(() => Tap(month.AddDays(2)));
+            Click(() => Tap(month.AddDays(16)));
+            Click(() => save.PerformClick());
+            AppRun.Until(() => holidays.HolidayList.Count == 3 && Cell(run, "HOL", month.AddDays(9).ToString("yyyy.MM.dd"), "date") == null);
+            lock (run.Server.Sync)
+                Assert.Equal(new[] { "2024.12.25", month.AddDays(2).ToString("yyyy.MM.dd"), month.AddDays(16).ToString("yyyy.MM.dd") }, run.Server.Holidays.Rows.Select(r => r[0]));
+            Assert.Equal(new[] { new DateTime(2024, 12, 25), month.AddDays(2), month.AddDays(16) }, holidays.HolidayList.Select(h => h.HolidayDate));
+        }
+    }
+}
