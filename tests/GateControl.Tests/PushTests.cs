@@ -134,8 +134,8 @@ namespace GateControl.Tests
             request.UserItem.Description = "No room";
             AndroidStandIn.Dispatch(() => request.CancelCommand.Execute());
             AppRun.Until(() => AndroidStandIn.TopActivity is DashboardView);
-            lock (run.Server.Sync)
-                Assert.Null(run.Server.Users.Find("Max"));
+            // The denial reaches the device after the screen has closed.
+            AppRun.Until(() => { lock (run.Server.Sync) return run.Server.Users.Find("Max") == null; });
             // Each request registered this phone's saved push token with the gate first.
             Assert.Equal(2, run.Server.Commands.Count(c => c.StartsWith("SRPUSH=Android|") && c.EndsWith("|token-7")));
         }
