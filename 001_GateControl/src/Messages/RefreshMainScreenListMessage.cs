@@ -7,7 +7,7 @@ namespace GateControl.Messages
         public bool IsUnselect { get; set; }
         public string SimId { get; set; }
 
-        public RefreshMainScreenListMessage(object sender, bool isUnselect, string simId = null)
+        public RefreshMainScreenListMessage(object sender, bool isUnselect, string simId = "")
             : base(sender)
         {
             IsUnselect = isUnselect;

@@ -648,7 +648,7 @@ namespace GateControl.Droid.Services
 
             Initialization(gcItem);
             nbitem = gcItem;
-            ServerChannelOpen(gcItem.GCId, TableNameEnum.EventLog); //3. stepes eljárás
+            ServerChannelOpen(gcItem.GCId, TableNameEnum.LOG); //3. stepes eljárás
 
             // _isDataBitThree stays set only while the event log is being transferred, and is
             // cleared before the channel is closed.

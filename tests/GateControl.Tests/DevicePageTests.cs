@@ -1,0 +1,90 @@
+using System;
+using System.Linq;
+using Android.App;
+using Android.Content;
+using Android.Support.V4.App;
+using Android.Widget;
+using GateControl.Droid;
+using GateControl.Droid.Views;
+using GateControl.Services;
+using GateControl.ViewModels;
+using MvvmCross.Droid.Support.V4;
+using Xunit;
+
+namespace GateControl.Tests
+{
+    /// <summary>J13 event log, J14 status, J15 device settings: dashboard pages of a saved gate.</summary>
+    public class DevicePageTests
+    {
+        /// <summary>Saves a gate, selects it on the main screen and picks the menu's page, as the user does.</summary>
+        private static T OpenPage<T>(AppRun run, int menuIndex, Action beforeSelect = null) where T : MvxFragment
+        {
+            var dashboard = run.WaitFor<DashboardViewModel>();
+            run.AddGate();
+            beforeSelect?.Invoke();
+            AppRun.Until(() => dashboard.MainScreen.GcButtonList?.Count == 1);
+            AndroidStandIn.Dispatch(() => dashboard.MainScreen.SelectedItemCommand.Execute(dashboard.MainScreen.GcButtonList[0]));
+            AppRun.Until(() => dashboard.Menu.MenuItems.Any(m => m.MenuIndex == menuIndex));
+            AndroidStandIn.Dispatch(() => dashboard.Menu.ListItemClick.Execute(dashboard.Menu.MenuItems.First(m => m.MenuIndex == menuIndex)));
+            return ((DashboardView)AndroidStandIn.TopActivity).SupportFragmentManager.Fragments.OfType<T>().Single();
+        }
+
+        private static string[] Names(EventLogViewModel log) => log.EventLogList.Select(e => e.Uname).ToArray();
+
+        [Fact]
+        public void EventLogDownloadsPagesFiltersInvertsAndMails()
+        {
+            if (AppProcess.Fork(this)) return;
+            using var run = new AppRun();
+            for (int i = 4; i <= 13; i++)
+                run.Server.Log.Add("SMS", "U" + i, i.ToString(), $"2024.02.{i:D2}. 09:00:00", "allow", "0");
+            // A gate saved before its log-type names were known.
+            var page = OpenPage<EventLogFragment>(run, 1, () => Settings.SavedNewButtonList = Settings.SavedNewButtonList.Select(g => { g.LtTypeGcall = null; return g; }).ToList());
+            var log = (EventLogViewModel)page.ViewModel;
+            int sent = run.Server.Commands.Count;
+
+            AndroidStandIn.Dispatch(() => log.ConnectCommand.Execute());
+            AppRun.Until(() => log.EventLogList?.Count > 0);
+            Assert.Equal(new[] { "U10", "U9", "U8", "U7", "U6", "U5", "U4", "+36309999999", "Bob", "Ann" }, Names(log));
+            Assert.Contains("CMTAB => TRANSL<00>STAT", run.Server.Commands.Skip(sent));
+            Assert.Equal("GCALL", log.SelectedItem.LtTypeGcall);
+
+            // Filter dialog: by type (the call entries), OK runs the filter.
+            page.View.FindViewById<Button>(Resource.Id.filter_button).PerformClick();
+            var dialog = ((DialogFragment)page.Activity.SupportFragmentManager.Fragments.Last()).Dialog.ContentView;
+            AndroidStandIn.Dispatch(() => log.IsTypesFilterCommand.Execute());
+            dialog.FindViewById<Spinner>(Resource.Id.eventLogTypesSpinner).SetSelection(3);
+            dialog.FindViewById<Button>(Resource.Id.okButton).PerformClick();
+            AppRun.Until(() => log.EventLogList?.Count == 1);
+            Assert.Equal("Ann", log.EventLogList[0].Uname);
+            Assert.Contains(run.Server.Commands, c => c.StartsWith("CMLOG::${type}&E$'GCALL'::[+0,2]"));
+
+            // By date: 5 to 8 February. A from-date after the to-date is refused with a notice.
+            AndroidStandIn.Dispatch(() => { log.IsTypesFilterCommand.Execute(); log.IsDateFilterCommand.Execute(); });
+            log.FromDate = new DateTime(2024, 2, 5);
+            log.ToDate = new DateTime(2024, 2, 8);
+            log.ToTime = new DateTime(2024, 2, 8, 23, 59, 0);
+            log.FromDate = new DateTime(2024, 2, 9);
+            Assert.Equal(new DateTime(2024, 2, 5), log.FromDate);
+            Assert.Equal(log.SharedTextSource.GetText("ErrorFromDateText"), AndroidStandIn.Toasts.Last().Text.Split('\n').Last());
+            AndroidStandIn.Dispatch(() => log.FilterCommand.Execute());
+            AppRun.Until(() => log.EventLogList?.Count == 4);
+            Assert.Equal(new[] { "U8", "U7", "U6", "U5" }, Names(log));
+            AndroidStandIn.Dispatch(() => log.ListInverseCommand.Execute());
+            Assert.Equal(new[] { "U5", "U6", "U7", "U8" }, Names(log));
+
+            // No filter: the newest ten, then the next ones.
+            AndroidStandIn.Dispatch(() => { log.IsDateFilterCommand.Execute(); log.FilterCommand.Execute(); });
+            AppRun.Until(() => log.EventLogList?.Count == 10 && log.IsMoreTenItem);
+            AndroidStandIn.Dispatch(() => log.NextTenCommand.Execute());
+            AppRun.Until(() => log.EventLogList?.Count == 13);
+            Assert.Equal("U13", log.EventLogList[0].Uname);
+            Assert.False(log.IsMoreTenItem);
+
+            AndroidStandIn.Dispatch(() => log.EmailCommand.Execute());
+            var email = (Intent)AndroidStandIn.ExternalIntents.Last().GetParcelableExtra(Intent.ExtraIntent);
+            Assert.Equal("Home - EventLog", email.GetStringExtra(Intent.ExtraSubject));
+            Assert.StartsWith("2024.02.13. 09:00:00\r\nallow\r\nU13", email.GetStringExtra(Intent.ExtraText).Replace(Environment.NewLine, "\r\n"));
+        }
+    }
+}
