@@ -86,5 +86,48 @@ namespace GateControl.Tests
             Assert.Equal("Home - EventLog", email.GetStringExtra(Intent.ExtraSubject));
             Assert.StartsWith("2024.02.13. 09:00:00\r\nallow\r\nU13", email.GetStringExtra(Intent.ExtraText).Replace(Environment.NewLine, "\r\n"));
         }
+
+        [Fact]
+        public void StatusReadsTheDeviceSwitchesAnOutputAndRestarts()
+        {
+            if (AppProcess.Fork(this)) return;
+            using var run = new AppRun(r => r.Server.Version = "8.01.00");
+            run.Server.SupplyVoltage = 13;
+            var page = OpenPage<StatusFragment>(run, 7);
+            var status = (StatusViewModel)page.ViewModel;
+
+            var outputs = page.View.FindViewById<ListView>(Resource.Id.StatusFragment_OutputsListView);
+            AppRun.Until(() => outputs.Adapter != null && status.IsVisibleControllers);
+            var info = status.SelectedItem.StatusInfoObj;
+            Assert.Equal((75, 13f, 12, "Gate - FW: 8.01.00"), (info.Gsm, info.Power, info.ResponseTime, status.FullName));
+            Assert.Equal(4, status.InputList.Count);
+            Assert.False(status.OutputList[0].IsActive);
+
+            // The output's switch button, in the row the fragment's adapter builds.
+            var row = outputs.Adapter.GetView(0, null, outputs);
+            row.FindViewById<Button>(Resource.Id.SwitchButton).PerformClick();
+            AppRun.Until(() => AndroidStandIn.Toasts.Any(t => t.Text.EndsWith("(output 1)")));
+            Assert.Contains("CMPROP => IO:REL1=1", run.Server.Commands);
+            Assert.True(run.Server.Gate1);
+
+            page.View.FindViewById<Button>(Resource.Id.StatusFragment_RestartAction_Button).PerformClick();
+            // After the restart the page closes to the main screen, disconnecting as it goes.
+            AppRun.Until(() => ((DashboardView)AndroidStandIn.TopActivity).SupportFragmentManager.Fragments.OfType<MainScreenFragment>().Any());
+            Assert.Contains("CMPROP => IPState:SRTime=86390", run.Server.Commands);
+            Assert.Contains(AndroidStandIn.Toasts, t => t.Text.EndsWith(status.SharedTextSource.GetText("RestartOK")));
+
+            // A silent push, delivered to the app's Firebase service: one for another device is dropped.
+            var firebase = (Firebase.Messaging.FirebaseMessagingService)Activator.CreateInstance(typeof(DashboardView).Assembly.GetType("GateControl.Droid.Service.fcm.MyFireMessagingService"), true);
+            void push(string hwId) => firebase.OnMessageReceived(new Firebase.Messaging.RemoteMessage(new System.Collections.Generic.Dictionary<string, string>
+            {
+                ["type"] = "statusChanges", ["hwId"] = hwId, ["pingTimeMs"] = "30", ["deviceStatus"] = "{\"gsm\":\"40\",\"supplyVoltage\":\"11\",\"out1\":\"1\"}"
+            }));
+            push("8936000000000000999");
+            Assert.Equal(75, status.SelectedItem.StatusInfoObj.Gsm);
+            push(status.SelectedItem.SimId);
+            info = status.SelectedItem.StatusInfoObj;
+            Assert.Equal((40, 11f, 30), (info.Gsm, info.Power, info.ResponseTime));
+            Assert.True(status.OutputList[0].IsActive);
+        }
     }
 }

@@ -10,7 +10,7 @@ namespace GateControl.Messages
         public RefreshAdapterMessage(object sender, NewButtonItem nbitem)
             : base(sender)
         {
-            nbitem = nbitem;
+            this.nbitem = nbitem;
         }
     }
 }

@@ -79,9 +79,11 @@ namespace GateControl.Droid.Service.fcm
             Log.Info("RegistrationIntentService", "type = " + type);
             Log.Info("RegistrationIntentService", "json = " + json.ToString());
 
-            // statusChanges messages produce no intent, no published message and no notification.
+            // statusChanges messages (a silent push of the device status) go to the status screen
+            // as they came; they produce no intent and no notification.
             if (type != null && type.Equals("statusChanges"))
             {
+                Mvx.IoCProvider.Resolve<IMvxMessenger>().Publish(new SendStatusToViewMessage(this, json.ToString()));
                 return;
             }
 
