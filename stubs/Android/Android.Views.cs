@@ -261,7 +261,7 @@ namespace Android.Views
                 return (T)typed;
             if (!(this is ViewGroup group))
                 return null;
-            var view = (T)ViewFactory.Create(typeof(T), Context);
+            var view = (T)ViewFactory.Create(AndroidStandIn.ViewType(id, typeof(T)), Context);
             view.Id = id;
             var other = FindMatch(id, v => true);
             if (other != null && other != this && other.Parent is ViewGroup parent)

@@ -307,6 +307,23 @@ namespace Android.App
                 return LayoutRoots.TryGetValue(layoutId, out var type) ? type : typeof(LinearLayout);
         }
 
+        private static readonly Dictionary<int, Type> ViewTypes = new Dictionary<int, Type>();
+
+        /// <summary>Makes the first FindViewById&lt;T&gt; of this view id give the given type (as its layout declares it) where that is a T.</summary>
+        public static void SetViewType(int viewId, Type viewType)
+        {
+            if (!typeof(View).IsAssignableFrom(viewType))
+                throw new ArgumentException("Not a view type: " + viewType, nameof(viewType));
+            lock (Sync)
+                ViewTypes[viewId] = viewType;
+        }
+
+        internal static Type ViewType(int viewId, Type asked)
+        {
+            lock (Sync)
+                return ViewTypes.TryGetValue(viewId, out var type) && asked.IsAssignableFrom(type) ? type : asked;
+        }
+
         // ---- app widgets --------------------------------------------------------------------------
 
         private static readonly Dictionary<string, List<int>> WidgetIds = new Dictionary<string, List<int>>();

@@ -23,6 +23,8 @@ namespace AndroidHost
             AndroidStandIn.RegisterResources(typeof(Resource));
             // This layout's root is itself a radio button, which RenderVideoPlayerView inflates.
             AndroidStandIn.SetLayoutRoot(Resource.Layout.RadioButtonStyle, typeof(RadioButton));
+            // The settings layout declares its security spinner as an MvxSpinner, which SettingsFragment casts to.
+            AndroidStandIn.SetViewType(Resource.Id.spinner_security, typeof(MvvmCross.Platforms.Android.Binding.Views.MvxSpinner));
 
             var app = (Application)Activator.CreateInstance(typeof(MyApp), BindingFlags.Instance | BindingFlags.NonPublic, null,
                 new object[] { IntPtr.Zero, JniHandleOwnership.DoNotTransfer }, null);

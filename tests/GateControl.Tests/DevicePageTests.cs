@@ -6,6 +6,7 @@ using Android.Support.V4.App;
 using Android.Widget;
 using GateControl.Droid;
 using GateControl.Droid.Views;
+using GateControl.Enums;
 using GateControl.Services;
 using GateControl.ViewModels;
 using MvvmCross.Droid.Support.V4;
@@ -128,6 +129,32 @@ namespace GateControl.Tests
             info = status.SelectedItem.StatusInfoObj;
             Assert.Equal((40, 11f, 30), (info.Gsm, info.Power, info.ResponseTime));
             Assert.True(status.OutputList[0].IsActive);
+        }
+
+        [Fact]
+        public void DeviceSettingsReadAndSaveTheGlobalRule()
+        {
+            if (AppProcess.Fork(this)) return;
+            using var run = new AppRun();
+            var page = OpenPage<SettingsFragment>(run, 2);
+            var settings = (SettingsViewModel)page.ViewModel;
+
+            AndroidStandIn.Dispatch(() => settings.ConnectCommand.Execute());
+            AppRun.Until(() => settings.ToDate == new DateTime(2024, 12, 26));
+            Assert.Equal((GlobalSecurityEnum.AcceptUser, true, new DateTime(2024, 12, 24)), (settings.SelectedGlobalSecurity, settings.IsEnableDate, settings.FromDate));
+
+            // Denied from the spinner, a new window from the pickers; an end before the start is refused.
+            page.View.FindViewById<Spinner>(Resource.Id.spinner_security).SetSelection(settings.SecurityList.IndexOf(GlobalSecurityEnum.Denied));
+            settings.ToDate = settings.ToTime = new DateTime(2025, 1, 6, 18, 30, 0);
+            settings.FromDate = settings.FromTime = new DateTime(2025, 1, 2, 8, 0, 0);
+            settings.ToDate = new DateTime(2025, 1, 1);
+            Assert.Equal(new DateTime(2025, 1, 6, 18, 30, 0), settings.ToDate);
+            Assert.EndsWith(settings.SharedTextSource.GetText("ErrorToDateText"), AndroidStandIn.Toasts.Last().Text);
+
+            AndroidStandIn.Dispatch(() => settings.SaveCommand.Execute());
+            AppRun.Until(() => run.LastDialog == settings.SharedTextSource.GetText("SaveSuccessfully"));
+            Assert.Equal(("D", "2025.01.02. 08:00:00", "2025.01.06. 18:30:00"),
+                (run.Server.Properties["GATE:GPRM.TYPE"], run.Server.Properties["GATE:GPRM.ON"], run.Server.Properties["GATE:GPRM.OFF"]));
         }
     }
 }
