@@ -67,7 +67,7 @@ namespace GateControl.Tests
             log.ToTime = new DateTime(2024, 2, 8, 23, 59, 0);
             log.FromDate = new DateTime(2024, 2, 9);
             Assert.Equal(new DateTime(2024, 2, 5), log.FromDate);
-            Assert.Equal(log.SharedTextSource.GetText("ErrorFromDateText"), AndroidStandIn.Toasts.Last().Text.Split('\n').Last());
+            Assert.EndsWith(log.SharedTextSource.GetText("ErrorFromDateText"), AndroidStandIn.Toasts.Last().Text);
             AndroidStandIn.Dispatch(() => log.FilterCommand.Execute());
             AppRun.Until(() => log.EventLogList?.Count == 4);
             Assert.Equal(new[] { "U8", "U7", "U6", "U5" }, Names(log));
@@ -78,9 +78,9 @@ namespace GateControl.Tests
             AndroidStandIn.Dispatch(() => { log.IsDateFilterCommand.Execute(); log.FilterCommand.Execute(); });
             AppRun.Until(() => log.EventLogList?.Count == 10 && log.IsMoreTenItem);
             AndroidStandIn.Dispatch(() => log.NextTenCommand.Execute());
-            AppRun.Until(() => log.EventLogList?.Count == 13);
-            Assert.Equal("U13", log.EventLogList[0].Uname);
-            Assert.False(log.IsMoreTenItem);
+            AppRun.Until(() => !log.IsMoreTenItem);
+            Assert.Equal(new[] { "U13", "U12", "U11", "U10" }, Names(log).Take(4));
+            Assert.Equal(13, log.EventLogList.Count);
 
             AndroidStandIn.Dispatch(() => log.EmailCommand.Execute());
             var email = (Intent)AndroidStandIn.ExternalIntents.Last().GetParcelableExtra(Intent.ExtraIntent);
