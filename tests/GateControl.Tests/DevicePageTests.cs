@@ -1,0 +1,160 @@
+using System;
+using System.Linq;
+using Android.App;
+using Android.Content;
+using Android.Support.V4.App;
+using Android.Widget;
+using GateControl.Droid;
+using GateControl.Droid.Views;
+using GateControl.Enums;
+using GateControl.Services;
+using GateControl.ViewModels;
+using MvvmCross.Droid.Support.V4;
+using Xunit;
+
+namespace GateControl.Tests
+{
+    /// <summary>J13 event log, J14 status, J15 device settings: dashboard pages of a saved gate.</summary>
+    public class DevicePageTests
+    {
+        /// <summary>Saves a gate, selects it on the main screen and picks the menu's page, as the user does.</summary>
+        private static T OpenPage<T>(AppRun run, int menuIndex, Action beforeSelect = null) where T : MvxFragment
+        {
+            var dashboard = run.WaitFor<DashboardViewModel>();
+            run.AddGate();
+            beforeSelect?.Invoke();
+            AppRun.Until(() => dashboard.MainScreen.GcButtonList?.Count == 1);
+            AndroidStandIn.Dispatch(() => dashboard.MainScreen.SelectedItemCommand.Execute(dashboard.MainScreen.GcButtonList[0]));
+            AppRun.Until(() => dashboard.Menu.MenuItems.Any(m => m.MenuIndex == menuIndex));
+            AndroidStandIn.Dispatch(() => dashboard.Menu.ListItemClick.Execute(dashboard.Menu.MenuItems.First(m => m.MenuIndex == menuIndex)));
+            return ((DashboardView)AndroidStandIn.TopActivity).SupportFragmentManager.Fragments.OfType<T>().Single();
+        }
+
+        private static string[] Names(EventLogViewModel log) => log.EventLogList.Select(e => e.Uname).ToArray();
+
+        [Fact]
+        public void EventLogDownloadsPagesFiltersInvertsAndMails()
+        {
+            if (AppProcess.Fork(this)) return;
+            using var run = new AppRun();
+            for (int i = 4; i <= 13; i++)
+                run.Server.Log.Add("SMS", "U" + i, i.ToString(), $"2024.02.{i:D2}. 09:00:00", "allow", "0");
+            // A gate saved before its log-type names were known.
+            var page = OpenPage<EventLogFragment>(run, 1, () => Settings.SavedNewButtonList = Settings.SavedNewButtonList.Select(g => { g.LtTypeGcall = null; return g; }).ToList());
+            var log = (EventLogViewModel)page.ViewModel;
+            int sent = run.Server.Commands.Count;
+
+            AndroidStandIn.Dispatch(() => log.ConnectCommand.Execute());
+            AppRun.Until(() => log.EventLogList?.Count > 0);
+            Assert.Equal(new[] { "U10", "U9", "U8", "U7", "U6", "U5", "U4", "+36309999999", "Bob", "Ann" }, Names(log));
+            Assert.Contains("CMTAB => TRANSL<00>STAT", run.Server.Commands.Skip(sent));
+            Assert.Equal("GCALL", log.SelectedItem.LtTypeGcall);
+
+            // Filter dialog: by type (the call entries), OK runs the filter.
+            page.View.FindViewById<Button>(Resource.Id.filter_button).PerformClick();
+            var dialog = ((DialogFragment)page.Activity.SupportFragmentManager.Fragments.Last()).Dialog.ContentView;
+            AndroidStandIn.Dispatch(() => log.IsTypesFilterCommand.Execute());
+            dialog.FindViewById<Spinner>(Resource.Id.eventLogTypesSpinner).SetSelection(3);
+            dialog.FindViewById<Button>(Resource.Id.okButton).PerformClick();
+            AppRun.Until(() => log.EventLogList?.Count == 1);
+            Assert.Equal("Ann", log.EventLogList[0].Uname);
+            Assert.Contains(run.Server.Commands, c => c.StartsWith("CMLOG::${type}&E$'GCALL'::[+0,2]"));
+
+            // By date: 5 to 8 February. A from-date after the to-date is refused with a notice.
+            AndroidStandIn.Dispatch(() => { log.IsTypesFilterCommand.Execute(); log.IsDateFilterCommand.Execute(); });
+            log.FromDate = new DateTime(2024, 2, 5);
+            log.ToDate = new DateTime(2024, 2, 8);
+            log.ToTime = new DateTime(2024, 2, 8, 23, 59, 0);
+            log.FromDate = new DateTime(2024, 2, 9);
+            Assert.Equal(new DateTime(2024, 2, 5), log.FromDate);
+            Assert.EndsWith(log.SharedTextSource.GetText("ErrorFromDateText"), AndroidStandIn.Toasts.Last().Text);
+            AndroidStandIn.Dispatch(() => log.FilterCommand.Execute());
+            AppRun.Until(() => log.EventLogList?.Count == 4);
+            Assert.Equal(new[] { "U8", "U7", "U6", "U5" }, Names(log));
+            AndroidStandIn.Dispatch(() => log.ListInverseCommand.Execute());
+            Assert.Equal(new[] { "U5", "U6", "U7", "U8" }, Names(log));
+
+            // No filter: the newest ten, then the next ones.
+            AndroidStandIn.Dispatch(() => { log.IsDateFilterCommand.Execute(); log.FilterCommand.Execute(); });
+            AppRun.Until(() => log.EventLogList?.Count == 10 && log.IsMoreTenItem);
+            AndroidStandIn.Dispatch(() => log.NextTenCommand.Execute());
+            AppRun.Until(() => !log.IsMoreTenItem);
+            Assert.Equal(new[] { "U13", "U12", "U11", "U10" }, Names(log).Take(4));
+            Assert.Equal(13, log.EventLogList.Count);
+
+            AndroidStandIn.Dispatch(() => log.EmailCommand.Execute());
+            var email = (Intent)AndroidStandIn.ExternalIntents.Last().GetParcelableExtra(Intent.ExtraIntent);
+            Assert.Equal("Home - EventLog", email.GetStringExtra(Intent.ExtraSubject));
+            Assert.StartsWith("2024.02.13. 09:00:00\r\nallow\r\nU13", email.GetStringExtra(Intent.ExtraText).Replace(Environment.NewLine, "\r\n"));
+        }
+
+        [Fact]
+        public void StatusReadsTheDeviceSwitchesAnOutputAndRestarts()
+        {
+            if (AppProcess.Fork(this)) return;
+            using var run = new AppRun(r => r.Server.Version = "8.01.00");
+            run.Server.SupplyVoltage = 13;
+            var page = OpenPage<StatusFragment>(run, 7);
+            var status = (StatusViewModel)page.ViewModel;
+
+            var outputs = page.View.FindViewById<ListView>(Resource.Id.StatusFragment_OutputsListView);
+            AppRun.Until(() => outputs.Adapter != null && status.IsVisibleControllers);
+            var info = status.SelectedItem.StatusInfoObj;
+            Assert.Equal((75, 13f, 12, "Gate - FW: 8.01.00"), (info.Gsm, info.Power, info.ResponseTime, status.FullName));
+            Assert.Equal(4, status.InputList.Count);
+            Assert.False(status.OutputList[0].IsActive);
+
+            // The output's switch button, in the row the fragment's adapter builds.
+            var row = outputs.Adapter.GetView(0, null, outputs);
+            row.FindViewById<Button>(Resource.Id.SwitchButton).PerformClick();
+            AppRun.Until(() => AndroidStandIn.Toasts.Any(t => t.Text.EndsWith("(output 1)")));
+            Assert.Contains("CMPROP => IO:REL1=1", run.Server.Commands);
+            Assert.True(run.Server.Gate1);
+
+            page.View.FindViewById<Button>(Resource.Id.StatusFragment_RestartAction_Button).PerformClick();
+            // After the restart the page closes to the main screen, disconnecting as it goes.
+            AppRun.Until(() => ((DashboardView)AndroidStandIn.TopActivity).SupportFragmentManager.Fragments.OfType<MainScreenFragment>().Any());
+            Assert.Contains("CMPROP => IPState:SRTime=86390", run.Server.Commands);
+            Assert.Contains(AndroidStandIn.Toasts, t => t.Text.EndsWith(status.SharedTextSource.GetText("RestartOK")));
+
+            // A silent push, delivered to the app's Firebase service: one for another device is dropped.
+            var firebase = (Firebase.Messaging.FirebaseMessagingService)Activator.CreateInstance(typeof(DashboardView).Assembly.GetType("GateControl.Droid.Service.fcm.MyFireMessagingService"), true);
+            void push(string hwId) => firebase.OnMessageReceived(new Firebase.Messaging.RemoteMessage(new System.Collections.Generic.Dictionary<string, string>
+            {
+                ["type"] = "statusChanges", ["hwId"] = hwId, ["pingTimeMs"] = "30", ["deviceStatus"] = "{\"gsm\":\"40\",\"supplyVoltage\":\"11\",\"out1\":\"1\"}"
+            }));
+            push("8936000000000000999");
+            Assert.Equal(75, status.SelectedItem.StatusInfoObj.Gsm);
+            push(status.SelectedItem.SimId);
+            info = status.SelectedItem.StatusInfoObj;
+            Assert.Equal((40, 11f, 30), (info.Gsm, info.Power, info.ResponseTime));
+            Assert.True(status.OutputList[0].IsActive);
+        }
+
+        [Fact]
+        public void DeviceSettingsReadAndSaveTheGlobalRule()
+        {
+            if (AppProcess.Fork(this)) return;
+            using var run = new AppRun();
+            var page = OpenPage<SettingsFragment>(run, 2);
+            var settings = (SettingsViewModel)page.ViewModel;
+
+            AndroidStandIn.Dispatch(() => settings.ConnectCommand.Execute());
+            AppRun.Until(() => settings.ToDate == new DateTime(2024, 12, 26));
+            Assert.Equal((GlobalSecurityEnum.AcceptUser, true, new DateTime(2024, 12, 24)), (settings.SelectedGlobalSecurity, settings.IsEnableDate, settings.FromDate));
+
+            // Denied from the spinner, a new window from the pickers; an end before the start is refused.
+            page.View.FindViewById<Spinner>(Resource.Id.spinner_security).SetSelection(settings.SecurityList.IndexOf(GlobalSecurityEnum.Denied));
+            settings.ToDate = settings.ToTime = new DateTime(2025, 1, 6, 18, 30, 0);
+            settings.FromDate = settings.FromTime = new DateTime(2025, 1, 2, 8, 0, 0);
+            settings.ToDate = new DateTime(2025, 1, 1);
+            Assert.Equal(new DateTime(2025, 1, 6, 18, 30, 0), settings.ToDate);
+            Assert.EndsWith(settings.SharedTextSource.GetText("ErrorToDateText"), AndroidStandIn.Toasts.Last().Text);
+
+            AndroidStandIn.Dispatch(() => settings.SaveCommand.Execute());
+            AppRun.Until(() => run.LastDialog == settings.SharedTextSource.GetText("SaveSuccessfully"));
+            Assert.Equal(("D", "2025.01.02. 08:00:00", "2025.01.06. 18:30:00"),
+                (run.Server.Properties["GATE:GPRM.TYPE"], run.Server.Properties["GATE:GPRM.ON"], run.Server.Properties["GATE:GPRM.OFF"]));
+        }
+    }
+}
