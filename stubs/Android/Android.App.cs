@@ -46,6 +46,9 @@ namespace Android.App
 
         public bool IsDestroyed => State == LifecycleState.Destroyed;
 
+        /// <summary>Stand-in only: the activity has run OnResume and is in front.</summary>
+        public bool IsResumed => State == LifecycleState.Resumed;
+
         public Application Application => AndroidStandIn.Application;
 
         public LayoutInflater LayoutInflater => LayoutInflater.From(this);

@@ -33,8 +33,8 @@ namespace GateControl.Tests
         public void Save(string key, object value)
             => PreferenceManager.GetDefaultSharedPreferences(Application.Context).Edit().PutString(key, JsonConvert.SerializeObject(value)).Commit();
 
-        /// <summary>The view model of the activity on top.</summary>
-        public T Top<T>() where T : class => (AndroidStandIn.TopActivity as MvxActivity)?.ViewModel as T;
+        /// <summary>The view model of the activity on top, once it is resumed.</summary>
+        public T Top<T>() where T : class => AndroidStandIn.TopActivity is MvxActivity { IsResumed: true } top ? top.ViewModel as T : null;
 
         /// <summary>Waits until the screen of T is on top and its view model is initialized.</summary>
         public T WaitFor<T>() where T : class

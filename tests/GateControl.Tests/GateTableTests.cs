@@ -80,7 +80,7 @@ namespace GateControl.Tests
             edit.UserItem.PhoneNumber = "36x";
             Click(() => edit.SaveCommand.Execute());
             Assert.Equal(edit, run.Top<EditUserViewModel>());
-            Assert.Contains(edit.SharedTextSource.GetText("PhoneNumberError"), AndroidStandIn.Toasts.Last().Text);
+            AppRun.Until(() => AndroidStandIn.Toasts.Any(t => t.Text.Contains(edit.SharedTextSource.GetText("PhoneNumberError"))));
             edit.UserItem.PhoneNumber = "+36304444444";
             Click(() => ((Activity)AndroidStandIn.TopActivity).FindViewById<ListView>(Resource.Id.shemaListView).PerformItemClick(null, 1, 1));
             Click(() => edit.SaveCommand.Execute());

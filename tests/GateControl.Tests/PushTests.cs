@@ -119,7 +119,7 @@ namespace GateControl.Tests
             view.FindViewById<Spinner>(Resource.Id.addOrDeleteSpecifiedRuleSpinner).SetSelection(1);
             view.FindViewById<ListView>(Resource.Id.shemaListView).PerformItemClick(null, 0, 0);
             AndroidStandIn.Dispatch(() => request.SaveCommand.Execute());
-            AppRun.Until(() => AndroidStandIn.TopActivity is DashboardView);
+            run.WaitFor<DashboardViewModel>();
             var zoe = run.Server.Users.Find("Zoe");
             Assert.Equal(new[] { "M", "A", ";Workdays;", "0" }, new[] { "master", "ovrt", "schem", "inv" }.Select(c => run.Server.Users.Get(zoe, c)));
 
@@ -133,7 +133,7 @@ namespace GateControl.Tests
             Assert.Equal("tel:+36305555555", AndroidStandIn.ExternalIntents.Last(i => i.Action == Intent.ActionDial).Data.ToString());
             request.UserItem.Description = "No room";
             AndroidStandIn.Dispatch(() => request.CancelCommand.Execute());
-            AppRun.Until(() => AndroidStandIn.TopActivity is DashboardView);
+            run.WaitFor<DashboardViewModel>();
             // The denial reaches the device after the screen has closed.
             AppRun.Until(() => { lock (run.Server.Sync) return run.Server.Users.Find("Max") == null; });
             // Each request registered this phone's saved push token with the gate first.
