@@ -119,6 +119,8 @@ namespace GateControl.Tests
             view.FindViewById<Spinner>(Resource.Id.addOrDeleteSpecifiedRuleSpinner).SetSelection(1);
             view.FindViewById<ListView>(Resource.Id.shemaListView).PerformItemClick(null, 0, 0);
             AndroidStandIn.Dispatch(() => request.SaveCommand.Execute());
+            // The request screen closes, then a new dashboard opens over the first one.
+            AppRun.Until(() => AndroidStandIn.Activities.OfType<DashboardView>().Count() == 2);
             run.WaitFor<DashboardViewModel>();
             var zoe = run.Server.Users.Find("Zoe");
             Assert.Equal(new[] { "M", "A", ";Workdays;", "0" }, new[] { "master", "ovrt", "schem", "inv" }.Select(c => run.Server.Users.Get(zoe, c)));
