@@ -3,9 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Android.App;
+using Android.Content;
 using Android.Preferences;
 using GateControl.Models;
 using GateControl.Services;
+using GateControl.ViewModels;
 using MvvmCross;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.Platforms.Android.Views;
@@ -58,6 +60,28 @@ namespace GateControl.Tests
             Settings.SavedNewButtonList = Settings.SavedNewButtonList.Append(gate).ToList();
             Mvx.IoCProvider.Resolve<IMvxMessenger>().Publish(new Messages.RefreshMainScreenListMessage(this, false));
             return gate;
+        }
+
+        /// <summary>Saves a gate, selects it on the main screen and picks the menu's page, as the user does.</summary>
+        public T OpenPage<T>(int menuIndex, Action beforeSelect = null) where T : Android.Support.V4.App.Fragment
+        {
+            var dashboard = WaitFor<DashboardViewModel>();
+            AddGate();
+            beforeSelect?.Invoke();
+            Until(() => dashboard.MainScreen.GcButtonList?.Count == 1);
+            AndroidStandIn.Dispatch(() => dashboard.MainScreen.SelectedItemCommand.Execute(dashboard.MainScreen.GcButtonList[0]));
+            Until(() => dashboard.Menu.MenuItems.Any(m => m.MenuIndex == menuIndex));
+            AndroidStandIn.Dispatch(() => dashboard.Menu.ListItemClick.Execute(dashboard.Menu.MenuItems.First(m => m.MenuIndex == menuIndex)));
+            return ((GateControl.Droid.Views.DashboardView)AndroidStandIn.TopActivity).SupportFragmentManager.Fragments.OfType<T>().Single();
+        }
+
+        /// <summary>Presses the positive button of the question on screen (a progress dialog may show above it).</summary>
+        public static void Confirm()
+        {
+            Func<AlertDialog> question = () => AndroidStandIn.Dialogs.OfType<AlertDialog>()
+                .LastOrDefault(d => d.IsShowing && d.GetButtonText(DialogButtonType.Positive) != null);
+            Until(() => question() != null);
+            AndroidStandIn.Dispatch(() => question().PerformButtonClick(DialogButtonType.Positive));
         }
 
         public string LastDialog => (AndroidStandIn.Dialogs.LastOrDefault() as AlertDialog)?.Message;

@@ -17,19 +17,6 @@ namespace GateControl.Tests
     /// <summary>J13 event log, J14 status, J15 device settings: dashboard pages of a saved gate.</summary>
     public class DevicePageTests
     {
-        /// <summary>Saves a gate, selects it on the main screen and picks the menu's page, as the user does.</summary>
-        private static T OpenPage<T>(AppRun run, int menuIndex, Action beforeSelect = null) where T : MvxFragment
-        {
-            var dashboard = run.WaitFor<DashboardViewModel>();
-            run.AddGate();
-            beforeSelect?.Invoke();
-            AppRun.Until(() => dashboard.MainScreen.GcButtonList?.Count == 1);
-            AndroidStandIn.Dispatch(() => dashboard.MainScreen.SelectedItemCommand.Execute(dashboard.MainScreen.GcButtonList[0]));
-            AppRun.Until(() => dashboard.Menu.MenuItems.Any(m => m.MenuIndex == menuIndex));
-            AndroidStandIn.Dispatch(() => dashboard.Menu.ListItemClick.Execute(dashboard.Menu.MenuItems.First(m => m.MenuIndex == menuIndex)));
-            return ((DashboardView)AndroidStandIn.TopActivity).SupportFragmentManager.Fragments.OfType<T>().Single();
-        }
-
         private static string[] Names(EventLogViewModel log) => log.EventLogList.Select(e => e.Uname).ToArray();
 
         [Fact]
@@ -40,7 +27,7 @@ namespace GateControl.Tests
             for (int i = 4; i <= 13; i++)
                 run.Server.Log.Add("SMS", "U" + i, i.ToString(), $"2024.02.{i:D2}. 09:00:00", "allow", "0");
             // A gate saved before its log-type names were known.
-            var page = OpenPage<EventLogFragment>(run, 1, () => Settings.SavedNewButtonList = Settings.SavedNewButtonList.Select(g => { g.LtTypeGcall = null; return g; }).ToList());
+            var page = run.OpenPage<EventLogFragment>(1, () => Settings.SavedNewButtonList = Settings.SavedNewButtonList.Select(g => { g.LtTypeGcall = null; return g; }).ToList());
             var log = (EventLogViewModel)page.ViewModel;
             int sent = run.Server.Commands.Count;
 
@@ -94,7 +81,7 @@ namespace GateControl.Tests
             if (AppProcess.Fork(this)) return;
             using var run = new AppRun(r => r.Server.Version = "8.01.00");
             run.Server.SupplyVoltage = 13;
-            var page = OpenPage<StatusFragment>(run, 7);
+            var page = run.OpenPage<StatusFragment>(7);
             var status = (StatusViewModel)page.ViewModel;
 
             var outputs = page.View.FindViewById<ListView>(Resource.Id.StatusFragment_OutputsListView);
@@ -136,7 +123,7 @@ namespace GateControl.Tests
         {
             if (AppProcess.Fork(this)) return;
             using var run = new AppRun();
-            var page = OpenPage<SettingsFragment>(run, 2);
+            var page = run.OpenPage<SettingsFragment>(2);
             var settings = (SettingsViewModel)page.ViewModel;
 
             AndroidStandIn.Dispatch(() => settings.ConnectCommand.Execute());

@@ -30,7 +30,6 @@ namespace GateControl.Tests
 
         private static IEnumerable<string> Messages => AndroidStandIn.Dialogs.OfType<AlertDialog>().Select(d => d.Message);
 
-        private static void Confirm() => AndroidStandIn.Dispatch(() => ((AlertDialog)AndroidStandIn.CurrentDialog).PerformButtonClick(DialogButtonType.Positive));
 
         private static InternetRegViewModel OpenInternetReg(DashboardViewModel dashboard, AppRun run)
         {
@@ -172,7 +171,7 @@ namespace GateControl.Tests
             edit.PerformClick();
             editor = run.WaitFor<NewControlButtonViewModel>();
             AndroidStandIn.Dispatch(() => editor.DeleteCommand.Execute());
-            Confirm();
+            AppRun.Confirm();
             AppRun.Until(() => run.Server.Commands.Any(c => c.StartsWith("CMGC => APP.DEL:<appid=")) && AndroidStandIn.TopActivity is DashboardView);
             Assert.Empty(Settings.SavedNewButtonList);
             Assert.Empty(dashboard.MainScreen.GcButtonList);
@@ -205,21 +204,21 @@ namespace GateControl.Tests
             var list = AndroidStandIn.TopActivity.FindViewById<ListView>(R.Id.DeviceRegistrationListView);
             AndroidStandIn.Dispatch(() => list.PerformItemClick(null, 0, 0));
             AndroidStandIn.Dispatch(() => registrations.DeleteCommand.Execute());
-            Confirm();
+            AppRun.Confirm();
             Assert.Equal("Dora", registrations.DeviceRegistrationList.Single().Name);
             Assert.Equal("Dora", Settings.SavedDeviceRegistrationList.Single().Name);
 
             // Not accepted yet: sent again (push registration and USR.ADDX).
             AndroidStandIn.Dispatch(() => list.PerformItemClick(null, 0, 0));
             AndroidStandIn.Dispatch(() => registrations.SendCommand.Execute());
-            Confirm();
+            AppRun.Confirm();
             AppRun.Until(() => run.Server.Commands.Count(c => c.StartsWith("CMGC => USR.ADDX:<name=Dora>")) == 2);
             AppRun.Until(() => Messages.Contains(registrations.SharedTextSource.GetText("PushTextInDeviceRegistration")));
 
             // Accepted on the device: sending again finds the registration and adds the gate.
             lock (run.Server.Sync) run.Server.Properties["PERM"] = "M";
             AndroidStandIn.Dispatch(() => registrations.SendCommand.Execute());
-            Confirm();
+            AppRun.Confirm();
             AppRun.Until(() => Settings.SavedNewButtonList.Any(g => g.GCInfo != null));
             Assert.Equal(SimId, Settings.SavedNewButtonList.Single().SimId);
             Assert.Empty(Settings.SavedDeviceRegistrationList);

@@ -16,19 +16,8 @@ namespace GateControl.Tests
     /// <summary>J6, J9-J12: the gate's tables, each through its dashboard page against GateServer.</summary>
     public class GateTableTests
     {
-        /// <summary>Adds a gate, selects it on the main screen and picks the menu's page, as the user does.</summary>
-        private static T OpenPage<T>(AppRun run, int menuIndex) where T : Android.Support.V4.App.Fragment
-        {
-            var dashboard = run.WaitFor<DashboardViewModel>();
-            run.AddGate();
-            Click(() => dashboard.MainScreen.SelectedItemCommand.Execute(dashboard.MainScreen.GcButtonList[0]));
-            Click(() => dashboard.Menu.ListItemClick.Execute(dashboard.Menu.MenuItems[menuIndex]));
-            return ((DashboardView)AndroidStandIn.TopActivity).SupportFragmentManager.Fragments.OfType<T>().Single();
-        }
-
         private static void Click(Action command) => AndroidStandIn.Dispatch(command);
 
-        private static void Confirm() => Click(() => ((AlertDialog)AndroidStandIn.CurrentDialog).PerformButtonClick(DialogButtonType.Positive));
 
         /// <summary>A cell of GateServer's table (null when there is no such row).</summary>
         private static string Cell(AppRun run, string table, string key, string column)
@@ -49,7 +38,7 @@ namespace GateControl.Tests
             {
                 for (int i = 4; i <= 12; i++) r.Server.Users.Add("User" + i, "+3630000000" + (i % 10));
             });
-            var page = OpenPage<UsersFragment>(run, 5);
+            var page = run.OpenPage<UsersFragment>(5);
             var users = (UsersViewModel)page.ViewModel;
 
             // Connect: the schemes and the first ten of twelve users; next ten: the last two.
@@ -103,7 +92,7 @@ namespace GateControl.Tests
             Click(() => list.ItemClick.Execute(users.UserList.Single(u => u.Name == "Dan")));
             Click(() => users.DeleteCommand.Execute());
             AppRun.Until(() => (AndroidStandIn.CurrentDialog as AlertDialog)?.GetButtonText(DialogButtonType.Negative) != null);
-            Confirm();
+            AppRun.Confirm();
             AppRun.Until(() => users.UserList.Count == 1);
             Assert.Null(Cell(run, "USER", "Dan", "name"));
         }
@@ -113,7 +102,7 @@ namespace GateControl.Tests
         {
             if (AppProcess.Fork(this)) return;
             using var run = new AppRun(r => r.Server.Timers.Add("Evening", "18:00-20:00", "18:00-20:00", "18:00-20:00", "18:00-20:00", "18:00-20:00", "", "", "", "0", "1"));
-            var page = OpenPage<TimerControlFragment>(run, 3);
+            var page = run.OpenPage<TimerControlFragment>(3);
             var timers = (TimerControlViewModel)page.ViewModel;
 
             Click(() => timers.ConnectCommand.Execute());
@@ -152,7 +141,7 @@ namespace GateControl.Tests
             Click(() => timers.SelectedItemCommand.Execute(timers.TimerControlList[1]));
             Click(() => timers.DeleteCommand.Execute());
             AppRun.Until(() => (AndroidStandIn.CurrentDialog as AlertDialog)?.GetButtonText(DialogButtonType.Negative) != null);
-            Confirm();
+            AppRun.Confirm();
             AppRun.Until(() => timers.TimerControlList.Count == 2);
             Assert.Null(Cell(run, "FSCH", "Evening", "name"));
             Assert.Equal(new[] { "Morning", "Noon" }, timers.TimerControlList.Select(t => t.Name));
@@ -163,7 +152,7 @@ namespace GateControl.Tests
         {
             if (AppProcess.Fork(this)) return;
             using var run = new AppRun();
-            var schemes = (EntrySchemesViewModel)OpenPage<EntrySchemesFragment>(run, 4).ViewModel;
+            var schemes = (EntrySchemesViewModel)run.OpenPage<EntrySchemesFragment>(4).ViewModel;
 
             Click(() => schemes.ConnectCommand.Execute());
             AppRun.Until(() => schemes.EntrySchemeList?.Count == 2);
@@ -196,7 +185,7 @@ namespace GateControl.Tests
             Click(() => schemes.SelectedItemCommand.Execute(schemes.EntrySchemeList[1]));
             Click(() => schemes.DeleteCommand.Execute());
             AppRun.Until(() => (AndroidStandIn.CurrentDialog as AlertDialog)?.GetButtonText(DialogButtonType.Negative) != null);
-            Confirm();
+            AppRun.Confirm();
             AppRun.Until(() => schemes.EntrySchemeList.Count == 2);
             Assert.Null(Cell(run, "SCHEMAS", "Weekend", "name"));
             Assert.Equal(new[] { "Workdays", "Night" }, schemes.EntrySchemeList.Select(e => e.Name));
@@ -221,7 +210,7 @@ namespace GateControl.Tests
                 r.Server.Version = "8.00.00";
                 r.Server.GlobalRules.Add("2", "Works", "D", "2025.08.01. 00:00:00", "2025.08.15. 00:00:00", "M");
             });
-            var rules = (GlobalRuleViewModel)OpenPage<GlobalRuleFragment>(run, 2).ViewModel;
+            var rules = (GlobalRuleViewModel)run.OpenPage<GlobalRuleFragment>(2).ViewModel;
 
             Click(() => rules.ConnectCommand.Execute());
             AppRun.Until(() => rules.GlobalRuleList?.Count == 2);
@@ -261,7 +250,7 @@ namespace GateControl.Tests
             Click(() => rules.SelectedItemCommand.Execute(rules.GlobalRuleList[0]));
             Click(() => rules.DeleteCommand.Execute());
             AppRun.Until(() => (AndroidStandIn.CurrentDialog as AlertDialog)?.GetButtonText(DialogButtonType.Negative) != null);
-            Confirm();
+            AppRun.Confirm();
             AppRun.Until(() => rules.GlobalRuleList.Count == 2);
             Assert.Null(Cell(run, "GPRML", "1", "name"));
         }
@@ -272,7 +261,7 @@ namespace GateControl.Tests
             if (AppProcess.Fork(this)) return;
             var month = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
             using var run = new AppRun(r => r.Server.Holidays.Add(month.AddDays(9).ToString("yyyy.MM.dd")));
-            var page = OpenPage<HolidaysFragment>(run, 6);
+            var page = run.OpenPage<HolidaysFragment>(6);
             var holidays = (HolidaysViewModel)page.ViewModel;
             var calendar = page.View.FindViewById<Droid.Views.Calendar.Calendar>(Resource.Id.HolidaysFragment_Calendar);
             var weeks = calendar.FindViewById<ListView>(Resource.Id.list_view);

@@ -51,7 +51,7 @@ namespace GateControl.Tests
             AndroidStandIn.Dispatch(() => main.CallCommand1.Execute());
             AppRun.Until(() => run.LastDialog == "Do you want to send the opening command again?");
             Assert.Contains(AndroidStandIn.Toasts, t => t.Text.Contains("already opened in the last 30 seconds"));
-            AndroidStandIn.Dispatch(() => ((AlertDialog)AndroidStandIn.CurrentDialog).PerformButtonClick(DialogButtonType.Positive));
+            AppRun.Confirm();
             AppRun.Until(() => bigGate.CompoundDrawableIds[1] == Resource.Drawable.hg_close);
             Assert.False(run.Server.Gate1);
             Assert.Equal(2, run.Server.Commands.Count(c => c.Contains("\"reOpenTimeoutSec\":\"30\"")));
@@ -60,7 +60,7 @@ namespace GateControl.Tests
             // Without Internet the gate is called, after a confirmation; without a SIM it is not.
             AndroidStandIn.NetworkConnected = false;
             AndroidStandIn.Dispatch(() => main.CallCommand1.Execute());
-            AndroidStandIn.Dispatch(() => ((AlertDialog)AndroidStandIn.CurrentDialog).PerformButtonClick(DialogButtonType.Positive));
+            AppRun.Confirm();
             Assert.Equal("tel:+36301234567", AndroidStandIn.ExternalIntents.Single(i => i.Action == Intent.ActionDial).Data.ToString());
             AndroidStandIn.SimState = Android.Telephony.SimState.Absent;
             AndroidStandIn.Dispatch(() => main.CallCommand1.Execute());
