@@ -83,7 +83,8 @@ namespace GateControl.Tests
             run.Server.Version = "8.00.01";
             run.AddGate("New", "8936000000000000002");
             Assert.Equal(7, menu.MenuItems.Count);
-            AndroidStandIn.Dispatch(() => dashboard.MainScreen.SelectedItemCommand.Execute(dashboard.MainScreen.GcButtonList[1]));
+            var grid = view.SupportFragmentManager.Fragments.OfType<MainScreenFragment>().Single().View.FindViewById<GridView>(Resource.Id.gridView);
+            AndroidStandIn.Dispatch(() => grid.PerformItemClick(null, 1, 1));
             Assert.Equal(8, menu.MenuItems.Count);
 
             var pages = new[] { typeof(MainScreenFragment), typeof(EventLogFragment), typeof(GlobalRuleFragment), typeof(TimerControlFragment),
@@ -95,7 +96,9 @@ namespace GateControl.Tests
                 Assert.Equal(item.MenuIndex, Settings.LastSelectedMenu);
             }
 
-            AndroidStandIn.Dispatch(() => dashboard.MainScreen.SelectedItemCommand.Execute(dashboard.MainScreen.GcButtonList[0]));
+            // The loop ends on the main page, which is a new fragment.
+            grid = view.SupportFragmentManager.Fragments.OfType<MainScreenFragment>().Single().View.FindViewById<GridView>(Resource.Id.gridView);
+            AndroidStandIn.Dispatch(() => grid.PerformItemClick(null, 0, 0));
             Assert.Equal(7, menu.MenuItems.Count);
             AndroidStandIn.Dispatch(() => menu.ListItemClick.Execute(menu.MenuItems[2]));
             Assert.IsType<SettingsFragment>(view.SupportFragmentManager.FindFragmentById(Resource.Id.contentFrame));
