@@ -122,25 +122,26 @@ namespace GateControl.Tests
         public void DeviceSettingsReadAndSaveTheGlobalRule()
         {
             if (AppProcess.Fork(this)) return;
-            using var run = new AppRun();
+            // A window still to come.
+            using var run = new AppRun(r => (r.Server.Properties["GATE:GPRM.ON"], r.Server.Properties["GATE:GPRM.OFF"]) = ("2027.02.15. 07:00:00", "2027.02.21. 00:00:00"));
             var page = run.OpenPage<SettingsFragment>(2);
             var settings = (SettingsViewModel)page.ViewModel;
 
             AndroidStandIn.Dispatch(() => settings.ConnectCommand.Execute());
-            AppRun.Until(() => settings.ToDate == new DateTime(2024, 12, 26));
-            Assert.Equal((GlobalSecurityEnum.AcceptUser, true, new DateTime(2024, 12, 24)), (settings.SelectedGlobalSecurity, settings.IsEnableDate, settings.FromDate));
+            AppRun.Until(() => settings.ToDate == new DateTime(2027, 2, 21));
+            Assert.Equal((GlobalSecurityEnum.AcceptUser, true, new DateTime(2027, 2, 15, 7, 0, 0)), (settings.SelectedGlobalSecurity, settings.IsEnableDate, settings.FromDate));
 
             // Denied from the spinner, a new window from the pickers; an end before the start is refused.
             page.View.FindViewById<Spinner>(Resource.Id.spinner_security).SetSelection(settings.SecurityList.IndexOf(GlobalSecurityEnum.Denied));
-            settings.ToDate = settings.ToTime = new DateTime(2025, 1, 6, 18, 30, 0);
-            settings.FromDate = settings.FromTime = new DateTime(2025, 1, 2, 8, 0, 0);
-            settings.ToDate = new DateTime(2025, 1, 1);
-            Assert.Equal(new DateTime(2025, 1, 6, 18, 30, 0), settings.ToDate);
+            settings.ToDate = settings.ToTime = new DateTime(2027, 3, 6, 18, 30, 0);
+            settings.FromDate = settings.FromTime = new DateTime(2027, 3, 2, 8, 0, 0);
+            settings.ToDate = new DateTime(2027, 3, 1);
+            Assert.Equal(new DateTime(2027, 3, 6, 18, 30, 0), settings.ToDate);
             Assert.EndsWith(settings.SharedTextSource.GetText("ErrorToDateText"), AndroidStandIn.Toasts.Last().Text);
 
             AndroidStandIn.Dispatch(() => settings.SaveCommand.Execute());
             AppRun.Until(() => run.LastDialog == settings.SharedTextSource.GetText("SaveSuccessfully"));
-            Assert.Equal(("D", "2025.01.02. 08:00:00", "2025.01.06. 18:30:00"),
+            Assert.Equal(("D", "2027.03.02. 08:00:00", "2027.03.06. 18:30:00"),
                 (run.Server.Properties["GATE:GPRM.TYPE"], run.Server.Properties["GATE:GPRM.ON"], run.Server.Properties["GATE:GPRM.OFF"]));
         }
     }

@@ -208,14 +208,14 @@ namespace GateControl.Tests
             using var run = new AppRun(r =>
             {
                 r.Server.Version = "8.00.00";
-                r.Server.GlobalRules.Add("2", "Works", "D", "2025.08.01. 00:00:00", "2025.08.15. 00:00:00", "M");
+                r.Server.GlobalRules.Add("2", "Works", "D", "2027.02.15. 07:00:00", "2027.02.21. 00:00:00", "M");
             });
             var rules = (GlobalRuleViewModel)run.OpenPage<GlobalRuleFragment>(2).ViewModel;
 
             Click(() => rules.ConnectCommand.Execute());
             AppRun.Until(() => rules.GlobalRuleList?.Count == 2);
             Assert.Equal(new[] { "Xmas", "Works" }, rules.GlobalRuleList.Select(g => g.Name));
-            Assert.Equal(new DateTime(2025, 8, 15), rules.GlobalRuleList[1].ToDate);
+            Assert.Equal(new DateTime(2027, 2, 21), rules.GlobalRuleList[1].ToDate);
             Assert.False(rules.GlobalRuleList[1].IsAllowed);
 
             // New (ADD): an end before the start is refused; then Easter, allowed, for admins.
@@ -235,7 +235,7 @@ namespace GateControl.Tests
             Assert.Equal("2030.04.21. 23:00:00", Cell(run, "GPRML", uid, "off"));
             Assert.Equal("A", Cell(run, "GPRML", uid, "ut"));
 
-            // Edit Works (modify): renamed.
+            // Edit Works (modify): renamed; its window, still to come, stands as it was.
             Click(() => rules.SelectedItemCommand.Execute(rules.GlobalRuleList[1]));
             Click(() => rules.EditCommand.Execute());
             edit = run.WaitFor<EditGlobalRuleViewModel>();
@@ -244,7 +244,7 @@ namespace GateControl.Tests
             Click(() => edit.SaveCommand.Execute());
             AppRun.Until(() => rules.GlobalRuleList[1].Name == "Roadworks" && run.Top<DashboardViewModel>() != null);
             Assert.Equal("Roadworks", Cell(run, "GPRML", "2", "name"));
-            Assert.Equal("2025.08.15. 00:00:00", Cell(run, "GPRML", "2", "off"));
+            Assert.Equal(("2027.02.15. 07:00:00", "2027.02.21. 00:00:00"), (Cell(run, "GPRML", "2", "on"), Cell(run, "GPRML", "2", "off")));
 
             // Delete Xmas.
             Click(() => rules.SelectedItemCommand.Execute(rules.GlobalRuleList[0]));

@@ -43,8 +43,8 @@ namespace GateControl.ViewModels
         InitParameters _initialParameter;
 
         /// <summary>
-        /// Public copy of the end date, written in the constructor and, on Android, in Init from
-        /// the loaded rule. The save path reads ToDate and not this field.
+        /// Public copy of the end date, written in the constructor. The save path reads ToDate and
+        /// not this field.
         /// </summary>
         public DateTime toDate;
 
@@ -176,9 +176,10 @@ namespace GateControl.ViewModels
                     IsAllowed = gr.IsAllowed;
                     AoDText = gr.IsAllowed == true ? SharedTextSource.GetText("Allowed") : SharedTextSource.GetText("Denied");
                     // Dereferences ToDate.Value without a null check. On Android a loaded rule
-                    // with no end date throws InvalidOperationException here.
+                    // with no end date throws InvalidOperationException here. The end is stored
+                    // first, so the FromDate setter below checks the start against it.
                     if (CurrentPlatform == PlatformEnum.Android)
-                        toDate = gr.ToDate.Value;
+                        _toDate = gr.ToDate.Value;
                     // The dates are only restored when the code is not empty. A null SecurityItem
                     // still passes this test.
                     if (gr.SecurityItem != string.Empty)

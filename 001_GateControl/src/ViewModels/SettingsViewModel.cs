@@ -95,8 +95,8 @@ namespace GateControl.ViewModels
             // without comparing it to ToDate, which is still default(DateTime) at this point.
             FromDate = DateTime.Now;
             ToDate = DateTime.Now;
-            // toDate keeps a copy of ToDate taken on construction, after an Android read of a rule
-            // with an end date, and whenever the date window is enabled on Android.
+            // toDate keeps a copy of ToDate taken on construction and whenever the date window is
+            // enabled on Android.
             toDate = ToDate;
             // FromTime's first assignment also skips validation because asd is still true; ToTime
             // then compares against the FromTime just set.
@@ -287,11 +287,11 @@ namespace GateControl.ViewModels
                                                 }, true);
                                                 break;
                                         }
-                                        // Android keeps its own copy of the rule's end date in
-                                        // toDate.
+                                        // On Android the rule's end is stored first, so the
+                                        // FromDate setter below checks the start against it.
                                         if (CurrentPlatform == PlatformEnum.Android && gr.ToDate != null)
                                         {
-                                            toDate = (DateTime)gr.ToDate;
+                                            _toDate = (DateTime)gr.ToDate;
                                         }
                                        
                                         // The date window is shown for every rule type except the
