@@ -1,5 +1,8 @@
+using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Android.App;
 using Android.Content;
 using Android.Widget;
@@ -27,9 +30,12 @@ namespace GateControl.Tests
             dashboard.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
             var menuItems = dashboard.Menu.MenuItems;
 
-            // Cancel keeps the old values.
+            // Cancel keeps the old values. The screen offers the languages and themes it maps.
             AndroidStandIn.Dispatch(() => dashboard.Menu.ModuleSettingsCommand.Execute());
             var settings = run.WaitFor<ModuleSettingsViewModel>();
+            Assert.Equal(new[] { LanguagesEnum.Hungarian, LanguagesEnum.English, LanguagesEnum.German, LanguagesEnum.Sweden, LanguagesEnum.Czech },
+                (IEnumerable<LanguagesEnum>)settings.LanguagesList);
+            Assert.Equal(new[] { ThemesEnum.Green, ThemesEnum.Purple, ThemesEnum.Orange, ThemesEnum.Red }, (IEnumerable<ThemesEnum>)settings.ThemeList);
             settings.SelectedThemeCommand.Execute(ThemesEnum.Red);
             settings.SelectedLanguagesCommand.Execute(LanguagesEnum.German);
             AndroidStandIn.Dispatch(() => settings.CancelCommand.Execute());
@@ -146,6 +152,9 @@ namespace GateControl.Tests
             using var run = new AppRun();
             AndroidStandIn.Dispatch(() => run.WaitFor<DashboardViewModel>().Menu.ContactCommand.Execute());
             var contact = run.WaitFor<ContactViewModel>();
+            // The version line carries the date the build stamped on the app.
+            var built = DateTime.ParseExact(Regex.Match(contact.VersionAndroid, @"build date: (.*)\)").Groups[1].Value, "yyyy.MM.dd. HH:mm:ss", CultureInfo.InvariantCulture);
+            Assert.InRange(built, DateTime.Now.AddDays(-1), DateTime.Now);
 
             AndroidStandIn.Dispatch(() => contact.EmailCommand.Execute());
             var email = (Intent)AndroidStandIn.ExternalIntents.Single(i => i.Action == Intent.ActionChooser).GetParcelableExtra(Intent.ExtraIntent);

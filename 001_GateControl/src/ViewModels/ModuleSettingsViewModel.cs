@@ -546,14 +546,14 @@ namespace GateControl.ViewModels
 		}
 
 		/// <summary>
-		/// These lists follow enum value order, which can differ from the index order used in the
-		/// constructor.
+		/// The themes and languages offered are the ones the constructor maps, in its index order;
+		/// the other lists follow enum value order.
 		/// </summary>
-		public object ThemeList => Enum.GetValues(typeof(ThemesEnum)).Cast<ThemesEnum>().Select(e => e);
+		public object ThemeList => new[] { ThemesEnum.Green, ThemesEnum.Purple, ThemesEnum.Orange, ThemesEnum.Red };
 
 		public object TileBackgroundList => Enum.GetValues(typeof(TileBackgroundColorEnum)).Cast<TileBackgroundColorEnum>().Select(e => e);
 
-		public object LanguagesList => Enum.GetValues(typeof(LanguagesEnum)).Cast<LanguagesEnum>().Select(e => e);
+		public object LanguagesList => new[] { LanguagesEnum.Hungarian, LanguagesEnum.English, LanguagesEnum.German, LanguagesEnum.Sweden, LanguagesEnum.Czech };
 
 		public object RtspPlayerList => Enum.GetValues(typeof(RtspPlayerEnum)).Cast<RtspPlayerEnum>().Select(e => e);
 
