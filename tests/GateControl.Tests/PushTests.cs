@@ -62,6 +62,9 @@ namespace GateControl.Tests
             FirebaseInstanceId.Instance.Token = "token-2";
             ((FirebaseInstanceIdService)Started("com.google.firebase.INSTANCE_ID_EVENT")).OnTokenRefresh();
             Assert.Equal("token-2", Settings.SavedFcmToken);
+            // The dashboard's start sends the new token to the gate, which clears the re-send flag.
+            AndroidStandIn.Dispatch(() => dashboard.MainScreen.ProccessNewRegistration());
+            AppRun.Until(() => !Settings.SavedIsReSendPushReg);
 
             // In the foreground a gate state is published as it came, and a gate error selects its gate.
             string published = null;

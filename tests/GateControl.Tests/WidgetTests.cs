@@ -1,9 +1,11 @@
 using System;
+using System.IO;
 using Android.App;
 using Android.Appwidget;
 using Android.Content;
 using Android.Preferences;
 using Android.Widget;
+using GateControl.Enums;
 using GateControl.ViewModels;
 using Xunit;
 using Resource = GateControl.Droid.Resource;
@@ -21,6 +23,11 @@ namespace GateControl.Tests
             run.WaitFor<DashboardViewModel>();
             var gate = run.AddGate();
             var context = Application.Context;
+            // The app's language, applied on the settings screen, is the widget's too.
+            AndroidStandIn.Dispatch(() => run.WaitFor<DashboardViewModel>().Menu.ModuleSettingsCommand.Execute());
+            run.WaitFor<ModuleSettingsViewModel>().SelectedLanguagesCommand.Execute(LanguagesEnum.English);
+            AndroidStandIn.Dispatch(() => AndroidStandIn.TopActivity.FindViewById<Button>(Resource.Id.ApplyModuleSettingsButton).PerformClick());
+            var languageFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "language.xml");
 
             // The launcher's "create shortcut" starts the activity registered for it; the user picks gate 2.
             var action = "android.intent.action.CREATE_SHORTCUT";
@@ -35,10 +42,11 @@ namespace GateControl.Tests
 
             // Its tap opens gate 2 through the REST API.
             var wasOpen = run.Server.Gate2;
+            var toasts = AndroidStandIn.Toasts.Count;
             context.StartActivity(shortcut);
             AppRun.Until(() => run.Server.Gate2 != wasOpen);
-            AppRun.Until(() => AndroidStandIn.Toasts.Count == 2);
-            Assert.Equal("A nyitó impulzus elküldve (kapu: 2)", AndroidStandIn.Toasts[^1].Text);
+            AppRun.Until(() => AndroidStandIn.Toasts.Count == toasts + 2);
+            Assert.Equal("The opening pulse was sent (gate: 2)", AndroidStandIn.Toasts[^1].Text);
 
             // The widget, updated by the registered provider; without a network its tap dials gate 2.
             var provider = PushTests.Registered("android.appwidget.action.APPWIDGET_UPDATE");
@@ -51,6 +59,7 @@ namespace GateControl.Tests
             AppRun.Until(() => AndroidStandIn.ExternalIntents.Count > 0);
             Assert.Equal("tel:%2331%23" + gate.GCPhoneNumber, AndroidStandIn.ExternalIntents[^1].Data.ToString());
 
+            File.Delete(languageFile);
             widget.OnDeleted(context, new[] { 1 });
             Assert.Equal("[]", PreferenceManager.GetDefaultSharedPreferences(context).GetString("widgetKey", null));
         }

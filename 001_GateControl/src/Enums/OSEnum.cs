@@ -9,6 +9,6 @@ namespace GateControl.Enums
         Android = 1,
         IOS = 2,
         iOS = IOS,
-        Android0 = 3
+        Android0 = Android
     }
 }
