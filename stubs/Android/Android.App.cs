@@ -368,11 +368,17 @@ namespace Android.App
                 if (_decor == null)
                 {
                     _decor = new LinearLayout(Context);
+                    AddChrome(_decor);
                     if (_content != null)
                         _decor.AddView(_content);
                 }
                 return _decor;
             }
+        }
+
+        /// <summary>The platform's own views of the dialog, above its content.</summary>
+        private protected virtual void AddChrome(LinearLayout decor)
+        {
         }
 
         public View FindViewById(int id) => Decor.FindViewById(id);
@@ -413,6 +419,15 @@ namespace Android.App
         public void SetTitle(string title) => Title = title;
 
         public void SetMessage(string message) => Message = message;
+
+        /// <summary>As the platform's alert layout: the title (android:id/alertTitle, when there is one) and the message.</summary>
+        private protected override void AddChrome(LinearLayout decor)
+        {
+            if (Title != null)
+                decor.AddView(new TextView(Context) { Id = AndroidStandIn.Identifier("android:id/alertTitle", null, null), Text = Title });
+            if (Message != null)
+                decor.AddView(new TextView(Context) { Id = AndroidStandIn.Identifier("android:id/message", null, null), Text = Message });
+        }
 
         /// <summary>Stand-in only: the text of a button, or null when the dialog has none.</summary>
         public string GetButtonText(DialogButtonType which) => _buttons.TryGetValue(which, out var b) ? b.Text : null;

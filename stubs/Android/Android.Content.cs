@@ -577,9 +577,9 @@ namespace Android.Content.Res
     }
 
     /// <summary>
-    /// Resources by id: drawables are plain Drawable objects carrying the id; strings and colours come from
-    /// the host's tables (AndroidStandIn.Strings, AndroidStandIn.Colors); names resolve through the app's
-    /// Resource class (found by reflection, or registered with AndroidStandIn.RegisterResources).
+    /// Resources by id: drawables are plain Drawable objects carrying the id; strings and colours come from the
+    /// app's values/*.xml (see ResourceFiles); names resolve through the app's Resource class (found by
+    /// reflection, or registered with AndroidStandIn.RegisterResources).
     /// </summary>
     public class Resources : Java.Lang.Object
     {
@@ -596,6 +596,13 @@ namespace Android.Content.Res
         public string GetString(int id) => AndroidStandIn.StringValue(id);
 
         public int GetIdentifier(string name, string defType, string defPackage) => AndroidStandIn.Identifier(name, defType, defPackage);
+
+        public class NotFoundException : Java.Lang.Exception
+        {
+            public NotFoundException(string message) : base(message)
+            {
+            }
+        }
     }
 
     /// <summary>Reads the app's assets from the Assets folder next to the running program.</summary>
@@ -624,7 +631,7 @@ namespace Android.Content.Res
         }
     }
 
-    /// <summary>Styled attributes: there is no layout XML, so every attribute is absent.</summary>
+    /// <summary>Styled attributes are not read: every one is absent (the layouts set none of the app's own).</summary>
     public class TypedArray : Java.Lang.Object
     {
         internal TypedArray()

@@ -288,7 +288,8 @@ namespace Android.Support.V4.App
                         f.State = Created;
                         break;
                     case Created:
-                        var container = f.ContainerId != 0 ? _host.FindViewById<ViewGroup>(f.ContainerId) : null;
+                        var container = f.ContainerId == 0 ? null : _host.FindViewById<ViewGroup>(f.ContainerId)
+                            ?? throw new Java.Lang.IllegalArgumentException("No view found for id 0x" + f.ContainerId.ToString("x") + " for fragment " + f);
                         var view = f.PerformCreateView(LayoutInflater.From(_host), container);
                         f.View = view;
                         if (view != null)

@@ -1,5 +1,6 @@
 // Stand-in for Android.Views: views are plain objects that keep their state (no rendering, no layout pass).
-// FindViewById returns the view of the asked type made on the first lookup and kept under that id.
+// LayoutInflater builds them from the app's layout files (ResourceFiles); FindViewById finds what a layout or
+// the code made, else null, as on Android.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -127,6 +128,9 @@ namespace Android.Views
         /// <summary>Stand-in only: the layout id this view is the root of (0 when it was not inflated).</summary>
         public int InflatedLayoutId { get; internal set; }
 
+        /// <summary>Stand-in only: the attributes of the layout element this view was made from (null when the code made it).</summary>
+        public Android.Content.Res.LayoutAttributeSet LayoutAttributes { get; internal set; }
+
         public ViewStates Visibility { get; set; }
 
         public virtual bool Enabled
@@ -173,6 +177,8 @@ namespace Android.Views
 
         public event EventHandler Click;
 
+        public event EventHandler<LongClickEventArgs> LongClick;
+
         public event EventHandler<TouchEventArgs> Touch;
 
         public void SetTag(int key, Java.Lang.Object tag) => (_keyedTags ??= new Dictionary<int, Java.Lang.Object>())[key] = tag;
@@ -195,6 +201,15 @@ namespace Android.Views
             var handler = Click;
             AndroidStandIn.Dispatch(() => handler?.Invoke(this, EventArgs.Empty));
             return handler != null;
+        }
+
+        /// <summary>Raises LongClick, as a long press does. True when a listener handled it.</summary>
+        public bool PerformLongClick()
+        {
+            var args = new LongClickEventArgs(true);
+            var handler = LongClick;
+            AndroidStandIn.Dispatch(() => handler?.Invoke(this, args));
+            return handler != null && args.Handled;
         }
 
         /// <summary>Stand-in only: delivers a touch to the touch listener and the Touch event. True when handled.</summary>
@@ -254,42 +269,22 @@ namespace Android.Views
             return true;
         }
 
+        /// <summary>The first view under this id, as its type; a view of another type throws, as Xamarin's cast does.</summary>
         public T FindViewById<T>(int id) where T : View
         {
-            var typed = FindMatch(id, v => v is T);
-            if (typed != null)
-                return (T)typed;
-            if (!(this is ViewGroup group))
-                return null;
-            var view = (T)ViewFactory.Create(AndroidStandIn.ViewType(id, typeof(T)), Context);
-            view.Id = id;
-            var other = FindMatch(id, v => true);
-            if (other != null && other != this && other.Parent is ViewGroup parent)
-                parent.ReplaceChild(other, view);
-            else
-                group.AddView(view);
-            return view;
+            var found = FindViewById(id);
+            return found == null ? null : found as T ?? throw new InvalidCastException(found.GetType().FullName + " cannot be cast to " + typeof(T).FullName);
         }
 
-        /// <summary>The view under this id; a lookup of an id not seen yet makes a TextView for it.</summary>
+        /// <summary>This view or the first descendant with the id, or null.</summary>
         public View FindViewById(int id)
         {
-            var found = FindMatch(id, v => true);
-            if (found != null || !(this is ViewGroup group))
-                return found;
-            var view = new TextView(Context) { Id = id };
-            group.AddView(view);
-            return view;
-        }
-
-        internal View FindMatch(int id, Func<View, bool> accept)
-        {
-            if (Id == id && accept(this))
+            if (Id == id)
                 return this;
             if (this is ViewGroup group)
                 foreach (var child in group.Children)
                 {
-                    var found = child.FindMatch(id, accept);
+                    var found = child.FindViewById(id);
                     if (found != null)
                         return found;
                 }
@@ -301,6 +296,16 @@ namespace Android.Views
         public interface IOnTouchListener
         {
             bool OnTouch(View v, MotionEvent e);
+        }
+
+        public class LongClickEventArgs : EventArgs
+        {
+            public LongClickEventArgs(bool handled)
+            {
+                Handled = handled;
+            }
+
+            public bool Handled { get; set; }
         }
 
         public class TouchEventArgs : EventArgs
@@ -397,13 +402,6 @@ namespace Android.Views
                 RemoveView(child);
         }
 
-        internal void ReplaceChild(View old, View replacement)
-        {
-            var index = _children.IndexOf(old);
-            RemoveView(old);
-            AddView(replacement, index);
-        }
-
         public virtual void OnViewAdded(View child)
         {
         }
@@ -441,10 +439,7 @@ namespace Android.Views
         }
     }
 
-    /// <summary>
-    /// There are no layout files: inflating a layout records its id on a fresh root view, a LinearLayout unless
-    /// the host named another type for that layout (AndroidStandIn.SetLayoutRoot).
-    /// </summary>
+    /// <summary>Builds a layout's views from the app's layout file (see ResourceFiles).</summary>
     public class LayoutInflater : Java.Lang.Object
     {
         protected LayoutInflater(Context context)
@@ -459,15 +454,13 @@ namespace Android.Views
         public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
 
         public virtual View Inflate(int resource, ViewGroup root, bool attachToRoot)
+            => Android.Content.Res.ResourceFiles.Inflate(resource, Context, root, attachToRoot);
+    }
+
+    public class InflateException : Java.Lang.Exception
+    {
+        public InflateException(string message) : base(message)
         {
-            var view = ViewFactory.Create(AndroidStandIn.LayoutRootType(resource), Context ?? root?.Context);
-            view.InflatedLayoutId = resource;
-            if (attachToRoot && root != null)
-            {
-                root.AddView(view);
-                return root;
-            }
-            return view;
         }
     }
 
@@ -497,7 +490,7 @@ namespace Android.Views
         }
     }
 
-    /// <summary>Makes views by type the way inflation does: through the (Context, IAttributeSet) constructor when there is one.</summary>
+    /// <summary>Makes views by type the way inflation does: through the (Context, IAttributeSet) constructor.</summary>
     internal static class ViewFactory
     {
         private static readonly Type[][] Signatures =
@@ -508,24 +501,9 @@ namespace Android.Views
             new[] { typeof(IntPtr), typeof(JniHandleOwnership) },
         };
 
-        private static readonly Dictionary<Type, Type> Concrete = new Dictionary<Type, Type>
-        {
-            [typeof(ViewGroup)] = typeof(LinearLayout),
-            [typeof(AdapterView)] = typeof(ListView),
-            [typeof(AbsListView)] = typeof(ListView),
-            [typeof(AbsSpinner)] = typeof(Spinner),
-            [typeof(CompoundButton)] = typeof(CheckBox),
-        };
-
-        public static View Create(Type type, Context context)
+        public static View Create(Type type, Context context, IAttributeSet attributes)
         {
             context ??= Application.Context;
-            if (type.IsAbstract)
-            {
-                if (!Concrete.TryGetValue(type, out var concrete))
-                    throw new InvalidOperationException("The stand-in cannot make a view of abstract type " + type);
-                type = concrete;
-            }
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
             foreach (var signature in Signatures)
             {
@@ -536,8 +514,8 @@ namespace Android.Views
                 {
                     1 => new object[] { context },
                     2 when signature[0] == typeof(IntPtr) => new object[] { IntPtr.Zero, JniHandleOwnership.DoNotTransfer },
-                    2 => new object[] { context, null },
-                    _ => new object[] { context, null, 0 },
+                    2 => new object[] { context, attributes },
+                    _ => new object[] { context, attributes, 0 },
                 };
                 View view;
                 try

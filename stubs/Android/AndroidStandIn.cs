@@ -96,6 +96,9 @@ namespace Android.App
         /// <summary>Where AssetManager reads from: an Assets folder next to the running program.</summary>
         public static string AssetsDirectory { get; set; } = Path.Combine(AppContext.BaseDirectory, "Assets");
 
+        /// <summary>Where layouts and values are read from: the app's Resources folder next to the running program.</summary>
+        public static string ResourcesDirectory { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
+
         private static Application _application;
 
         /// <summary>The application context: the last Application constructed, or a plain one made on first use.</summary>
@@ -255,12 +258,6 @@ namespace Android.App
         /// <summary>Other apps on the device; each answers any activity query (e.g. a video player list).</summary>
         public static List<InstalledApp> InstalledApps { get; } = new List<InstalledApp>();
 
-        /// <summary>String resources by id (Resources.GetString, TextView.SetText(int)); others read "@string/name".</summary>
-        public static Dictionary<int, string> Strings { get; } = new Dictionary<int, string>();
-
-        /// <summary>Colour resources by id (ARGB); others are opaque black.</summary>
-        public static Dictionary<int, int> Colors { get; } = new Dictionary<int, int>();
-
         internal static InstalledApp FindInstalledApp(string packageName)
         {
             lock (Sync)
@@ -289,40 +286,6 @@ namespace Android.App
             Interlocked.Increment(ref _scanRequests);
             lock (Sync)
                 return ScanQueue.Count > 0 ? ScanQueue.Dequeue() : null;
-        }
-
-        // ---- layouts ------------------------------------------------------------------------------
-
-        private static readonly Dictionary<int, Type> LayoutRoots = new Dictionary<int, Type>();
-
-        /// <summary>Makes Inflate/SetContentView of this layout give a root view of the given type (default LinearLayout).</summary>
-        public static void SetLayoutRoot(int layoutId, Type viewType)
-        {
-            if (!typeof(View).IsAssignableFrom(viewType))
-                throw new ArgumentException("Not a view type: " + viewType, nameof(viewType));
-            lock (Sync)
-                LayoutRoots[layoutId] = viewType;
-        }
-
-        internal static Type LayoutRootType(int layoutId)
-        {
-            lock (Sync)
-                return LayoutRoots.TryGetValue(layoutId, out var type) ? type : typeof(LinearLayout);
-        }
-
-        private static readonly Dictionary<int, Type> ViewTypes = new Dictionary<int, Type>();
-
-        /// <summary>Makes FindViewById&lt;T&gt; of this id make a view of the given type (as its layout declares it) where that is a T.</summary>
-        public static void SetViewType(int id, Type viewType)
-        {
-            lock (Sync)
-                ViewTypes[id] = viewType;
-        }
-
-        internal static Type ViewType(int id, Type asked)
-        {
-            lock (Sync)
-                return ViewTypes.TryGetValue(id, out var type) && asked.IsAssignableFrom(type) ? type : asked;
         }
 
         // ---- app widgets --------------------------------------------------------------------------
@@ -478,19 +441,26 @@ namespace Android.App
             }
         }
 
-        internal static string StringValue(int id)
-        {
-            lock (Sync)
-                if (Strings.TryGetValue(id, out var text))
-                    return text;
-            var name = ResourceName(id);
-            return name != null ? "@string/" + name.Substring(name.IndexOf('/') + 1) : "@" + id;
-        }
+        /// <summary>The string of values/ named by the id; a missing one throws, as on Android.</summary>
+        internal static string StringValue(int id) => ValueOf(id, "String", "string");
 
+        /// <summary>The colour of values/ named by the id (#RGB, #ARGB, #RRGGBB or #AARRGGBB) as ARGB.</summary>
         internal static int ColorValue(int id)
         {
-            lock (Sync)
-                return Colors.TryGetValue(id, out var argb) ? argb : unchecked((int)0xFF000000);
+            var hex = ValueOf(id, "Color", "color").TrimStart('#');
+            if (hex.Length <= 4)
+                hex = string.Concat(hex.Select(c => new string(c, 2)));
+            return unchecked((int)uint.Parse(hex.Length == 6 ? "FF" + hex : hex, System.Globalization.NumberStyles.HexNumber));
+        }
+
+        private static string ValueOf(int id, string kind, string element)
+        {
+            var name = ResourceName(id);
+            var value = name != null && name.StartsWith(kind + "/", StringComparison.Ordinal)
+                ? Android.Content.Res.ResourceFiles.Value(element, name.Substring(kind.Length + 1))
+                : null;
+            return value ?? throw new Android.Content.Res.Resources.NotFoundException(
+                kind + " resource ID #0x" + id.ToString("x", System.Globalization.CultureInfo.InvariantCulture));
         }
 
         // ---- system services --------------------------------------------------------------------------
@@ -844,8 +814,8 @@ namespace Android.App
         /// <summary>
         /// A fresh state for the next run: no application, activities, services, receivers, records, dialogs,
         /// pending delayed work, preferences, secure storage, queued scans, widgets, installed apps or permission
-        /// settings; device settings at their defaults. What describes the app is kept: the registered R class,
-        /// layout roots, the Strings and Colors tables, and ActivityCreating's subscribers.
+        /// settings; device settings at their defaults. What describes the app is kept: the registered R class
+        /// and ActivityCreating's subscribers.
         /// </summary>
         public static void Reset()
         {

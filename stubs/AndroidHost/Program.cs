@@ -20,14 +20,6 @@ namespace AndroidHost
         /// <summary>Launches the app as Android does and returns the activity on top.</summary>
         public static Activity Start()
         {
-            AndroidStandIn.RegisterResources(typeof(Resource));
-            // This layout's root is itself a radio button, which RenderVideoPlayerView inflates.
-            AndroidStandIn.SetLayoutRoot(Resource.Layout.RadioButtonStyle, typeof(RadioButton));
-            // The bound lists and spinner the views look up as MvvmCross's own view types.
-            AndroidStandIn.SetViewType(Resource.Id.spinner_security, typeof(MvvmCross.Platforms.Android.Binding.Views.MvxSpinner));
-            AndroidStandIn.SetViewType(Resource.Id.listView1, typeof(MvvmCross.Platforms.Android.Binding.Views.MvxListView));
-            AndroidStandIn.SetViewType(Resource.Id.list_view_sort, typeof(MvvmCross.Platforms.Android.Binding.Views.MvxListView));
-
             var app = (Application)Activator.CreateInstance(typeof(MyApp), BindingFlags.Instance | BindingFlags.NonPublic, null,
                 new object[] { IntPtr.Zero, JniHandleOwnership.DoNotTransfer }, null);
             app.OnCreate();
@@ -38,7 +30,7 @@ namespace AndroidHost
             return AndroidStandIn.TopActivity;
         }
 
-        /// <summary>The top activity, its fragments, and each view it looked up with its id name and text.</summary>
+        /// <summary>The top activity, its fragments, and the views of its layouts (id or layout name, text; list rows too).</summary>
         public static string Screen()
         {
             var text = new StringBuilder();
@@ -54,16 +46,14 @@ namespace AndroidHost
 
         private static void Describe(View view, string indent, StringBuilder text)
         {
-            var id = view.InflatedLayoutId != 0 ? view.InflatedLayoutId : view.Id;
-            if (id != 0)
-            {
-                text.AppendLine(indent + AndroidStandIn.ResourceName(id) + " " + view.GetType().Name
-                                + (view is TextView textView ? ": \"" + textView.Text + "\"" : string.Empty));
-                indent += "  ";
-            }
+            if (view.Visibility != ViewStates.Visible)
+                return;
+            var name = AndroidStandIn.ResourceName(view.InflatedLayoutId != 0 ? view.InflatedLayoutId : view.Id);
+            text.AppendLine(indent + (name != null ? name + " " : string.Empty) + view.GetType().Name
+                            + (view is TextView textView ? ": \"" + textView.Text + "\"" : string.Empty));
             if (view is ViewGroup group)
-                foreach (var child in group.Children)
-                    Describe(child, indent, text);
+                for (var i = 0; i < group.ChildCount; i++)
+                    Describe(group.GetChildAt(i), indent + "  ", text);
         }
 
         public static void Main()

@@ -69,10 +69,17 @@ namespace GateControl.Tests
             AddGate();
             beforeSelect?.Invoke();
             Until(() => dashboard.MainScreen.GcButtonList?.Count == 1);
-            AndroidStandIn.Dispatch(() => dashboard.MainScreen.SelectedItemCommand.Execute(dashboard.MainScreen.GcButtonList[0]));
+            var view = AndroidStandIn.TopActivity;
+            ItemClick(view.FindViewById<Android.Widget.GridView>(GateControl.Droid.Resource.Id.gridView), 0);
             Until(() => dashboard.Menu.MenuItems.Any(m => m.MenuIndex == menuIndex));
-            AndroidStandIn.Dispatch(() => dashboard.Menu.ListItemClick.Execute(dashboard.Menu.MenuItems.First(m => m.MenuIndex == menuIndex)));
-            return ((GateControl.Droid.Views.DashboardView)AndroidStandIn.TopActivity).SupportFragmentManager.Fragments.OfType<T>().Single();
+            ItemClick(Bound<Android.Widget.ListView>(view.ContentView, "ItemsSource", "MenuItems"), dashboard.Menu.MenuItems.ToList().FindIndex(m => m.MenuIndex == menuIndex));
+            return ((GateControl.Droid.Views.DashboardView)view).SupportFragmentManager.Fragments.OfType<T>().Single();
+        }
+
+        /// <summary>A tap on the row at the position of a list or grid.</summary>
+        public static void ItemClick(Android.Widget.AdapterView list, int position)
+        {
+            AndroidStandIn.Dispatch(() => list.PerformItemClick(list.GetChildAt(position), position, position));
         }
 
         /// <summary>Presses the positive button of the question on screen (a progress dialog may show above it).</summary>
@@ -82,6 +89,21 @@ namespace GateControl.Tests
                 .LastOrDefault(d => d.IsShowing && d.GetButtonText(DialogButtonType.Positive) != null);
             Until(() => question() != null);
             AndroidStandIn.Dispatch(() => question().PerformButtonClick(DialogButtonType.Positive));
+        }
+
+        /// <summary>
+        /// The view under root (list rows included) whose layout binds the target to the source path,
+        /// e.g. Bound&lt;Button&gt;(page.View, "Click", "SaveCommand"); a test that finds none fails.
+        /// </summary>
+        public static T Bound<T>(Android.Views.View root, string target, string source) where T : Android.Views.View
+        {
+            bool Binds(Android.Views.View v) => MvvmCross.Binding.Bindings.MvxBindingDescription.Parse(v.LayoutAttributes?["MvxBind"])
+                .Any(d => d.TargetName == target && d.SourcePath == source);
+            IEnumerable<Android.Views.View> Tree(Android.Views.View v) => new[] { v }.Concat(v is Android.Views.ViewGroup g
+                ? Enumerable.Range(0, g.ChildCount).Select(g.GetChildAt).Where(c => c != null).SelectMany(Tree)
+                : Enumerable.Empty<Android.Views.View>());
+            return Tree(root).Where(Binds).OfType<T>().FirstOrDefault()
+                ?? throw new Xunit.Sdk.XunitException($"No {typeof(T).Name} binds {target} to {source}.");
         }
 
         public string LastDialog => (AndroidStandIn.Dialogs.LastOrDefault() as AlertDialog)?.Message;

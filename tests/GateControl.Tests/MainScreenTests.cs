@@ -28,27 +28,27 @@ namespace GateControl.Tests
             Settings.SavedNewButtonList = gates;
             AppRun.Until(() => main.GcButtonList?.Count == 2);
 
-            // No gate selected yet: the code asks for one.
-            AndroidStandIn.Dispatch(() => main.CallCommand1.Execute());
-            Assert.Equal("Please select a gate controller first.", run.LastDialog);
-
+            // No gate selected yet: the big gate button (bound to CallCommand1) asks for one.
             var page = ((DashboardView)AndroidStandIn.TopActivity).SupportFragmentManager.Fragments.OfType<MainScreenFragment>().Single();
             var bigGate = page.View.FindViewById<Button>(Resource.Id.bigGateOpenBtn);
-            AndroidStandIn.Dispatch(() => page.View.FindViewById<GridView>(Resource.Id.gridView).PerformItemClick(null, 1, 1));
+            bigGate.PerformClick();
+            Assert.Equal("Please select a gate controller first.", run.LastDialog);
+
+            AppRun.ItemClick(page.View.FindViewById<GridView>(Resource.Id.gridView), 1);
             // The long poll got the state (T=0) and waits for a change (T=<stamp>).
             AppRun.Until(() => run.Server.Commands.Contains("SRGETDEVICESTATUS=T=" + run.Server.GateStamp));
             Assert.Equal("Work", main.SelectedNewButtonItem.GateName);
             Assert.Equal(Resource.Drawable.hg_close, bigGate.CompoundDrawableIds[1]);
 
             // Opened over REST; the long poll brings the new state to the screen.
-            AndroidStandIn.Dispatch(() => main.CallCommand1.Execute());
+            bigGate.PerformClick();
             AppRun.Until(() => bigGate.CompoundDrawableIds[1] == Resource.Drawable.hg_open);
             Assert.True(run.Server.Gate1);
             Assert.True(main.SelectedNewButtonItem.IsOpenBGate);
             AppRun.Until(() => AndroidStandIn.Toasts.Any(t => t.Text.Contains("(output 1)")));
 
             // Again within 30 s: the server answers device/reopened, and the confirmed resend goes through.
-            AndroidStandIn.Dispatch(() => main.CallCommand1.Execute());
+            bigGate.PerformClick();
             AppRun.Until(() => run.LastDialog == "Do you want to send the opening command again?");
             Assert.Contains(AndroidStandIn.Toasts, t => t.Text.Contains("already opened in the last 30 seconds"));
             AppRun.Confirm();
@@ -59,11 +59,11 @@ namespace GateControl.Tests
 
             // Without Internet the gate is called, after a confirmation; without a SIM it is not.
             AndroidStandIn.NetworkConnected = false;
-            AndroidStandIn.Dispatch(() => main.CallCommand1.Execute());
+            bigGate.PerformClick();
             AppRun.Confirm();
             Assert.Equal("tel:+36301234567", AndroidStandIn.ExternalIntents.Single(i => i.Action == Intent.ActionDial).Data.ToString());
             AndroidStandIn.SimState = Android.Telephony.SimState.Absent;
-            AndroidStandIn.Dispatch(() => main.CallCommand1.Execute());
+            bigGate.PerformClick();
             Assert.Equal("The opening command could not be sent, and this phone has no SIM card for a call.", run.LastDialog);
         }
 
@@ -84,23 +84,24 @@ namespace GateControl.Tests
             run.AddGate("New", "8936000000000000002");
             Assert.Equal(7, menu.MenuItems.Count);
             var grid = view.SupportFragmentManager.Fragments.OfType<MainScreenFragment>().Single().View.FindViewById<GridView>(Resource.Id.gridView);
-            AndroidStandIn.Dispatch(() => grid.PerformItemClick(null, 1, 1));
+            AppRun.ItemClick(grid, 1);
             Assert.Equal(8, menu.MenuItems.Count);
 
             var pages = new[] { typeof(MainScreenFragment), typeof(EventLogFragment), typeof(GlobalRuleFragment), typeof(TimerControlFragment),
                 typeof(EntrySchemesFragment), typeof(UsersFragment), typeof(HolidaysFragment), typeof(StatusFragment) };
+            var left = AppRun.Bound<ListView>(view.ContentView, "ItemsSource", "MenuItems");
             foreach (var item in menu.MenuItems.Reverse())
             {
-                AndroidStandIn.Dispatch(() => menu.ListItemClick.Execute(item));
+                AppRun.ItemClick(left, menu.MenuItems.IndexOf(item));
                 Assert.IsType(pages[item.MenuIndex], view.SupportFragmentManager.FindFragmentById(Resource.Id.contentFrame));
                 Assert.Equal(item.MenuIndex, Settings.LastSelectedMenu);
             }
 
             // The loop ends on the main page, which is a new fragment.
             grid = view.SupportFragmentManager.Fragments.OfType<MainScreenFragment>().Single().View.FindViewById<GridView>(Resource.Id.gridView);
-            AndroidStandIn.Dispatch(() => grid.PerformItemClick(null, 0, 0));
+            AppRun.ItemClick(grid, 0);
             Assert.Equal(7, menu.MenuItems.Count);
-            AndroidStandIn.Dispatch(() => menu.ListItemClick.Execute(menu.MenuItems[2]));
+            AppRun.ItemClick(left, 2);
             Assert.IsType<SettingsFragment>(view.SupportFragmentManager.FindFragmentById(Resource.Id.contentFrame));
 
             // The right menu's entries open their screens.
@@ -108,7 +109,7 @@ namespace GateControl.Tests
                 typeof(CheckVideoViewModel), typeof(ContactViewModel) };
             for (int i = 0; i < screens.Length; i++)
             {
-                AndroidStandIn.Dispatch(() => menu.RightMenuItems[i].Command.Execute(null));
+                AppRun.ItemClick(AppRun.Bound<ListView>(view.ContentView, "ItemsSource", "RightMenuItems"), i);
                 Assert.IsType(screens[i], run.WaitFor<object>());
                 AndroidStandIn.Dispatch(() => AndroidStandIn.TopActivity.Finish());
                 Assert.Same(view, AndroidStandIn.TopActivity);

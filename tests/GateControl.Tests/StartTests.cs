@@ -1,5 +1,6 @@
 using System.Linq;
 using Android.App;
+using Android.Widget;
 using GateControl.Droid.Views;
 using GateControl.Enums;
 using GateControl.InitParams;
@@ -36,13 +37,16 @@ namespace GateControl.Tests
             using var run = new AppRun(r => r.Save("passwordKey", "4321"));
 
             var password = run.WaitFor<PasswordViewModel>();
-            password.Password = "1234";
-            AndroidStandIn.Dispatch(() => password.LoginCommand.Execute());
+            var screen = AndroidStandIn.TopActivity.ContentView;
+            var typed = AppRun.Bound<EditText>(screen, "Text", "Password");
+            var login = AppRun.Bound<Button>(screen, "Click", "LoginCommand");
+            typed.Text = "1234";
+            login.PerformClick();
             Assert.Same(password, run.Top<PasswordViewModel>());
             Assert.NotNull(run.LastDialog);
 
-            password.Password = "4321";
-            AndroidStandIn.Dispatch(() => password.LoginCommand.Execute());
+            typed.Text = "4321";
+            login.PerformClick();
             run.WaitFor<DashboardViewModel>();
             Assert.False(Settings.SavedShowPwdAndroid);
             Assert.DoesNotContain(AndroidStandIn.Activities, a => a is PasswordView);

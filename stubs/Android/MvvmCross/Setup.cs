@@ -14,6 +14,7 @@ using Android.Preferences;
 using Cheesebaron.MvxPlugins.Settings;
 using MvvmCross.Base;
 using MvvmCross.Binding.Bindings.Target.Construction;
+using MvvmCross.Converters;
 using MvvmCross.IoC;
 using MvvmCross.Navigation;
 using MvvmCross.Platforms.Android.Presenters;
@@ -97,7 +98,7 @@ namespace MvvmCross.Platforms.Android.Core
             app.Initialize();
 
             FillTargetFactories(registry);
-            ValueConverterAssemblies.ToList();
+            ioc.RegisterSingleton(new MvxValueConverterRegistry(ValueConverterAssemblies));
             InitializeLastChance();
         }
     }

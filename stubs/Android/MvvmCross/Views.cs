@@ -1,12 +1,13 @@
 // Stand-in for MvvmCross 6's Android views and presenter (MvxActivity, the v4 MvxFragment and
-// MvxDialogFragment, MvxListView, MvxSpinner, BindingInflate): a view model is shown by starting the
-// activity named like it, and views carry their view model. There is no binding engine; the app's
-// bindings lived in layout files it does not have.
+// MvxDialogFragment, MvxListView, MvxGridView, MvxSpinner): a view model is shown by starting the activity
+// named like it; views carry their view model as the binding context of the layouts they inflate
+// (see Binding.cs). The bound lists show their ItemsSource through their item templates.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Collections;
 using System.Windows.Input;
 using Android.App;
 using Android.Content;
@@ -17,6 +18,7 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using MvvmCross.Navigation;
+using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.ViewModels;
 
 namespace MvvmCross.Platforms.Android.Presenters
@@ -75,8 +77,10 @@ namespace MvvmCross.Platforms.Android.Views
 {
     using MvvmCross.Platforms.Android.Presenters;
 
-    public class MvxActivity : FragmentActivity
+    public class MvxActivity : FragmentActivity, IMvxAndroidBindingContextOwner
     {
+        private IMvxViewModel _viewModel;
+
         public MvxActivity()
         {
         }
@@ -85,76 +89,171 @@ namespace MvvmCross.Platforms.Android.Views
         {
         }
 
-        public IMvxViewModel ViewModel { get; set; }
+        public MvxAndroidBindingContext BindingContext { get; } = new MvxAndroidBindingContext();
+
+        public IMvxViewModel ViewModel
+        {
+            get => _viewModel;
+            set => BindingContext.DataContext = _viewModel = value;
+        }
 
         public object DataContext
         {
             get => ViewModel;
             set => ViewModel = (IMvxViewModel)value;
         }
+
+        /// <summary>The layout is bound to the view model.</summary>
+        public override void SetContentView(int layoutResID) => SetContentView(BindingContext.BindingInflate(this, layoutResID, null));
 
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
             ViewModel ??= MvxAndroidViewPresenter.LoadViewModel(GetType());
         }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            BindingContext.ClearAllBindings();
+        }
     }
 }
 
 namespace MvvmCross.Droid.Support.V4
 {
-    public class MvxFragment : Fragment
+    /// <summary>The layouts it binds follow its view model; their bindings end with its view.</summary>
+    public class MvxFragment : Fragment, IMvxAndroidBindingContextOwner
     {
-        public IMvxViewModel ViewModel { get; set; }
+        private IMvxViewModel _viewModel;
+
+        public MvxAndroidBindingContext BindingContext { get; } = new MvxAndroidBindingContext();
+
+        public IMvxViewModel ViewModel
+        {
+            get => _viewModel;
+            set => BindingContext.DataContext = _viewModel = value;
+        }
 
         public object DataContext
         {
             get => ViewModel;
             set => ViewModel = (IMvxViewModel)value;
         }
+
+        internal override void PerformDestroyView()
+        {
+            base.PerformDestroyView();
+            BindingContext.ClearAllBindings();
+        }
     }
 
-    public class MvxDialogFragment : DialogFragment
+    public class MvxDialogFragment : DialogFragment, IMvxAndroidBindingContextOwner
     {
-        public IMvxViewModel ViewModel { get; set; }
+        private IMvxViewModel _viewModel;
+
+        public MvxAndroidBindingContext BindingContext { get; } = new MvxAndroidBindingContext();
+
+        public IMvxViewModel ViewModel
+        {
+            get => _viewModel;
+            set => BindingContext.DataContext = _viewModel = value;
+        }
 
         public object DataContext
         {
             get => ViewModel;
             set => ViewModel = (IMvxViewModel)value;
         }
-    }
-}
 
-namespace MvvmCross.Platforms.Android.Binding.BindingContext
-{
-    public static class MvxBindingContextOwnerExtensions
-    {
-        /// <summary>Inflates the layout; its bindings would come from the layout file.</summary>
-        public static View BindingInflate(this Fragment fragment, int resourceId, ViewGroup viewGroup)
-            => LayoutInflater.From(fragment.Activity).Inflate(resourceId, viewGroup, false);
-
-        public static void EnsureBindingContextIsSet(this Fragment fragment)
+        internal override void PerformDestroyView()
         {
+            base.PerformDestroyView();
+            BindingContext.ClearAllBindings();
         }
     }
 }
 
 namespace MvvmCross.Platforms.Android.Binding.Views
 {
+    /// <summary>A list of its ItemsSource (local:MvxItemTemplate rows); ItemClick and ItemLongClick run with the row's item.</summary>
     public class MvxListView : ListView
     {
         public MvxListView(Context context, IAttributeSet attrs) : base(context, attrs)
         {
+            Adapter = new MvxAdapter(context) { ItemTemplateId = MvxAdapter.TemplateId(attrs, "MvxItemTemplate") };
+            base.ItemClick += (s, e) => Execute(ItemClick, e.Position);
+            base.ItemLongClick += (s, e) => Execute(ItemLongClick, e.Position);
+        }
+
+        public IEnumerable ItemsSource
+        {
+            get => (Adapter as MvxAdapter)?.ItemsSource;
+            set => ((MvxAdapter)Adapter).ItemsSource = value;
+        }
+
+        public new ICommand ItemClick { get; set; }
+
+        public new ICommand ItemLongClick { get; set; }
+
+        internal void Execute(ICommand command, int position)
+        {
+            var item = (Adapter as MvxAdapter)?.GetRawItem(position);
+            if (command?.CanExecute(item) == true)
+                command.Execute(item);
+        }
+    }
+
+    /// <summary>A grid of its ItemsSource, as MvxListView is a list.</summary>
+    public class MvxGridView : GridView
+    {
+        public MvxGridView(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+            Adapter = new MvxAdapter(context) { ItemTemplateId = MvxAdapter.TemplateId(attrs, "MvxItemTemplate") };
+            base.ItemClick += (s, e) =>
+            {
+                var item = (Adapter as MvxAdapter)?.GetRawItem(e.Position);
+                if (ItemClick?.CanExecute(item) == true)
+                    ItemClick.Execute(item);
+            };
+        }
+
+        public IEnumerable ItemsSource
+        {
+            get => (Adapter as MvxAdapter)?.ItemsSource;
+            set => ((MvxAdapter)Adapter).ItemsSource = value;
         }
 
         public new ICommand ItemClick { get; set; }
     }
 
+    /// <summary>A spinner of its ItemsSource (item and drop-down templates); SelectedItem is the item at the selection.</summary>
     public class MvxSpinner : Spinner
     {
         public MvxSpinner(Context context, IAttributeSet attrs) : base(context, attrs)
         {
+            Adapter = new MvxAdapter(context)
+            {
+                ItemTemplateId = MvxAdapter.TemplateId(attrs, "MvxItemTemplate"),
+                DropDownItemTemplateId = MvxAdapter.TemplateId(attrs, "MvxDropDownItemTemplate"),
+            };
+        }
+
+        public IEnumerable ItemsSource
+        {
+            get => (Adapter as MvxAdapter)?.ItemsSource;
+            set => ((MvxAdapter)Adapter).ItemsSource = value;
+        }
+
+        public object SelectedItem
+        {
+            get => (Adapter as MvxAdapter)?.GetRawItem(SelectedItemPosition);
+            set
+            {
+                var position = (Adapter as MvxAdapter)?.GetPosition(value) ?? -1;
+                if (position >= 0 && position != SelectedItemPosition)
+                    SetSelection(position);
+            }
         }
     }
 }
