@@ -13,15 +13,15 @@ namespace GateServer
     {
         private static readonly Regex RelayRegex = new Regex(@"^IO:REL(\d+)$");
 
-        /// <summary>Runs one CM command (payload without framing) and gives the reply text.</summary>
-        internal string Execute(string command)
+        /// <summary>Runs one CM command (payload without framing) from the phone of appId and gives the reply text.</summary>
+        internal string Execute(string command, string appId = null)
         {
             string cmd = command.EndsWith("\r\n", StringComparison.Ordinal) ? command.Substring(0, command.Length - 2) : command;
             lock (Sync)
             {
                 if (cmd.StartsWith("CMGC => ", StringComparison.Ordinal))
                 {
-                    return GcCommand(cmd.Substring(8));
+                    return GcCommand(cmd.Substring(8), appId);
                 }
                 if (cmd.StartsWith("CMPROP => ", StringComparison.Ordinal))
                 {
@@ -39,8 +39,12 @@ namespace GateServer
             }
         }
 
-        private string GcCommand(string body)
+        private string GcCommand(string body, string appId)
         {
+            if (body == "PERM?")
+            {
+                return "PERM=" + Permission(appId) + "\r\nOK\r\n";
+            }
             if (body.EndsWith("?", StringComparison.Ordinal) && !body.Contains('<'))
             {
                 return GcRead(body.Substring(0, body.Length - 1));
@@ -62,6 +66,7 @@ namespace GateServer
             }
             if (body.StartsWith("APP.DEL:", StringComparison.Ordinal))
             {
+                Phones.Remove(Value(Table.ParseFields(body), "appid"));
                 return Reply.Ok;
             }
             if (body.StartsWith("USR.ADDX:", StringComparison.Ordinal))
@@ -72,19 +77,27 @@ namespace GateServer
                 {
                     return Reply.Ok;
                 }
-                return AddUser(fields, "1");
+                return Register(appId, fields, "1");
             }
             if (body.StartsWith("USR.ADDY:", StringComparison.Ordinal))
             {
-                // An approval: the user part before '~' is written and the user becomes approved.
-                var fields = Table.ParseFields(body.Split('~')[0]);
+                // An approval: the user part before '~' is written and the user becomes approved;
+                // the part after it names the requesting phone.
+                string[] parts = body.Split('~');
+                var fields = Table.ParseFields(parts[0]);
                 string name = Value(fields, "name");
+                string phone = parts.Length > 1 ? Value(Table.ParseFields(parts[1]), "appid") : null;
                 if (Users.Find(name) == null)
                 {
-                    return AddUser(fields, "0");
+                    return Register(phone, fields, "0");
                 }
                 fields["inv"] = "0";
-                return Users.Update(name, fields) ?? Reply.Ok;
+                string error = Users.Update(name, fields);
+                if (error == null && !string.IsNullOrEmpty(phone))
+                {
+                    Phones[phone] = name;
+                }
+                return error ?? Reply.Ok;
             }
             if (body.StartsWith("USR.ADDN:", StringComparison.Ordinal))
             {
@@ -143,12 +156,34 @@ namespace GateServer
             {
                 return Reply.Error(0, "wrong password");
             }
-            var fields = new Dictionary<string, string> { ["name"] = parts[4] };
+            // The registration password is the installer's: the phone it registers is a master.
+            var fields = new Dictionary<string, string> { ["name"] = parts[4], ["master"] = "M" };
             if (parts.Length > 5)
             {
                 fields["phnr"] = parts[5];
             }
-            return AddUser(fields, "0");
+            return Register(parts[2], fields, "0");
+        }
+
+        /// <summary>Adds the user and links the phone's app id to it.</summary>
+        private string Register(string appId, Dictionary<string, string> fields, string inv)
+        {
+            string error = AddUser(fields, inv);
+            if (error == Reply.Ok && !string.IsNullOrEmpty(appId))
+            {
+                Phones[appId] = Value(fields, "name");
+            }
+            return error;
+        }
+
+        /// <summary>
+        /// PERM? for a phone: the rights (U, A or M) of the user its app id is registered as, once
+        /// approved; none for an app id the device does not know or a user still waiting.
+        /// </summary>
+        private string Permission(string appId)
+        {
+            string[] row = appId != null && Phones.TryGetValue(appId, out string name) ? Users.Find(name) : null;
+            return row != null && Users.Get(row, "inv") == "0" ? Users.Get(row, "master") : "";
         }
 
         private string AddUser(Dictionary<string, string> fields, string inv)
@@ -161,6 +196,9 @@ namespace GateServer
             fields["inv"] = inv;
             return Users.Insert(fields, out _) ?? Reply.Ok;
         }
+
+        /// <summary>The firmware number as the app reads Version: its first four digits (2.23.03 is 2230).</summary>
+        private int Firmware => int.Parse(new string(Version.Where(char.IsDigit).Take(4).ToArray()).PadRight(4, '0'), CultureInfo.InvariantCulture);
 
         private static string Value(Dictionary<string, string> fields, string name)
         {
@@ -259,7 +297,9 @@ namespace GateServer
             }
             if (parts.Length >= 4)
             {
-                return table.Page(parts[1], parts[2], parts[3]);
+                string page = table.Page(parts[1], parts[2], parts[3]);
+                // Firmware 8000 and later keep an event's result as a list, each item ending in ';'.
+                return table == Log && Firmware >= 8000 ? page.Replace("><share=", ";><share=") : page;
             }
             return Reply.Error(3, "bad table command");
         }

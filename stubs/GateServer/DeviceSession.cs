@@ -15,6 +15,7 @@ namespace GateServer
         private string rnd1;
         private string rnd2;
         private bool authenticated;
+        private string appId;
 
         public DeviceSession(GateServer server, TcpClient client)
         {
@@ -50,7 +51,7 @@ namespace GateServer
         {
             if (payload.StartsWith("CM", StringComparison.Ordinal))
             {
-                return authenticated ? server.Execute(payload) : "SRSTATUS=202";
+                return authenticated ? server.Execute(payload, appId) : "SRSTATUS=202";
             }
             int eq = payload.IndexOf('=');
             string name = eq < 0 ? payload : payload.Substring(0, eq);
@@ -63,6 +64,7 @@ namespace GateServer
                     rnd1 = rnd2 = null;
                     string[] parts = value.Split(',');
                     string sid = parts.Length > 1 ? parts[1] : "";
+                    appId = parts.Length > 3 ? parts[3] : null;
                     bool known = sid.Length == 8 && sid != "00000000" && uint.TryParse(sid, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out _);
                     return "SRSID=" + (known ? sid.ToUpperInvariant() : Wire.RandomHex8());
                 case "SRDEVID":

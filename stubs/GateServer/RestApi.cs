@@ -109,6 +109,12 @@ namespace GateServer
 
             if (path == Prefix + "/locateDevice")
             {
+                string hwId = Text(request, "hwId");
+                if (!string.Equals(hwId, server.HardwareId, StringComparison.OrdinalIgnoreCase))
+                {
+                    json = Errors("device/not-found", "no device " + hwId);
+                    return 200;
+                }
                 json = Json(new Dictionary<string, object>
                 {
                     ["serverIp"] = "127.0.0.1",

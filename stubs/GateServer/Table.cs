@@ -177,8 +177,8 @@ namespace GateServer
         }
 
         /// <summary>
-        /// "{&lt;__INDEXL()?&gt;&lt;()?&gt;}" gives &lt;0003&gt;&lt;v1&gt;&lt;v2&gt;…, "&lt;?&gt;" gives
-        /// &lt;col=value&gt; pairs (the old event-log query).
+        /// "{&lt;__INDEXL()?&gt;&lt;()?&gt;}" gives &lt;0003&gt;&lt;v1&gt;&lt;v2&gt;…; "&lt;?&gt;" (the old
+        /// event-log query) and "&lt;type?&gt;&lt;uname?&gt;…" (firmware 8000's) give &lt;col=value&gt; pairs.
         /// </summary>
         private string Render(int index, string[] row, string selector)
         {
@@ -187,7 +187,7 @@ namespace GateServer
             {
                 line.Append('<').Append(index.ToString("D4", CultureInfo.InvariantCulture)).Append('>');
             }
-            bool named = !selector.Contains("<()?>") && selector.Contains("<?>");
+            bool named = !selector.Contains("<()?>");
             for (int i = 0; i < Columns.Length; i++)
             {
                 line.Append('<');

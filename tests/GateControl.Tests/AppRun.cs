@@ -49,10 +49,13 @@ namespace GateControl.Tests
 
         /// <summary>
         /// Adds a gate the way the main screen does: NewGC downloads its settings from the
-        /// controller, then it joins the saved gate list and the main screen reloads it.
+        /// controller, then it joins the saved gate list and the main screen reloads it. The
+        /// device knows this phone as its master Ann.
         /// </summary>
         public NewButtonItem AddGate(string name = "Home", string simId = "8936000000000000001")
         {
+            lock (Server.Sync)
+                Server.Phones[Mvx.IoCProvider.Resolve<IPushNotificationService>().GetShaCode()] = "Ann";
             var gate = Mvx.IoCProvider.Resolve<ITellService>().NewGC(new NewButtonItem
             {
                 GateName = name, IpAddress = "127.0.0.1", Port = Server.TcpPort.ToString(), SimId = simId, Password = "RP0"

@@ -73,6 +73,13 @@ namespace GateControl.Tests
             var email = (Intent)AndroidStandIn.ExternalIntents.Last().GetParcelableExtra(Intent.ExtraIntent);
             Assert.Equal("Home - EventLog", email.GetStringExtra(Intent.ExtraSubject));
             Assert.StartsWith("2024.02.13. 09:00:00\r\nallow\r\nU13", email.GetStringExtra(Intent.ExtraText).Replace(Environment.NewLine, "\r\n"));
+
+            // Firmware 8000 and later: the newer query and its named answer.
+            run.Server.Version = "8.02.05";
+            AndroidStandIn.Dispatch(() => log.ConnectCommand.Execute());
+            AppRun.Until(() => run.Server.Commands.Any(c => c.Contains("<type?><uname?>")) && log.EventLogList?.Count == 10);
+            var last = log.EventLogList[0];
+            Assert.Equal(("SMS", "U10", "10", "2024.02.10. 09:00:00", "allow"), (last.Type, last.Uname, last.Eid, last.Dtime, last.Res));
         }
 
         [Fact]

@@ -31,7 +31,7 @@ namespace GateControl.Tests
         private static IEnumerable<string> Messages => AndroidStandIn.Dialogs.OfType<AlertDialog>().Select(d => d.Message);
 
 
-        private static InternetRegViewModel OpenInternetReg(DashboardViewModel dashboard, AppRun run)
+        internal static InternetRegViewModel OpenInternetReg(DashboardViewModel dashboard, AppRun run)
         {
             AndroidStandIn.Dispatch(() => dashboard.Menu.NewButtonCommand.Execute());
             var registration = run.WaitFor<GateRegistrationViewModel>();
@@ -47,13 +47,7 @@ namespace GateControl.Tests
             {
                 r.Save("aes128KeyKey", Key);
                 r.Save("fcmTokenKey", "token-1");
-                r.Server.Properties["PERM"] = "";
             });
-            // The device knows the phone once ADDZ has added it.
-            run.Server.Trace = command =>
-            {
-                if (command.StartsWith("CMGC => ADDZ,")) lock (run.Server.Sync) run.Server.Properties["PERM"] = "M";
-            };
             var internetReg = OpenInternetReg(run.WaitFor<DashboardViewModel>(), run);
             var scan = AndroidStandIn.TopActivity.FindViewById<LinearLayout>(R.Id.ScanBarcodeButtonInternet);
 
@@ -66,7 +60,10 @@ namespace GateControl.Tests
             AndroidStandIn.QueueScanResult("127.0.0.1,2016,8936000000000000009");
             scan.PerformClick();
             Assert.Equal(("2016", "8936000000000000009", false), (internetReg.Port, internetReg.SimId, internetReg.IsPassword));
-            // A data-matrix code (a MAC) is located through the REST API.
+            // A data-matrix code (a MAC) is located through the REST API, which knows only its own devices.
+            AndroidStandIn.QueueScanResult("A1B2C3D4E5F7");
+            scan.PerformClick();
+            AppRun.Until(() => AndroidStandIn.Toasts.Any(t => t.Text.EndsWith("(errors: no device A1B2C3D4E5F7)")));
             AndroidStandIn.QueueScanResult("A1B2C3D4E5F6");
             scan.PerformClick();
             AppRun.Until(() => internetReg.SimId == "A1B2C3D4E5F6");
@@ -105,13 +102,16 @@ namespace GateControl.Tests
             var smsReg = run.WaitFor<SmsRegViewModel>();
 
             AndroidStandIn.Dispatch(() => smsReg.SendCommand.Execute());
-            Assert.Matches("^APPID=[0-9A-F]{40},HWNAME=SMS$", AndroidStandIn.ExternalIntents.Last().GetStringExtra("sms_body"));
+            string sms = AndroidStandIn.ExternalIntents.Last().GetStringExtra("sms_body");
+            Assert.Matches("^APPID=[0-9A-F]{40},HWNAME=SMS$", sms);
 
             smsReg.SmsText = Convert.ToBase64String(Encrypt("127.0.0.1,2016"));
             AndroidStandIn.Dispatch(() => smsReg.ValidationCommand.Execute());
             AppRun.Until(() => smsReg.SmsText == "");
             Assert.Equal(smsReg.TextSource.GetText("SmsErrorText"), Messages.Last());
 
+            // The device registers the app id the SMS carried (as Ann) and answers with its address.
+            lock (run.Server.Sync) run.Server.Phones[sms[6..46]] = "Ann";
             smsReg.SmsText = Convert.ToBase64String(Encrypt($"127.0.0.1,{run.Server.TcpPort},{SimId}"));
             AndroidStandIn.Dispatch(() => smsReg.ValidationCommand.Execute());
 
@@ -139,8 +139,8 @@ namespace GateControl.Tests
             var editorView = AndroidStandIn.TopActivity;
             Assert.Equal(("Home", false), (editor.NewButton.GateName, editor.IsEdit));
 
-            // Refresh reads the permission again: the device now says A (not M).
-            lock (run.Server.Sync) run.Server.Properties["PERM"] = "A";
+            // Refresh reads the permission again: the device now has this phone's user as A (not M).
+            lock (run.Server.Sync) run.Server.Users.Set(run.Server.Users.Find("Ann"), "master", "A");
             AndroidStandIn.Dispatch(() => editor.RefreshCommand.Execute());
             AppRun.Until(() => !Settings.SavedNewButtonList.Single().IsAdmin && !AndroidStandIn.Dialogs.Last().IsShowing);
 
@@ -175,6 +175,7 @@ namespace GateControl.Tests
             AppRun.Until(() => run.Server.Commands.Any(c => c.StartsWith("CMGC => APP.DEL:<appid=")) && AndroidStandIn.TopActivity is DashboardView);
             Assert.Empty(Settings.SavedNewButtonList);
             Assert.Empty(dashboard.MainScreen.GcButtonList);
+            Assert.Empty(run.Server.Phones);
         }
 
         [Fact]
@@ -182,11 +183,7 @@ namespace GateControl.Tests
         {
             if (AppProcess.Fork(this)) return;
             var old = new DeviceRegistrationItem { Name = "Old", SimId = "8936000000000000555", IpAddress = "127.0.0.1", Port = "1" };
-            using var run = new AppRun(r =>
-            {
-                r.Save("deviceRegistrationListKey", new List<DeviceRegistrationItem> { old });
-                r.Server.Properties["PERM"] = "";
-            });
+            using var run = new AppRun(r => r.Save("deviceRegistrationListKey", new List<DeviceRegistrationItem> { old }));
             // Without a password the user asks to be registered (USR.ADDX); the request waits on this phone's list.
             var internetReg = OpenInternetReg(run.WaitFor<DashboardViewModel>(), run);
             (internetReg.Username, internetReg.IpAddress, internetReg.Port, internetReg.SimId, internetReg.IsPassword) = ("Dora", "127.0.0.1", run.Server.TcpPort.ToString(), SimId, false);
@@ -215,8 +212,13 @@ namespace GateControl.Tests
             AppRun.Until(() => run.Server.Commands.Count(c => c.StartsWith("CMGC => USR.ADDX:<name=Dora>")) == 2);
             AppRun.Until(() => Messages.Contains(registrations.SharedTextSource.GetText("PushTextInDeviceRegistration")));
 
-            // Accepted on the device: sending again finds the registration and adds the gate.
-            lock (run.Server.Sync) run.Server.Properties["PERM"] = "M";
+            // Accepted on the device as an administrator: sending again finds the registration and adds the gate.
+            lock (run.Server.Sync)
+            {
+                var dora = run.Server.Users.Find("Dora");
+                run.Server.Users.Set(dora, "inv", "0");
+                run.Server.Users.Set(dora, "master", "A");
+            }
             AndroidStandIn.Dispatch(() => registrations.SendCommand.Execute());
             AppRun.Confirm();
             AppRun.Until(() => Settings.SavedNewButtonList.Any(g => g.GCInfo != null));

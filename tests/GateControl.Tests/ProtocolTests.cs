@@ -36,10 +36,15 @@ namespace GateControl.Tests
             using var run = new AppRun();
             run.WaitFor<DashboardViewModel>();
 
-            var gate = Mvx.IoCProvider.Resolve<ITellService>().GetPermission(Gate(run));
+            var tell = Mvx.IoCProvider.Resolve<ITellService>();
+
+            // A phone the device does not know has no permission; registered as its master Ann, it has Ann's.
+            Assert.False(tell.GetPermission(Gate(run)).IsExistRegistration);
+            lock (run.Server.Sync) run.Server.Phones[Mvx.IoCProvider.Resolve<IPushNotificationService>().GetShaCode()] = "Ann";
+            var gate = tell.GetPermission(Gate(run));
 
             Assert.True(gate.IsSuccessfulLoginToGC);
-            Assert.True(gate.IsMeniVisible);
+            Assert.True(gate.IsMeniVisible && gate.IsAdmin);
             Assert.Contains("CMGC => PERM?", run.Server.Commands);
             Assert.Equal("SRCLOSE=CM", run.Server.Commands.Last());
         }
