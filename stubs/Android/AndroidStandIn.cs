@@ -554,7 +554,7 @@ namespace Android.App
             ExceptionDispatchInfo failure = null;
             try
             {
-                action();
+                MainLooperContext.Run(action);
             }
             catch (Exception e)
             {
@@ -826,7 +826,7 @@ namespace Android.App
         {
             try
             {
-                action();
+                MainLooperContext.Run(action);
             }
             catch (Exception e)
             {
