@@ -8,8 +8,6 @@ namespace GateControl.Enums
         Wifi = 0,
         Mobile = 1,
         None = 2,
-        Available = 3,
-        Online = 4,
         Cellular = 5,
         // The Android network service's name for no connection, which the core reads as None.
         TurnedOff = None,

@@ -38,7 +38,6 @@ namespace GateControl.Enums
         SAD = 29,
         HOLIDAY = 30,
         DigItc = 31,
-        EventLog = 32,
         Modules = 33,
         TableGC = 34,
         TableGCGR = 35,

@@ -64,8 +64,8 @@ namespace GateControl.Droid.Service.fcm
                 Settings.SavedIsReSendPushReg = true;
             }
         }
-        // Flattens the payload, drops statusChanges messages, and then dispatches on the type
-        // parsed from ExtraData.
+        // Flattens the payload, passes statusChanges messages to the status screen, and then
+        // dispatches on the type parsed from ExtraData.
         public override void OnMessageReceived(RemoteMessage remoteMessage)
         {
             System.Console.WriteLine(tag + ", I am in OnMessageReceived.");
