@@ -41,8 +41,9 @@ namespace MvvmCross.Base
 
     public abstract class MvxMainThreadDispatchingObject
     {
-        protected void InvokeOnMainThread(Action action, bool maskExceptions = true)
-            => MvxMainThreadDispatcher.Instance.RequestMainThreadAction(action, maskExceptions);
+        /// <summary>The dispatcher always runs the action, so forceInvocation changes nothing here.</summary>
+        protected void InvokeOnMainThread(Action action, bool forceInvocation = true)
+            => MvxMainThreadDispatcher.Instance.RequestMainThreadAction(action);
     }
 }
 

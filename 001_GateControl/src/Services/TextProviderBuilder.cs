@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using MvvmCross;
-using MvvmCross.IoC;
+using MvvmCross.Platform.IoC;
 
 namespace GateControl.Services
 {

@@ -330,7 +330,7 @@ namespace GateControl.ViewModels
 					}
 					TellService.ActProblemText = string.Empty;
 				});
-			}, true);
+			}, forceInvocation: true);
 		}
 
 		public MvxCommand ListInverseCommand
@@ -420,7 +420,7 @@ namespace GateControl.ViewModels
 					}
 					TellService.ActProblemText = string.Empty;
 				});
-			}, true);
+			}, forceInvocation: true);
 		}
 
 		/// <summary>
@@ -549,7 +549,7 @@ namespace GateControl.ViewModels
 									originalEventList = new ObservableCollection<EventLogItem>(EventLogList);
 									reserveEventList(originalEventList);
 									RaisePropertyChanged(() => EventLogList);
-								}, true);
+								}, forceInvocation: true);
 							}
 						}
 					}
@@ -687,10 +687,10 @@ namespace GateControl.ViewModels
 						{
 							DialogService.HideProgressBar();
 							DialogService.ShowDialogBox(SharedTextSource.GetText("Internet"), SharedTextSource.GetText("InternetText"));
-						}, true);
+						}, forceInvocation: true);
 					}
 				});
-			}, true);
+			}, forceInvocation: true);
 		}
 
 		/// <summary>

@@ -5,7 +5,7 @@ namespace GateControl.Droid.Services
     using System.Linq;
     using System.Threading.Tasks;
     using System.Text;
-    using MvvmCross;
+    using MvvmCross.Platform;
     using Newtonsoft.Json;
 
     using GateControl.Encryptions;
