@@ -524,7 +524,7 @@ namespace Android.App
             ExceptionDispatchInfo failure = null;
             try
             {
-                action();
+                MainLooperContext.Run(action);
             }
             catch (Exception e)
             {
@@ -796,7 +796,7 @@ namespace Android.App
         {
             try
             {
-                action();
+                MainLooperContext.Run(action);
             }
             catch (Exception e)
             {
