@@ -83,13 +83,21 @@ namespace Android.App
 
         // ---- the app ---------------------------------------------------------------------------
 
-        public static string PackageName { get; set; } = "com.example.gatecontrol";
+        /// <summary>The app's manifest (Properties/AndroidManifest.xml next to the running program), or null.</summary>
+        private static readonly System.Xml.Linq.XElement Manifest = File.Exists(Path.Combine(AppContext.BaseDirectory, "Properties", "AndroidManifest.xml"))
+            ? System.Xml.Linq.XDocument.Load(Path.Combine(AppContext.BaseDirectory, "Properties", "AndroidManifest.xml")).Root
+            : null;
 
-        public static string ApplicationLabel { get; set; } = "GateControl";
+        private static string ManifestValue(string element, string attribute) =>
+            (string)Manifest?.DescendantsAndSelf(element).FirstOrDefault()?.Attributes().FirstOrDefault(a => a.Name.LocalName == attribute);
 
-        public static string VersionName { get; set; } = "1.0";
+        public static string PackageName { get; set; } = ManifestValue("manifest", "package") ?? "com.example.gatecontrol";
 
-        public static int VersionCode { get; set; } = 1;
+        public static string ApplicationLabel { get; set; } = ManifestValue("application", "label") ?? "GateControl";
+
+        public static string VersionName { get; set; } = ManifestValue("manifest", "versionName") ?? "1.0";
+
+        public static int VersionCode { get; set; } = int.Parse(ManifestValue("manifest", "versionCode") ?? "1");
 
         public static DateTimeOffset InstallTime { get; set; } = DateTimeOffset.UtcNow;
 
