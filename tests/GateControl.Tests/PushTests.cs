@@ -85,7 +85,7 @@ namespace GateControl.Tests
             foreach (var activity in AndroidStandIn.Activities.Reverse())
                 activity.Finish();
             Push(new Dictionary<string, string> { ["type"] = "offline", ["viewPage"] = "Dashboard", ["simid"] = away.SimId }, "Gate", "Offline");
-            Assert.EndsWith("Away", AndroidStandIn.Toasts.Last().Text);
+            Assert.Equal("The gate has gone offline: Away", AndroidStandIn.Toasts.Last().Text);
             var notification = AndroidStandIn.Notifications.Single().Notification;
             Assert.Equal(("Gate", "Offline"), (notification.ContentTitle, notification.ContentText));
             notification.ContentIntent.Send();
