@@ -591,7 +591,7 @@ namespace Android.Widget
                 _adapter = value;
                 if (_adapter is BaseAdapter newAdapter)
                     newAdapter.DataSetChanged += OnDataSetChanged;
-                _rows.Clear();
+                OnDataSetChanged();
                 OnAdapterChanged();
             }
         }
@@ -610,15 +610,19 @@ namespace Android.Widget
 
         public override View GetChildAt(int index)
         {
-            if (_adapter == null || index < 0 || index >= _adapter.Count)
-                return null;
-            if (!_rows.TryGetValue(index, out var row))
+            // Bound lists change from whichever thread raised the property change, as rows are read.
+            lock (_rows)
             {
-                row = _adapter.GetView(index, null, this);
-                if (row != null)
-                    _rows[index] = row;
+                if (_adapter == null || index < 0 || index >= _adapter.Count)
+                    return null;
+                if (!_rows.TryGetValue(index, out var row))
+                {
+                    row = _adapter.GetView(index, null, this);
+                    if (row != null)
+                        _rows[index] = row;
+                }
+                return row;
             }
-            return row;
         }
 
         public Java.Lang.Object GetItemAtPosition(int position) => _adapter?.GetItem(position);
@@ -650,7 +654,11 @@ namespace Android.Widget
         {
         }
 
-        private void OnDataSetChanged() => _rows.Clear();
+        private void OnDataSetChanged()
+        {
+            lock (_rows)
+                _rows.Clear();
+        }
 
         public class ItemClickEventArgs : EventArgs
         {
