@@ -337,9 +337,12 @@ namespace MvvmCross.Platforms.Android.Binding.Views
 
         public override void NotifyDataSetChanged()
         {
-            foreach (var row in _rows)
-                row.ClearAllBindings();
-            _rows.Clear();
+            lock (_rows)
+            {
+                foreach (var row in _rows)
+                    row.ClearAllBindings();
+                _rows.Clear();
+            }
             base.NotifyDataSetChanged();
         }
 
@@ -349,7 +352,8 @@ namespace MvvmCross.Platforms.Android.Binding.Views
             if (templateId == 0)
                 return new TextView(_context) { Text = item?.ToString() };
             var row = new MvxAndroidBindingContext(item);
-            _rows.Add(row);
+            lock (_rows)
+                _rows.Add(row);
             return row.BindingInflate(_context, templateId, null);
         }
 
