@@ -991,14 +991,21 @@ namespace Android.Widget
         }
     }
 
-    /// <summary>What a home-screen widget shows: the texts, images and click intents set on its views, by view id.</summary>
+    /// <summary>
+    /// What a home-screen widget shows: its layout's views, as the launcher inflates them, and the texts, images
+    /// and click intents set on them, by view id. A view the layout lacks fails, as on the launcher.
+    /// </summary>
     public class RemoteViews : Java.Lang.Object
     {
         public RemoteViews(string packageName, int layoutId)
         {
             PackageName = packageName;
             LayoutId = layoutId;
+            View = LayoutInflater.From(Application.Context).Inflate(layoutId, null);
         }
+
+        /// <summary>Stand-in only: the layout's views.</summary>
+        public View View { get; }
 
         public string PackageName { get; }
 
@@ -1010,10 +1017,18 @@ namespace Android.Widget
 
         public Dictionary<int, PendingIntent> ClickIntents { get; } = new Dictionary<int, PendingIntent>();
 
-        public void SetTextViewText(int viewId, string text) => Texts[viewId] = text;
+        public void SetTextViewText(int viewId, string text) => Texts[viewId] = Find<TextView>(viewId).Text = text;
 
-        public void SetImageViewResource(int viewId, int srcId) => ImageResources[viewId] = srcId;
+        public void SetImageViewResource(int viewId, int srcId) => Find<ImageView>(viewId).SetImageResource(ImageResources[viewId] = srcId);
 
-        public void SetOnClickPendingIntent(int viewId, PendingIntent pendingIntent) => ClickIntents[viewId] = pendingIntent;
+        public void SetOnClickPendingIntent(int viewId, PendingIntent pendingIntent)
+        {
+            Find<View>(viewId);
+            ClickIntents[viewId] = pendingIntent;
+        }
+
+        /// <summary>The layout's view of the id, of the type the action needs, else the launcher's failure.</summary>
+        private T Find<T>(int viewId) where T : View
+            => View.FindViewById(viewId) as T ?? throw new Java.Lang.RuntimeException("RemoteViews: no " + typeof(T).Name + " 0x" + viewId.ToString("x") + " in the layout");
     }
 }

@@ -1,12 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Android.App;
 using Android.Content;
 using Android.Widget;
 using GateControl.Droid;
+using GateControl.Droid.Views;
 using GateControl.Enums;
 using GateControl.Services;
 using GateControl.ViewModels;
@@ -15,7 +17,9 @@ using Xunit;
 
 namespace GateControl.Tests
 {
+    // Not beside the other class that writes the widget's language file (language.xml in the personal folder).
     /// <summary>J16 app settings, J17 cameras, J18 contact.</summary>
+    [Collection("language.xml")]
     public class AppSettingsTests
     {
         [Fact]
@@ -33,34 +37,40 @@ namespace GateControl.Tests
             // Cancel keeps the old values. The screen offers the languages and themes it maps.
             AndroidStandIn.Dispatch(() => dashboard.Menu.ModuleSettingsCommand.Execute());
             var settings = run.WaitFor<ModuleSettingsViewModel>();
+            var root = AndroidStandIn.TopActivity.ContentView;
+            var languages = AppRun.Bound<MvxSpinner>(root, "ItemsSource", "LanguagesList");
+            var themes = AppRun.Bound<MvxSpinner>(root, "ItemsSource", "ThemeList");
             Assert.Equal(new[] { LanguagesEnum.Hungarian, LanguagesEnum.English, LanguagesEnum.German, LanguagesEnum.Sweden, LanguagesEnum.Czech },
-                (IEnumerable<LanguagesEnum>)settings.LanguagesList);
-            Assert.Equal(new[] { ThemesEnum.Green, ThemesEnum.Purple, ThemesEnum.Orange, ThemesEnum.Red }, (IEnumerable<ThemesEnum>)settings.ThemeList);
-            settings.SelectedThemeCommand.Execute(ThemesEnum.Red);
-            settings.SelectedLanguagesCommand.Execute(LanguagesEnum.German);
-            AndroidStandIn.Dispatch(() => settings.CancelCommand.Execute());
+                languages.ItemsSource.Cast<LanguagesEnum>());
+            Assert.Equal(new[] { ThemesEnum.Green, ThemesEnum.Purple, ThemesEnum.Orange, ThemesEnum.Red }, themes.ItemsSource.Cast<ThemesEnum>());
+            themes.SetSelection(3);
+            languages.SetSelection(2);
+            AppRun.Bound<Button>(root, "Click", "CancelCommand").PerformClick();
             run.WaitFor<DashboardViewModel>();
             Assert.Equal(ThemesEnum.Green, Settings.SavedTheme);
             Assert.Equal(LanguagesEnum.English, Settings.SavedLanguage);
 
             AndroidStandIn.Dispatch(() => dashboard.Menu.ModuleSettingsCommand.Execute());
             settings = run.WaitFor<ModuleSettingsViewModel>();
-            settings.SelectedLanguagesCommand.Execute(LanguagesEnum.German);
-            settings.SelectedThemeCommand.Execute(ThemesEnum.Red);
-            settings.SelectedRtspPlayerCommand.Execute(RtspPlayerEnum.notVlc);
+            root = AndroidStandIn.TopActivity.ContentView;
+            AppRun.Bound<MvxSpinner>(root, "SelectedItem", "SelectLanguages").SetSelection(2);
+            AppRun.Bound<MvxSpinner>(root, "SelectedItem", "SelectTheme").SetSelection(3);
+            AppRun.Bound<MvxSpinner>(root, "SelectedItem", "SelectRtspPlayer").SetSelection(1);
             // The second gate moves up.
-            var sortList = (MvxListView)AndroidStandIn.TopActivity.FindViewById<ListView>(Resource.Id.list_view_sort);
-            sortList.ItemClick.Execute(settings.SortList[1]);
-            settings.UpCommand.Execute();
-            settings.IsToggleCheckedCommand.Execute();
-            settings.Password = settings.PasswordAgain = "2468";
+            AppRun.ItemClick(AndroidStandIn.TopActivity.FindViewById<ListView>(Resource.Id.list_view_sort), 1);
+            AppRun.Bound<Button>(root, "Click", "UpCommand").PerformClick();
+            AppRun.Bound<CheckBox>(root, "Click", "IsToggleCheckedCommand").PerformClick();
+            AppRun.Bound<EditText>(root, "Text", "Password").Text = "2468";
+            AppRun.Bound<EditText>(root, "Text", "PasswordAgain").Text = "2468";
             // A background picked on the background screen.
-            AndroidStandIn.Dispatch(() => settings.BrowseCommand.Execute());
+            AppRun.Bound<ImageView>(root, "Click", "BrowseCommand").PerformClick();
             run.WaitFor<BackgroundViewModel>();
             AndroidStandIn.Dispatch(() => AndroidStandIn.TopActivity.FindViewById<GridView>(Resource.Id.iconsGridView).PerformItemClick(null, 3, 3));
             Assert.Equal("/Assets/Design/Red/Background.png", settings.ImgPath);
 
-            AndroidStandIn.Dispatch(() => settings.SaveCommand.Execute());
+            // Apply saves, and writes the language for the widget.
+            AndroidStandIn.TopActivity.FindViewById<Button>(Resource.Id.ApplyModuleSettingsButton).PerformClick();
+            File.Delete(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "language.xml"));
             Assert.Equal(LanguagesEnum.German, Settings.SavedLanguage);
             Assert.Equal(ThemesEnum.Red, Settings.SavedTheme);
             Assert.Equal(ThemesEnum.Red, dashboard.Themes);
@@ -91,56 +101,66 @@ namespace GateControl.Tests
 
             // Camera settings list the gate's cameras; a player is chosen for the first one.
             AndroidStandIn.Dispatch(() => dashboard.Menu.ModuleSettingsCommand.Execute());
-            AndroidStandIn.Dispatch(() => run.WaitFor<ModuleSettingsViewModel>().CameraSettingsCommand.Execute());
+            run.WaitFor<ModuleSettingsViewModel>();
+            AppRun.Bound<Button>(AndroidStandIn.TopActivity.ContentView, "Click", "CameraSettingsCommand").PerformClick();
             var cameras = run.WaitFor<CameraSettingsViewModel>();
-            Assert.Equal(new[] { "Home (1. cam)", "Home (2. cam)" }, cameras.CamList.Select(c => c.GateControlName));
-            AndroidStandIn.Dispatch(() => cameras.CamList[0].ModifiedCommand.Execute());
-            var player = run.WaitFor<RenderVideoPlayerViewModel>();
-            AndroidStandIn.Dispatch(() => AndroidStandIn.TopActivity.FindViewById<RadioGroup>(Resource.Id.RadioGroupRenderVideoPlayerView).Check(0));
-            AndroidStandIn.Dispatch(() => player.StreamUrlTestCommand.Execute());
+            var list = AppRun.Bound<ListView>(AndroidStandIn.TopActivity.ContentView, "ItemsSource", "CamList");
+            Assert.Equal(new[] { "Home (1. cam)", "Home (2. cam)" }, Enumerable.Range(0, list.ChildCount)
+                .Select(i => AppRun.Bound<TextView>(list.GetChildAt(i), "Text", "GateControlName").Text));
+            AppRun.Bound<ImageButton>(list.GetChildAt(0), "Click", "ModifiedCommand").PerformClick();
+            run.WaitFor<RenderVideoPlayerViewModel>();
+            var playerView = AndroidStandIn.TopActivity;
+            AndroidStandIn.Dispatch(() => playerView.FindViewById<RadioGroup>(Resource.Id.RadioGroupRenderVideoPlayerView).Check(0));
+            playerView.FindViewById<Button>(Resource.Id.VideoTestButton).PerformClick();
             run.WaitFor<ShowCameraTestViewModel>();
             Assert.Equal("rtsp://127.0.0.1:554/cam1", AndroidStandIn.MediaPlayerOpens.Last().ConnectionUrl);
-            AndroidStandIn.Dispatch(() => AndroidStandIn.TopActivity.Finish());
-            AndroidStandIn.Dispatch(() => player.SaveCommand.Execute());
+            AppRun.Bound<Button>(AndroidStandIn.TopActivity.ContentView, "Click", "CancelCommand").PerformClick();
+            run.WaitFor<RenderVideoPlayerViewModel>();
+            playerView.FindViewById<Button>(Resource.Id.SaveButton).PerformClick();
             Assert.Same(cameras, run.WaitFor<CameraSettingsViewModel>());
             Assert.Equal("org.videolan.vlc", Settings.SavedRenderUrlToPlayerList.Single(p => p.CamUrl == "rtsp://127.0.0.1:554/cam1").PackageName);
-            Assert.Equal("org.videolan.vlc", cameras.CamList[0].PackageName);
-            AndroidStandIn.Dispatch(() => cameras.SaveCommand.Execute());
-            AndroidStandIn.Dispatch(() => run.WaitFor<ModuleSettingsViewModel>().CancelCommand.Execute());
+            Assert.Equal("org.videolan.vlc", AppRun.Bound<TextView>(list.GetChildAt(0), "Text", "PackageName").Text);
+            AppRun.Bound<Button>(AndroidStandIn.TopActivity.ContentView, "Click", "SaveCommand").PerformClick();
+            run.WaitFor<ModuleSettingsViewModel>();
+            AppRun.Bound<Button>(AndroidStandIn.TopActivity.ContentView, "Click", "CancelCommand").PerformClick();
 
             // The main screen's camera buttons play the URLs CAM? gave in the video player.
-            var main = run.WaitFor<DashboardViewModel>().MainScreen;
-            AndroidStandIn.Dispatch(() => main.SelectedItemCommand.Execute(main.GcButtonList[0]));
-            AndroidStandIn.Dispatch(() => main.ShowFirstCameraCommand.Execute());
+            run.WaitFor<DashboardViewModel>();
+            var page = ((DashboardView)AndroidStandIn.TopActivity).SupportFragmentManager.Fragments.OfType<MainScreenFragment>().Single().View;
+            AppRun.ItemClick(page.FindViewById<GridView>(Resource.Id.gridView), 0);
+            AppRun.Bound<Button>(page, "Click", "ShowFirstCameraCommand").PerformClick();
             run.WaitFor<ShowCameraViewModel>();
             Assert.Equal("rtsp://127.0.0.1:554/cam1", AndroidStandIn.MediaPlayerOpens.Last().ConnectionUrl);
             AndroidStandIn.Dispatch(() => AndroidStandIn.TopActivity.OnBackPressed());
             // A stream that does not open asks for the camera's login and plays again with it.
             AndroidStandIn.MediaPlayerConnects = false;
-            AndroidStandIn.Dispatch(() => main.ShowSecondCameraCommand.Execute());
-            var login = run.WaitFor<CameraAuthViewModel>();
+            AppRun.Bound<Button>(page, "Click", "ShowSecondCameraCommand").PerformClick();
+            run.WaitFor<CameraAuthViewModel>();
             AndroidStandIn.MediaPlayerConnects = true;
-            login.CameraAuthUserName = "cam";
-            login.CameraAuthUserPwd = "secret";
-            AndroidStandIn.Dispatch(() => login.okBtnCommand.Execute());
+            var login = AndroidStandIn.TopActivity;
+            login.FindViewById<EditText>(Resource.Id.username_edit).Text = "cam";
+            login.FindViewById<EditText>(Resource.Id.pwd_edit).Text = "secret";
+            AppRun.Bound<Button>(login.ContentView, "Click", "okBtnCommand").PerformClick();
             run.WaitFor<ShowCameraViewModel>();
             Assert.Equal("rtsp://cam:secret@127.0.0.1:554/cam2", AndroidStandIn.MediaPlayerOpens.Last().ConnectionUrl);
             AndroidStandIn.Dispatch(() => AndroidStandIn.TopActivity.OnBackPressed());
             // Where the video player cannot play, the stream goes to the player chosen for it.
             AndroidStandIn.MediaPlayerAvailable = false;
-            AndroidStandIn.Dispatch(() => main.ShowFirstCameraCommand.Execute());
+            AppRun.Bound<Button>(page, "Click", "ShowFirstCameraCommand").PerformClick();
             var external = AndroidStandIn.ExternalIntents.Last();
             Assert.Equal(("org.videolan.vlc", "rtsp://127.0.0.1:554/cam1"), (external.Package, external.Data.ToString()));
             AndroidStandIn.MediaPlayerAvailable = true;
 
             // The stream check: an empty URL gives the code's error, a typed one is played.
             AndroidStandIn.Dispatch(() => run.WaitFor<DashboardViewModel>().Menu.CheckVideoTestCommand.Execute());
-            var check = run.WaitFor<CheckVideoViewModel>();
-            check.VideoUrl = "";
-            AndroidStandIn.Dispatch(() => check.VideoTestCommand.Execute());
+            run.WaitFor<CheckVideoViewModel>();
+            var check = AndroidStandIn.TopActivity;
+            var url = AppRun.Bound<EditText>(check.ContentView, "Text", "VideoUrl");
+            url.Text = "";
+            check.FindViewById<Button>(Resource.Id.TryButton).PerformClick();
             Assert.Equal("Please enter a video address.", run.LastDialog);
-            check.VideoUrl = "rtsp://127.0.0.1:554/test";
-            AndroidStandIn.Dispatch(() => check.VideoTestCommand.Execute());
+            url.Text = "rtsp://127.0.0.1:554/test";
+            check.FindViewById<Button>(Resource.Id.TryButton).PerformClick();
             run.WaitFor<ShowCameraTestViewModel>();
             Assert.Equal("rtsp://127.0.0.1:554/test", AndroidStandIn.MediaPlayerOpens.Last().ConnectionUrl);
         }
@@ -152,11 +172,13 @@ namespace GateControl.Tests
             using var run = new AppRun();
             AndroidStandIn.Dispatch(() => run.WaitFor<DashboardViewModel>().Menu.ContactCommand.Execute());
             var contact = run.WaitFor<ContactViewModel>();
+            var root = AndroidStandIn.TopActivity.ContentView;
+            var version = AppRun.Bound<TextView>(root, "Click", "TesterCommand");
             // The version line carries the date the build stamped on the app.
-            var built = DateTime.ParseExact(Regex.Match(contact.VersionAndroid, @"build date: (.*)\)").Groups[1].Value, "yyyy.MM.dd. HH:mm:ss", CultureInfo.InvariantCulture);
+            var built = DateTime.ParseExact(Regex.Match(version.Text, @"build date: (.*)\)").Groups[1].Value, "yyyy.MM.dd. HH:mm:ss", CultureInfo.InvariantCulture);
             Assert.InRange(built, DateTime.Now.AddDays(-1), DateTime.Now);
 
-            AndroidStandIn.Dispatch(() => contact.EmailCommand.Execute());
+            AndroidStandIn.TopActivity.FindViewById<TextView>(Resource.Id.emailTextView).PerformClick();
             var email = (Intent)AndroidStandIn.ExternalIntents.Single(i => i.Action == Intent.ActionChooser).GetParcelableExtra(Intent.ExtraIntent);
             Assert.Equal(new[] { contact.EmailText }, email.GetStringArrayExtra(Intent.ExtraEmail));
             Assert.Equal("Tell", email.GetStringExtra(Intent.ExtraSubject));
@@ -164,13 +186,13 @@ namespace GateControl.Tests
             // The web address shows as a link.
             Assert.Equal((contact.WebAddress, Android.Text.Method.LinkMovementMethod.Instance), (web.TextFormatted.ToString(), web.MovementMethod));
 
-            // Three taps turn the tester setting on.
-            AndroidStandIn.Dispatch(() => contact.TesterCommand.Execute());
-            Assert.Contains(" 2 ", contact.VersionAndroid);
-            AndroidStandIn.Dispatch(() => contact.TesterCommand.Execute());
-            AndroidStandIn.Dispatch(() => contact.TesterCommand.Execute());
+            // Three taps on the version turn the tester setting on.
+            version.PerformClick();
+            Assert.Contains(" 2 ", version.Text);
+            version.PerformClick();
+            version.PerformClick();
             Assert.True(Settings.IsExistOverwritesWithPushRegistration);
-            Assert.Equal("3.6.1", contact.VersionAndroid);
+            Assert.Equal("3.6.1", version.Text);
         }
     }
 }

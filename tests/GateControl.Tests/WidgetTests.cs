@@ -5,14 +5,16 @@ using Android.Appwidget;
 using Android.Content;
 using Android.Preferences;
 using Android.Widget;
-using GateControl.Enums;
 using GateControl.ViewModels;
+using MvvmCross.Platforms.Android.Binding.Views;
 using Xunit;
 using Resource = GateControl.Droid.Resource;
 
 namespace GateControl.Tests
 {
+    // Not beside the other class that writes the widget's language file (language.xml in the personal folder).
     /// <summary>J21: the home-screen shortcut and widget.</summary>
+    [Collection("language.xml")]
     public class WidgetTests
     {
         [Fact]
@@ -25,7 +27,8 @@ namespace GateControl.Tests
             var context = Application.Context;
             // The app's language, applied on the settings screen, is the widget's too.
             AndroidStandIn.Dispatch(() => run.WaitFor<DashboardViewModel>().Menu.ModuleSettingsCommand.Execute());
-            run.WaitFor<ModuleSettingsViewModel>().SelectedLanguagesCommand.Execute(LanguagesEnum.English);
+            run.WaitFor<ModuleSettingsViewModel>();
+            AppRun.Bound<MvxSpinner>(AndroidStandIn.TopActivity.ContentView, "SelectedItem", "SelectLanguages").SetSelection(1);
             AndroidStandIn.Dispatch(() => AndroidStandIn.TopActivity.FindViewById<Button>(Resource.Id.ApplyModuleSettingsButton).PerformClick());
             var languageFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "language.xml");
 
