@@ -216,8 +216,9 @@ namespace MvvmCross.Binding.Bindings.Source
         private void Subscribe()
         {
             var value = _root;
-            foreach (var step in _steps)
+            for (var i = 0; i < _steps.Length; i++)
             {
+                var step = _steps[i];
                 if (value is INotifyPropertyChanged source)
                 {
                     PropertyChangedEventHandler handler = (s, e) =>
@@ -230,7 +231,11 @@ namespace MvvmCross.Binding.Bindings.Source
                 }
                 if (value == null)
                     break;
-                value = Property(value, step).GetValue(value);
+                // A missing property throws here; the last one's value is the binding's to read (a getter that throws leaves the view as it is).
+                var property = Property(value, step);
+                if (i == _steps.Length - 1)
+                    break;
+                value = property.GetValue(value);
             }
         }
 

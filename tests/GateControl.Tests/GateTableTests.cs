@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Android.App;
 using Android.Content;
+using Android.Views;
 using Android.Widget;
 using GateControl.Droid;
 using GateControl.Droid.Views;
@@ -16,7 +17,43 @@ namespace GateControl.Tests
     /// <summary>J6, J9-J12: the gate's tables, each through its dashboard page against GateServer.</summary>
     public class GateTableTests
     {
-        private static void Click(Action command) => AndroidStandIn.Dispatch(command);
+        /// <summary>The screen on top.</summary>
+        private static View Screen => AndroidStandIn.TopActivity.ContentView;
+
+        /// <summary>A tap on the view under root that binds Click to the command.</summary>
+        private static void Press(View root, string command) => AppRun.Bound<View>(root, "Click", command).PerformClick();
+
+        /// <summary>Typing into the field under root that binds Text to the path.</summary>
+        private static void Type(View root, string path, string text)
+        {
+            var field = AppRun.Bound<EditText>(root, "Text", path);
+            AndroidStandIn.Dispatch(() => field.Text = text);
+        }
+
+        /// <summary>A tap on a button the page's code handles.</summary>
+        private static void PressId(View root, int id) => root.FindViewById<Button>(id).PerformClick();
+
+        /// <summary>Answers the picker dialog on top: sets its picker, then confirms.</summary>
+        private static void Pick<T>(Action<T> set) where T : View
+        {
+            var dialog = (AlertDialog)AndroidStandIn.CurrentDialog;
+            set((T)dialog.ContentView);
+            AndroidStandIn.Dispatch(() => dialog.PerformButtonClick(DialogButtonType.Positive));
+        }
+
+        /// <summary>Picks a time in the time dialog that the button opens.</summary>
+        private static void PickTime(View button, int hour)
+        {
+            button.PerformClick();
+            Pick<TimePicker>(p =>
+            {
+                p.CurrentHour = Java.Lang.Integer.ValueOf(hour);
+                p.CurrentMinute = Java.Lang.Integer.ValueOf(0);
+            });
+        }
+
+        /// <summary>The start (or end) button of the day's row in an edit screen's day list.</summary>
+        private static View DayButton(int day, int id) => Screen.FindViewById<ListView>(Resource.Id.edit_days_of_week_list).GetChildAt(day).FindViewById<Button>(id);
 
 
         /// <summary>A cell of GateServer's table (null when there is no such row).</summary>
@@ -42,19 +79,19 @@ namespace GateControl.Tests
             var users = (UsersViewModel)page.ViewModel;
 
             // Connect: the schemes and the first ten of twelve users; next ten: the last two.
-            Click(() => users.ConnectCommand.Execute());
+            Press(page.View, "ConnectCommand");
             AppRun.Until(() => users.UserList?.Count == 10 && users.IsMoreTenItem);
             Assert.Equal(new[] { "Workdays", "Weekend" }, users.SelectedSchemeList.Select(s => s.Name));
-            Click(() => users.NextTenCommand.Execute());
+            Press(page.View, "NextTenCommand");
             AppRun.Until(() => users.UserList.Count == 12);
             Assert.Equal("User12", users.UserList.Last().Name);
 
             // The filter dialog: name, scheme and specific rule.
-            users.UserName = "b";
-            users.IsSchemeFilterCommand.Execute();
-            users.IsSpecRulFilterCommand.Execute();
-            page.View.FindViewById<Button>(Resource.Id.filter_button).PerformClick();
+            PressId(page.View, Resource.Id.filter_button);
             var filter = AndroidStandIn.CurrentDialog.ContentView;
+            Type(filter, "UserName", "b");
+            Press(filter, "IsSchemeFilterCommand");
+            Press(filter, "IsSpecRulFilterCommand");
             filter.FindViewById<Spinner>(Resource.Id.schemeSpinner).SetSelection(1);
             filter.FindViewById<Spinner>(Resource.Id.specificRuleSpinner).SetSelection((int)SpecificRuleEnum.None);
             filter.FindViewById<Button>(Resource.Id.okButton).PerformClick();
@@ -63,34 +100,34 @@ namespace GateControl.Tests
             Assert.Contains("CMUSER::${name}&C$'b'<AND>${schem}&C$';Weekend;'<AND>${ovrt}&E$''::[+0,2]::{<__INDEXL()?><()?>}", run.Server.Commands);
 
             // New user: a bad phone number is refused, then it is saved (USR.ADD) and listed.
-            Click(() => users.NewCommand.Execute());
+            PressId(page.View, Resource.Id.newButton);
             var edit = run.WaitFor<EditUserViewModel>();
-            edit.UserItem.Name = "Dan";
-            edit.UserItem.PhoneNumber = "36x";
-            Click(() => edit.SaveCommand.Execute());
+            Type(Screen, "UserItem.Name", "Dan");
+            Type(Screen, "UserItem.PhoneNumber", "36x");
+            Press(Screen, "SaveCommand");
             Assert.Equal(edit, run.Top<EditUserViewModel>());
             AppRun.Until(() => AndroidStandIn.Toasts.Any(t => t.Text.Contains(edit.SharedTextSource.GetText("PhoneNumberError"))));
-            edit.UserItem.PhoneNumber = "+36304444444";
-            Click(() => ((Activity)AndroidStandIn.TopActivity).FindViewById<ListView>(Resource.Id.shemaListView).PerformItemClick(null, 1, 1));
-            Click(() => edit.SaveCommand.Execute());
+            Type(Screen, "UserItem.PhoneNumber", "+36304444444");
+            AppRun.ItemClick(Screen.FindViewById<ListView>(Resource.Id.shemaListView), 1);
+            Press(Screen, "SaveCommand");
             AppRun.Until(() => users.UserList.Any(u => u.Name == "Dan") && run.Top<DashboardViewModel>() != null);
             Assert.Equal(";Weekend;", Cell(run, "USER", "Dan", "schem"));
             Assert.Equal("+36304444444", Cell(run, "USER", "Dan", "phnr"));
 
             // Edit Bob (USR.MOD): the new phone number is in the table and in the list.
             var list = page.View.FindViewById<MvxListView>(Resource.Id.listView1);
-            Click(() => list.ItemClick.Execute(users.UserList[0]));
-            Click(() => users.EditCommand.Execute());
+            AppRun.ItemClick(list, 0);
+            PressId(page.View, Resource.Id.editButton);
             edit = run.WaitFor<EditUserViewModel>();
             Assert.Equal("Bob", edit.UserItem.Name);
-            edit.UserItem.PhoneNumber = "+36305555555";
-            Click(() => edit.SaveCommand.Execute());
+            Type(Screen, "UserItem.PhoneNumber", "+36305555555");
+            Press(Screen, "SaveCommand");
             AppRun.Until(() => users.UserList[0].PhoneNumber == "+36305555555" && run.Top<DashboardViewModel>() != null);
             Assert.Equal("+36305555555", Cell(run, "USER", "Bob", "phnr"));
 
             // Delete Dan (USR.DEL) after confirming.
-            Click(() => list.ItemClick.Execute(users.UserList.Single(u => u.Name == "Dan")));
-            Click(() => users.DeleteCommand.Execute());
+            AppRun.ItemClick(list, users.UserList.IndexOf(users.UserList.Single(u => u.Name == "Dan")));
+            PressId(page.View, Resource.Id.deleteButton);
             AppRun.Until(() => (AndroidStandIn.CurrentDialog as AlertDialog)?.GetButtonText(DialogButtonType.Negative) != null);
             AppRun.Confirm();
             AppRun.Until(() => users.UserList.Count == 1);
@@ -105,41 +142,42 @@ namespace GateControl.Tests
             var page = run.OpenPage<TimerControlFragment>(3);
             var timers = (TimerControlViewModel)page.ViewModel;
 
-            Click(() => timers.ConnectCommand.Execute());
+            Press(page.View, "ConnectCommand");
             AppRun.Until(() => timers.TimerControlList?.Count == 2);
             Assert.Equal(new[] { "Morning", "Evening" }, timers.TimerControlList.Select(t => t.Name));
             Assert.Equal(7, timers.TimerControlList[0].DaysList[0].FromTime.Hour);
             Assert.True(timers.TimerControlList[1].IsOut2);
 
             // New: without a name nothing is sent; then Monday 11:00-13:00 on output 1 (TCN.ADD).
-            Click(() => timers.NewCommand.Execute());
+            PressId(page.View, Resource.Id.newButton);
             var edit = run.WaitFor<EditTimerControlViewModel>();
-            Click(() => edit.SaveCommand.Execute());
+            Press(Screen, "SaveCommand");
             Assert.Contains(edit.SharedTextSource.GetText("EditNameText"), AndroidStandIn.Toasts.Last().Text);
-            edit.Name = "Noon";
-            edit.DaysList[0].FromTime = new DateTime(TimeSpan.FromHours(11).Ticks);
-            edit.DaysList[0].ToTime = new DateTime(TimeSpan.FromHours(13).Ticks);
-            edit.Out1IsCheckedCommand.Execute();
-            Click(() => edit.SaveCommand.Execute());
+            Type(Screen, "Name", "Noon");
+            PickTime(DayButton(0, Resource.Id.startDateButton), 11);
+            PickTime(DayButton(0, Resource.Id.endDateButton), 13);
+            Press(Screen, "Out1IsCheckedCommand");
+            Press(Screen, "SaveCommand");
             AppRun.Until(() => timers.TimerControlList.Count == 3 && run.Top<DashboardViewModel>() != null);
             Assert.Equal("11:00-13:00", Cell(run, "FSCH", "Noon", "mon"));
             Assert.Equal("1", Cell(run, "FSCH", "Noon", "o1"));
 
             // Edit Morning's Saturday (TCN.MOD).
-            Click(() => timers.SelectedItemCommand.Execute(timers.TimerControlList[0]));
-            Click(() => timers.EditCommand.Execute());
+            var list = page.View.FindViewById<ListView>(Resource.Id.listView1);
+            AppRun.ItemClick(list, 0);
+            PressId(page.View, Resource.Id.editButton);
             edit = run.WaitFor<EditTimerControlViewModel>();
             Assert.Equal("Morning", edit.Name);
-            edit.DaysList[5].FromTime = new DateTime(TimeSpan.FromHours(8).Ticks);
-            edit.DaysList[5].ToTime = new DateTime(TimeSpan.FromHours(10).Ticks);
-            Click(() => edit.SaveCommand.Execute());
+            PickTime(DayButton(5, Resource.Id.startDateButton), 8);
+            PickTime(DayButton(5, Resource.Id.endDateButton), 10);
+            Press(Screen, "SaveCommand");
             AppRun.Until(() => timers.TimerControlList[0].DaysList[5].ToTime.Hour == 10 && run.Top<DashboardViewModel>() != null);
             Assert.Equal("08:00-10:00", Cell(run, "FSCH", "Morning", "sat"));
             Assert.Equal("07:00-09:00", Cell(run, "FSCH", "Morning", "mon"));
 
             // Delete Evening (TCN.DEL).
-            Click(() => timers.SelectedItemCommand.Execute(timers.TimerControlList[1]));
-            Click(() => timers.DeleteCommand.Execute());
+            AppRun.ItemClick(list, 1);
+            PressId(page.View, Resource.Id.deleteButton);
             AppRun.Until(() => (AndroidStandIn.CurrentDialog as AlertDialog)?.GetButtonText(DialogButtonType.Negative) != null);
             AppRun.Confirm();
             AppRun.Until(() => timers.TimerControlList.Count == 2);
@@ -152,38 +190,40 @@ namespace GateControl.Tests
         {
             if (AppProcess.Fork(this)) return;
             using var run = new AppRun();
-            var schemes = (EntrySchemesViewModel)run.OpenPage<EntrySchemesFragment>(4).ViewModel;
+            var page = run.OpenPage<EntrySchemesFragment>(4);
+            var schemes = (EntrySchemesViewModel)page.ViewModel;
 
-            Click(() => schemes.ConnectCommand.Execute());
+            Press(page.View, "ConnectCommand");
             AppRun.Until(() => schemes.EntrySchemeList?.Count == 2);
             Assert.Equal(new[] { "Workdays", "Weekend" }, schemes.EntrySchemeList.Select(e => e.Name));
             Assert.Equal(16, schemes.EntrySchemeList[0].DaysList[4].ToTime.Hour);
 
             // New: without a name nothing is sent; then Night, 22:00-23:59 on Sunday (SCH.ADD).
-            Click(() => schemes.NewCommand.Execute());
+            PressId(page.View, Resource.Id.newButton);
             var edit = run.WaitFor<EditEntrySchemeViewModel>();
-            Click(() => edit.SaveCommand.Execute());
+            Press(Screen, "SaveCommand");
             Assert.Contains(edit.SharedTextSource.GetText("EditNameText"), AndroidStandIn.Toasts.Last().Text);
-            edit.Name = "Night";
-            edit.DaysList[6].FromTime = new DateTime(TimeSpan.FromHours(22).Ticks);
-            Click(() => edit.SaveCommand.Execute());
+            Type(Screen, "Name", "Night");
+            PickTime(DayButton(6, Resource.Id.startDateButton), 22);
+            Press(Screen, "SaveCommand");
             AppRun.Until(() => schemes.EntrySchemeList.Count == 3 && run.Top<DashboardViewModel>() != null);
             Assert.Equal("22:00-23:59", Cell(run, "SCHEMAS", "Night", "sun"));
             Assert.Equal("00:00-23:59", Cell(run, "SCHEMAS", "Night", "mon"));
 
             // Edit Workdays' Friday (SCH.MOD).
-            Click(() => schemes.SelectedItemCommand.Execute(schemes.EntrySchemeList[0]));
-            Click(() => schemes.EditCommand.Execute());
+            var list = page.View.FindViewById<ListView>(Resource.Id.listView1);
+            AppRun.ItemClick(list, 0);
+            PressId(page.View, Resource.Id.editButton);
             edit = run.WaitFor<EditEntrySchemeViewModel>();
             Assert.Equal("Workdays", edit.Name);
-            edit.DaysList[4].ToTime = new DateTime(TimeSpan.FromHours(12).Ticks);
-            Click(() => edit.SaveCommand.Execute());
+            PickTime(DayButton(4, Resource.Id.endDateButton), 12);
+            Press(Screen, "SaveCommand");
             AppRun.Until(() => schemes.EntrySchemeList[0].DaysList[4].ToTime.Hour == 12 && run.Top<DashboardViewModel>() != null);
             Assert.Equal("08:00-12:00", Cell(run, "SCHEMAS", "Workdays", "fri"));
 
             // Delete Weekend (SCH.DEL).
-            Click(() => schemes.SelectedItemCommand.Execute(schemes.EntrySchemeList[1]));
-            Click(() => schemes.DeleteCommand.Execute());
+            AppRun.ItemClick(list, 1);
+            PressId(page.View, Resource.Id.deleteButton);
             AppRun.Until(() => (AndroidStandIn.CurrentDialog as AlertDialog)?.GetButtonText(DialogButtonType.Negative) != null);
             AppRun.Confirm();
             AppRun.Until(() => schemes.EntrySchemeList.Count == 2);
@@ -191,14 +231,23 @@ namespace GateControl.Tests
             Assert.Equal(new[] { "Workdays", "Night" }, schemes.EntrySchemeList.Select(e => e.Name));
         }
 
-        /// <summary>The end date's, then the start date's picker, as EditGlobalRuleView's callbacks set them.</summary>
-        private static void PickDates(EditGlobalRuleViewModel edit, DateTime? from, DateTime to)
+        /// <summary>Picks a day and an hour in the dialog the button opens (its date, then its time button), and confirms.</summary>
+        private static void PickDateTime(int buttonId, DateTime value)
         {
-            edit.ToDate = to;
-            edit.ToTime = to;
-            if (from == null) return;
-            edit.FromDate = from.Value;
-            edit.FromTime = from.Value;
+            PressId(Screen, buttonId);
+            var dialog = AndroidStandIn.CurrentDialog.ContentView;
+            PressId(dialog, Resource.Id.FromDateButton);
+            Pick<DatePicker>(p => p.DateTime = value.Date);
+            PickTime(dialog.FindViewById<Button>(Resource.Id.ToDateButton), value.Hour);
+            Pick<View>(_ => { });
+        }
+
+        /// <summary>The end date, then the start date, through EditGlobalRuleView's date buttons.</summary>
+        private static void PickDates(DateTime? from, DateTime to)
+        {
+            PickDateTime(Resource.Id.editGlobalUntilDateButton, to);
+            if (from != null)
+                PickDateTime(Resource.Id.editGlobalFromDateButton, from.Value);
         }
 
         [Fact]
@@ -210,23 +259,24 @@ namespace GateControl.Tests
                 r.Server.Version = "8.00.00";
                 r.Server.GlobalRules.Add("2", "Works", "D", "2027.02.15. 07:00:00", "2027.02.21. 00:00:00", "M");
             });
-            var rules = (GlobalRuleViewModel)run.OpenPage<GlobalRuleFragment>(2).ViewModel;
+            var page = run.OpenPage<GlobalRuleFragment>(2);
+            var rules = (GlobalRuleViewModel)page.ViewModel;
 
-            Click(() => rules.ConnectCommand.Execute());
+            Press(page.View, "ConnectCommand");
             AppRun.Until(() => rules.GlobalRuleList?.Count == 2);
             Assert.Equal(new[] { "Xmas", "Works" }, rules.GlobalRuleList.Select(g => g.Name));
             Assert.Equal(new DateTime(2027, 2, 21), rules.GlobalRuleList[1].ToDate);
             Assert.False(rules.GlobalRuleList[1].IsAllowed);
 
             // New (ADD): an end before the start is refused; then Easter, allowed, for admins.
-            Click(() => rules.NewCommand.Execute());
+            PressId(page.View, Resource.Id.newButton);
             var edit = run.WaitFor<EditGlobalRuleViewModel>();
-            edit.Name = "Easter";
-            edit.IsAllowedCommand.Execute();
-            PickDates(edit, null, DateTime.Now.AddDays(-3));
+            Type(Screen, "Name", "Easter");
+            Press(Screen, "IsAllowedCommand");
+            PickDates(null, DateTime.Now.AddDays(-3));
             Assert.Contains(edit.SharedTextSource.GetText("ErrorToDateText"), AndroidStandIn.Toasts.Last().Text);
-            PickDates(edit, new DateTime(2030, 4, 20, 6, 0, 0), new DateTime(2030, 4, 21, 23, 0, 0));
-            Click(() => edit.SaveCommand.Execute());
+            PickDates(new DateTime(2030, 4, 20, 6, 0, 0), new DateTime(2030, 4, 21, 23, 0, 0));
+            Press(Screen, "SaveCommand");
             AppRun.Until(() => rules.GlobalRuleList.Count == 3 && run.Top<DashboardViewModel>() != null);
             var uid = rules.GlobalRuleList[2].Uid;
             Assert.Equal("Easter", Cell(run, "GPRML", uid, "name"));
@@ -236,19 +286,20 @@ namespace GateControl.Tests
             Assert.Equal("A", Cell(run, "GPRML", uid, "ut"));
 
             // Edit Works (modify): renamed; its window, still to come, stands as it was.
-            Click(() => rules.SelectedItemCommand.Execute(rules.GlobalRuleList[1]));
-            Click(() => rules.EditCommand.Execute());
+            var list = page.View.FindViewById<ListView>(Resource.Id.listView1);
+            AppRun.ItemClick(list, 1);
+            PressId(page.View, Resource.Id.editButton);
             edit = run.WaitFor<EditGlobalRuleViewModel>();
             Assert.Equal("Works", edit.Name);
-            edit.Name = "Roadworks";
-            Click(() => edit.SaveCommand.Execute());
+            Type(Screen, "Name", "Roadworks");
+            Press(Screen, "SaveCommand");
             AppRun.Until(() => rules.GlobalRuleList[1].Name == "Roadworks" && run.Top<DashboardViewModel>() != null);
             Assert.Equal("Roadworks", Cell(run, "GPRML", "2", "name"));
             Assert.Equal(("2027.02.15. 07:00:00", "2027.02.21. 00:00:00"), (Cell(run, "GPRML", "2", "on"), Cell(run, "GPRML", "2", "off")));
 
             // Delete Xmas.
-            Click(() => rules.SelectedItemCommand.Execute(rules.GlobalRuleList[0]));
-            Click(() => rules.DeleteCommand.Execute());
+            AppRun.ItemClick(list, 0);
+            PressId(page.View, Resource.Id.deleteButton);
             AppRun.Until(() => (AndroidStandIn.CurrentDialog as AlertDialog)?.GetButtonText(DialogButtonType.Negative) != null);
             AppRun.Confirm();
             AppRun.Until(() => rules.GlobalRuleList.Count == 2);
@@ -271,19 +322,19 @@ namespace GateControl.Tests
             var save = page.View.FindViewById<Button>(Resource.Id.HolidaysFragment_SaveAction_Button);
 
             // The calendar marks the controller's days.
-            Click(() => holidays.ConnectCommand.Execute());
+            Press(page.View, "ConnectCommand");
             AppRun.Until(() => calendar.SelectedDates.Count == 2);
             Assert.Equal(new[] { new DateTime(2024, 12, 25), month.AddDays(9) }, calendar.SelectedDates);
 
             // Saving with nothing changed sends nothing.
-            Click(() => save.PerformClick());
+            save.PerformClick();
             AppRun.Until(() => run.LastDialog == holidays.SharedTextSource.GetText("NoChangingHolidays"));
 
             // Unmark the 10th, mark the 3rd and the 17th, save: THL.DEL and THL.ADD.
-            Click(() => Tap(month.AddDays(9)));
-            Click(() => Tap(month.AddDays(2)));
-            Click(() => Tap(month.AddDays(16)));
-            Click(() => save.PerformClick());
+            Tap(month.AddDays(9));
+            Tap(month.AddDays(2));
+            Tap(month.AddDays(16));
+            save.PerformClick();
             AppRun.Until(() => holidays.HolidayList.Count == 3 && Cell(run, "HOL", month.AddDays(9).ToString("yyyy.MM.dd"), "date") == null);
             lock (run.Server.Sync)
                 Assert.Equal(new[] { "2024.12.25", month.AddDays(2).ToString("yyyy.MM.dd"), month.AddDays(16).ToString("yyyy.MM.dd") }, run.Server.Holidays.Rows.Select(r => r[0]));

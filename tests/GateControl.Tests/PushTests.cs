@@ -120,8 +120,8 @@ namespace GateControl.Tests
             var view = (AddOrDeleteUserView)AndroidStandIn.TopActivity;
             view.FindViewById<Spinner>(Resource.Id.addOrDeleteRuleSpinner).SetSelection(1);
             view.FindViewById<Spinner>(Resource.Id.addOrDeleteSpecifiedRuleSpinner).SetSelection(1);
-            view.FindViewById<ListView>(Resource.Id.shemaListView).PerformItemClick(null, 0, 0);
-            AndroidStandIn.Dispatch(() => request.SaveCommand.Execute());
+            AppRun.ItemClick(view.FindViewById<ListView>(Resource.Id.shemaListView), 0);
+            AppRun.Bound<Button>(view.ContentView, "Click", "SaveCommand").PerformClick();
             // The request screen closes, then a new dashboard opens over the first one.
             AppRun.Until(() => AndroidStandIn.Activities.OfType<DashboardView>().Count() == 2);
             run.WaitFor<DashboardViewModel>();
@@ -134,10 +134,12 @@ namespace GateControl.Tests
             Push(Registration(run, gate.SimId, "Max"));
             request = run.WaitFor<AddOrDeleteUserViewModel>();
             AppRun.Until(() => request.UserItem?.PhoneNumber == "+36305555555");
-            AndroidStandIn.Dispatch(() => request.CallUserCommand.Execute());
+            view = (AddOrDeleteUserView)AndroidStandIn.TopActivity;
+            AppRun.Bound<Button>(view.ContentView, "Click", "CallUserCommand").PerformClick();
             Assert.Equal("tel:+36305555555", AndroidStandIn.ExternalIntents.Last(i => i.Action == Intent.ActionDial).Data.ToString());
-            request.UserItem.Description = "No room";
-            AndroidStandIn.Dispatch(() => request.CancelCommand.Execute());
+            var reason = AppRun.Bound<EditText>(view.ContentView, "Text", "UserItem.Description");
+            AndroidStandIn.Dispatch(() => reason.Text = "No room");
+            AppRun.Bound<Button>(view.ContentView, "Click", "CancelCommand").PerformClick();
             run.WaitFor<DashboardViewModel>();
             // The denial reaches the device after the screen has closed.
             AppRun.Until(() => { lock (run.Server.Sync) return run.Server.Users.Find("Max") == null; });

@@ -1417,13 +1417,14 @@ namespace GateControl.ViewModels
         }
 
         /// <summary>
-        /// Every SpecificRuleEnum value, in declaration order, for the rule picker.
+        /// Every SpecificRuleEnum value once (the alias names repeat values), in value order, for
+        /// the rule picker, whose position is cast to the enum.
         /// </summary>
         public object SpecificRuleList
         {
             get
             {
-                var values = from e in Enum.GetValues(typeof(SpecificRuleEnum)).Cast<SpecificRuleEnum>() select e;
+                var values = from e in Enum.GetValues(typeof(SpecificRuleEnum)).Cast<SpecificRuleEnum>().Distinct() select e;
                 return values;
             }
         }

@@ -97,18 +97,19 @@ namespace GateControl.ViewModels.Bases
             get
             {
                 // An admin gets every role except SuperAdmin; anyone else gets the full list,
-                // including SuperAdmin.
+                // including SuperAdmin. Each value once (the alias names repeat values), so a
+                // spinner's positions follow the values.
                 if (GcItem.IsAdmin)
                 {
                     var result = Enum.GetValues(typeof(RuleEnum))
-                                     .Cast<RuleEnum>()
+                                     .Cast<RuleEnum>().Distinct()
                                      .Where(item => item != RuleEnum.SuperAdmin).ToArray();
 
                     return result;
                 }
 
                 return Enum.GetValues(typeof(RuleEnum))
-                           .Cast<RuleEnum>()
+                           .Cast<RuleEnum>().Distinct()
                            .Select(e => e);
             }
         }
@@ -119,7 +120,7 @@ namespace GateControl.ViewModels.Bases
             get
             {
                 return Enum.GetValues(typeof(SpecificRuleEnum))
-                           .Cast<SpecificRuleEnum>()
+                           .Cast<SpecificRuleEnum>().Distinct()
                            .Select(e => e);
 
             }
@@ -327,6 +328,8 @@ namespace GateControl.ViewModels.Bases
             {
                 _gcItem = value;
                 RaisePropertyChanged(() => GcItem);
+                // The roles offered depend on the gate.
+                RaisePropertyChanged(() => RuleList);
             }
         }
 
