@@ -358,7 +358,9 @@ namespace Android.App
                         if (field.FieldType != typeof(int))
                             continue;
                         var value = (int)field.GetValue(null);
-                        ResourceIds[(kind, field.Name.ToLowerInvariant())] = value;
+                        // Names are case-sensitive (IconsGridView, iconsGridView); any case is the fallback.
+                        ResourceIds[(kind, field.Name)] = value;
+                        ResourceIds.TryAdd((kind, field.Name.ToLowerInvariant()), value);
                         if (!ResourceNames.ContainsKey(value))
                             ResourceNames[value] = nested.Name + "/" + field.Name;
                     }
@@ -423,7 +425,7 @@ namespace Android.App
                 return PlatformIdentifier(kind, name);
             EnsureResources();
             lock (Sync)
-                return ResourceIds.TryGetValue((kind, name.ToLowerInvariant()), out var id) ? id : 0;
+                return ResourceIds.TryGetValue((kind, name), out var id) || ResourceIds.TryGetValue((kind, name.ToLowerInvariant()), out id) ? id : 0;
         }
 
         private static int PlatformIdentifier(string kind, string name)
