@@ -31,11 +31,23 @@ namespace GateControl.Tests
         private static IEnumerable<string> Messages => AndroidStandIn.Dialogs.OfType<AlertDialog>().Select(d => d.Message);
 
 
+        /// <summary>The view of the screen on top whose layout binds the target (Click, Text, ...) to the path.</summary>
+        private static T View<T>(string target, string path) where T : Android.Views.View
+            => AppRun.Bound<T>(AndroidStandIn.TopActivity.ContentView, target, path);
+
+        private static void Press(string command) => View<Android.Views.View>("Click", command).PerformClick();
+
+        private static void Enter(string path, string text) => AndroidStandIn.Dispatch(() => View<EditText>("Text", path).Text = text);
+
+        /// <summary>A tap on the right menu's entry whose icon (and screen) is imageIndex.</summary>
+        private static void RightMenu(DashboardViewModel dashboard, int imageIndex)
+            => AppRun.ItemClick(View<ListView>("ItemsSource", "RightMenuItems"), dashboard.Menu.RightMenuItems.ToList().FindIndex(m => m.ImageIndex == imageIndex));
+
         internal static InternetRegViewModel OpenInternetReg(DashboardViewModel dashboard, AppRun run)
         {
-            AndroidStandIn.Dispatch(() => dashboard.Menu.NewButtonCommand.Execute());
-            var registration = run.WaitFor<GateRegistrationViewModel>();
-            AndroidStandIn.Dispatch(() => registration.InternetRegCommand.Execute());
+            RightMenu(dashboard, 0);
+            run.WaitFor<GateRegistrationViewModel>();
+            Press("InternetRegCommand");
             return run.WaitFor<InternetRegViewModel>();
         }
 
@@ -51,7 +63,7 @@ namespace GateControl.Tests
             var internetReg = OpenInternetReg(run.WaitFor<DashboardViewModel>(), run);
             var scan = AndroidStandIn.TopActivity.FindViewById<LinearLayout>(R.Id.ScanBarcodeButtonInternet);
 
-            AndroidStandIn.Dispatch(() => internetReg.SendCommand.Execute());
+            Press("SendCommand");
             Assert.Equal(internetReg.SharedTextSource.GetText("EmptyText"), Messages.Last());
             AndroidStandIn.QueueScanResult("not a code");
             scan.PerformClick();
@@ -74,9 +86,9 @@ namespace GateControl.Tests
             scan.PerformClick();
             Assert.Equal(("127.0.0.1", SimId, true), (internetReg.IpAddress, internetReg.SimId, internetReg.IsPassword));
 
-            internetReg.Username = "Dora";
-            internetReg.Password = "1234";
-            AndroidStandIn.Dispatch(() => internetReg.SendCommand.Execute());
+            Enter("Username", "Dora");
+            Enter("Password", "1234");
+            Press("SendCommand");
 
             AppRun.Until(() => Settings.SavedNewButtonList.Any(g => g.GCInfo != null));
             var gate = Settings.SavedNewButtonList.Single();
@@ -95,25 +107,26 @@ namespace GateControl.Tests
             if (AppProcess.Fork(this)) return;
             using var run = new AppRun(r => r.Save("aes128KeyKey", Key));
             var dashboard = run.WaitFor<DashboardViewModel>();
-            AndroidStandIn.Dispatch(() => dashboard.Menu.NewButtonCommand.Execute());
+            RightMenu(dashboard, 0);
             var registration = run.WaitFor<GateRegistrationViewModel>();
             Assert.True(registration.IsEnableSmsReg);
-            AndroidStandIn.Dispatch(() => registration.SmsRegCommand.Execute());
+            Assert.True(View<Button>("Click", "SmsRegCommand").Enabled);
+            Press("SmsRegCommand");
             var smsReg = run.WaitFor<SmsRegViewModel>();
 
-            AndroidStandIn.Dispatch(() => smsReg.SendCommand.Execute());
+            Press("SendCommand");
             string sms = AndroidStandIn.ExternalIntents.Last().GetStringExtra("sms_body");
             Assert.Matches("^APPID=[0-9A-F]{40},HWNAME=SMS$", sms);
 
-            smsReg.SmsText = Convert.ToBase64String(Encrypt("127.0.0.1,2016"));
-            AndroidStandIn.Dispatch(() => smsReg.ValidationCommand.Execute());
+            Enter("SmsText", Convert.ToBase64String(Encrypt("127.0.0.1,2016")));
+            Press("ValidationCommand");
             AppRun.Until(() => smsReg.SmsText == "");
             Assert.Equal(smsReg.TextSource.GetText("SmsErrorText"), Messages.Last());
 
             // The device registers the app id the SMS carried (as Ann) and answers with its address.
             lock (run.Server.Sync) run.Server.Phones[sms[6..46]] = "Ann";
-            smsReg.SmsText = Convert.ToBase64String(Encrypt($"127.0.0.1,{run.Server.TcpPort},{SimId}"));
-            AndroidStandIn.Dispatch(() => smsReg.ValidationCommand.Execute());
+            Enter("SmsText", Convert.ToBase64String(Encrypt($"127.0.0.1,{run.Server.TcpPort},{SimId}")));
+            Press("ValidationCommand");
 
             AppRun.Until(() => AndroidStandIn.TopActivity is DashboardView);
             var gate = Settings.SavedNewButtonList.Single();
@@ -133,7 +146,7 @@ namespace GateControl.Tests
             var page = ((DashboardView)AndroidStandIn.TopActivity).SupportFragmentManager.Fragments.OfType<MainScreenFragment>().Single();
             var grid = page.View.FindViewById<GridView>(R.Id.gridView);
             var edit = page.View.FindViewById<Button>(R.Id.editBtn);
-            AndroidStandIn.Dispatch(() => grid.PerformItemClick(null, 0, 0));
+            AppRun.ItemClick(grid, 0);
             edit.PerformClick();
             var editor = run.WaitFor<NewControlButtonViewModel>();
             var editorView = AndroidStandIn.TopActivity;
@@ -141,36 +154,36 @@ namespace GateControl.Tests
 
             // Refresh reads the permission again: the device now has this phone's user as A (not M).
             lock (run.Server.Sync) run.Server.Users.Set(run.Server.Users.Find("Ann"), "master", "A");
-            AndroidStandIn.Dispatch(() => editor.RefreshCommand.Execute());
+            Press("RefreshCommand");
             AppRun.Until(() => !Settings.SavedNewButtonList.Single().IsAdmin && !AndroidStandIn.Dialogs.Last().IsShowing);
 
-            AndroidStandIn.Dispatch(() => editor.DetailsCommand.Execute());
+            Press("DetailsCommand");
             var details = run.WaitFor<GateControlDetailsViewModel>();
             Assert.Equal(SimId, details.NewButton.SimId);
-            AndroidStandIn.Dispatch(() => details.CancelCommand.Execute());
+            Assert.Equal(SimId, View<TextView>("Text", "NewButton.SimId").Text);
+            Press("CancelCommand");
 
-            AndroidStandIn.Dispatch(() => editor.BrowseCommand.Execute());
+            Press("BrowseCommand");
             run.WaitFor<IconsViewModel>();
-            var icons = AndroidStandIn.TopActivity.FindViewById<ExpandableHeightGridView>(R.Id.IconsGridView);
-            AndroidStandIn.Dispatch(() => icons.PerformItemClick(null, 1, 1));
+            AppRun.ItemClick(AndroidStandIn.TopActivity.FindViewById<ExpandableHeightGridView>(R.Id.IconsGridView), 1);
             Assert.Same(editorView, AndroidStandIn.TopActivity);
             Assert.Equal("/Assets/Icons/Garage.png", editor.ImgPath);
 
-            editor.NewButton.GateName = "Garage";
-            AndroidStandIn.Dispatch(() => editor.IsGateOpenRestrictionCommand.Execute());
+            Enter("NewButton.GateName", "Garage");
+            Press("IsGateOpenRestrictionCommand");
             var seconds = editorView.FindViewById<Spinner>(R.Id.SecondSpinner);
             seconds.SetSelection(0);
             seconds.SetSelection(3);
-            AndroidStandIn.Dispatch(() => editor.SaveCommand.Execute());
+            Press("SaveCommand");
             AppRun.Until(() => AndroidStandIn.TopActivity is DashboardView);
             var gate = Settings.SavedNewButtonList.Single();
             Assert.Equal(("Garage", "/Assets/Icons/Garage.png", 20), (gate.GateName, gate.PicturePath, gate.GateOpeningTimeLimit));
 
             AppRun.Until(() => edit.Enabled);
-            AndroidStandIn.Dispatch(() => grid.PerformItemClick(null, 0, 0));
+            AppRun.ItemClick(grid, 0);
             edit.PerformClick();
             editor = run.WaitFor<NewControlButtonViewModel>();
-            AndroidStandIn.Dispatch(() => editor.DeleteCommand.Execute());
+            Press("DeleteCommand");
             AppRun.Confirm();
             AppRun.Until(() => run.Server.Commands.Any(c => c.StartsWith("CMGC => APP.DEL:<appid=")) && AndroidStandIn.TopActivity is DashboardView);
             Assert.Empty(Settings.SavedNewButtonList);
@@ -186,28 +199,33 @@ namespace GateControl.Tests
             using var run = new AppRun(r => r.Save("deviceRegistrationListKey", new List<DeviceRegistrationItem> { old }));
             // Without a password the user asks to be registered (USR.ADDX); the request waits on this phone's list.
             var internetReg = OpenInternetReg(run.WaitFor<DashboardViewModel>(), run);
-            (internetReg.Username, internetReg.IpAddress, internetReg.Port, internetReg.SimId, internetReg.IsPassword) = ("Dora", "127.0.0.1", run.Server.TcpPort.ToString(), SimId, false);
-            AndroidStandIn.Dispatch(() => internetReg.SendCommand.Execute());
+            Enter("Username", "Dora");
+            Enter("IpAddress", "127.0.0.1");
+            Enter("Port", run.Server.TcpPort.ToString());
+            Enter("SimId", SimId);
+            View<CheckBox>("Checked", "IsPassword").PerformClick();
+            Assert.False(internetReg.IsPassword);
+            Press("SendCommand");
             AppRun.Until(() => AndroidStandIn.Activities.Count(a => a is DashboardView) == 2);
             Assert.Equal(new[] { "Old", "Dora" }, Settings.SavedDeviceRegistrationList.Select(d => d.Name));
             Assert.Equal("1", run.Server.Users.Get(run.Server.Users.Find("Dora"), "inv"));
 
-            AndroidStandIn.Dispatch(() => run.WaitFor<DashboardViewModel>().Menu.DeviceRegistrationCommand.Execute());
+            RightMenu(run.WaitFor<DashboardViewModel>(), 3);
             var registrations = run.WaitFor<DeviceRegistrationViewModel>();
             Assert.Equal(new[] { "Old", "Dora" }, registrations.DeviceRegistrationList.Select(d => d.Name));
-            AndroidStandIn.Dispatch(() => registrations.HelpCommand.Execute());
+            Press("HelpCommand");
             Assert.True(registrations.IsVisibleInstruction);
 
             var list = AndroidStandIn.TopActivity.FindViewById<ListView>(R.Id.DeviceRegistrationListView);
-            AndroidStandIn.Dispatch(() => list.PerformItemClick(null, 0, 0));
-            AndroidStandIn.Dispatch(() => registrations.DeleteCommand.Execute());
+            AppRun.ItemClick(list, 0);
+            Press("DeleteCommand");
             AppRun.Confirm();
             Assert.Equal("Dora", registrations.DeviceRegistrationList.Single().Name);
             Assert.Equal("Dora", Settings.SavedDeviceRegistrationList.Single().Name);
 
             // Not accepted yet: sent again (push registration and USR.ADDX).
-            AndroidStandIn.Dispatch(() => list.PerformItemClick(null, 0, 0));
-            AndroidStandIn.Dispatch(() => registrations.SendCommand.Execute());
+            AppRun.ItemClick(list, 0);
+            Press("SendCommand");
             AppRun.Confirm();
             AppRun.Until(() => run.Server.Commands.Count(c => c.StartsWith("CMGC => USR.ADDX:<name=Dora>")) == 2);
             AppRun.Until(() => Messages.Contains(registrations.SharedTextSource.GetText("PushTextInDeviceRegistration")));
@@ -219,7 +237,7 @@ namespace GateControl.Tests
                 run.Server.Users.Set(dora, "inv", "0");
                 run.Server.Users.Set(dora, "master", "A");
             }
-            AndroidStandIn.Dispatch(() => registrations.SendCommand.Execute());
+            Press("SendCommand");
             AppRun.Confirm();
             AppRun.Until(() => Settings.SavedNewButtonList.Any(g => g.GCInfo != null));
             Assert.Equal(SimId, Settings.SavedNewButtonList.Single().SimId);
