@@ -109,6 +109,44 @@ namespace GateControl.Tests
                 ?? throw new Xunit.Sdk.XunitException($"No {typeof(T).Name} binds {target} to {source}.");
         }
 
+        /// <summary>The views of the screen on top.</summary>
+        public static Android.Views.View Screen => AndroidStandIn.TopActivity.ContentView;
+
+        /// <summary>A tap on the view under root that binds Click to the command.</summary>
+        public static void Press(Android.Views.View root, string command) => Bound<Android.Views.View>(root, "Click", command).PerformClick();
+
+        /// <summary>Typing into the field under root that binds Text to the path.</summary>
+        public static void Type(Android.Views.View root, string path, string text)
+        {
+            var field = Bound<Android.Widget.EditText>(root, "Text", path);
+            AndroidStandIn.Dispatch(() => field.Text = text);
+        }
+
+        /// <summary>A tap on the dashboard's right-menu entry for the screen imageIndex (0 new gate, 1 settings, 2 contact, 3 registrations, 4 video test).</summary>
+        public void RightMenu(int imageIndex)
+        {
+            var items = WaitFor<DashboardViewModel>().Menu.RightMenuItems.ToList();
+            ItemClick(Bound<Android.Widget.ListView>(Screen, "ItemsSource", "RightMenuItems"), items.FindIndex(m => m.ImageIndex == imageIndex));
+        }
+
+        /// <summary>The date-and-time dialog the button opens: its date picker, its time picker, then OK.</summary>
+        public static void PickDateTime(Android.Views.View button, DateTime value)
+        {
+            button.PerformClick();
+            var dialog = (AlertDialog)AndroidStandIn.CurrentDialog;
+            void Choose(int id, Action<Android.Views.View> set)
+            {
+                dialog.ContentView.FindViewById<Android.Views.View>(id).PerformClick();
+                var picker = (AlertDialog)AndroidStandIn.CurrentDialog;
+                set(picker.ContentView);
+                AndroidStandIn.Dispatch(() => picker.PerformButtonClick(DialogButtonType.Positive));
+            }
+            Choose(GateControl.Droid.Resource.Id.FromDateButton, v => ((Android.Widget.DatePicker)v).DateTime = value.Date);
+            Choose(GateControl.Droid.Resource.Id.ToDateButton, v => (((Android.Widget.TimePicker)v).CurrentHour, ((Android.Widget.TimePicker)v).CurrentMinute)
+                = (Java.Lang.Integer.ValueOf(value.Hour), Java.Lang.Integer.ValueOf(value.Minute)));
+            AndroidStandIn.Dispatch(() => dialog.PerformButtonClick(DialogButtonType.Positive));
+        }
+
         public string LastDialog => (AndroidStandIn.Dialogs.LastOrDefault() as AlertDialog)?.Message;
 
         public static void Until(Func<bool> condition, int seconds = 30)

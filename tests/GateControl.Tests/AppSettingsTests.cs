@@ -35,9 +35,9 @@ namespace GateControl.Tests
             var menuItems = dashboard.Menu.MenuItems;
 
             // Cancel keeps the old values. The screen offers the languages and themes it maps.
-            AndroidStandIn.Dispatch(() => dashboard.Menu.ModuleSettingsCommand.Execute());
+            run.RightMenu(1);
             var settings = run.WaitFor<ModuleSettingsViewModel>();
-            var root = AndroidStandIn.TopActivity.ContentView;
+            var root = AppRun.Screen;
             var languages = AppRun.Bound<MvxSpinner>(root, "ItemsSource", "LanguagesList");
             var themes = AppRun.Bound<MvxSpinner>(root, "ItemsSource", "ThemeList");
             Assert.Equal(new[] { LanguagesEnum.Hungarian, LanguagesEnum.English, LanguagesEnum.German, LanguagesEnum.Sweden, LanguagesEnum.Czech },
@@ -50,9 +50,9 @@ namespace GateControl.Tests
             Assert.Equal(ThemesEnum.Green, Settings.SavedTheme);
             Assert.Equal(LanguagesEnum.English, Settings.SavedLanguage);
 
-            AndroidStandIn.Dispatch(() => dashboard.Menu.ModuleSettingsCommand.Execute());
+            run.RightMenu(1);
             settings = run.WaitFor<ModuleSettingsViewModel>();
-            root = AndroidStandIn.TopActivity.ContentView;
+            root = AppRun.Screen;
             AppRun.Bound<MvxSpinner>(root, "SelectedItem", "SelectLanguages").SetSelection(2);
             AppRun.Bound<MvxSpinner>(root, "SelectedItem", "SelectTheme").SetSelection(3);
             AppRun.Bound<MvxSpinner>(root, "SelectedItem", "SelectRtspPlayer").SetSelection(1);
@@ -100,11 +100,11 @@ namespace GateControl.Tests
             AndroidStandIn.InstalledApps.Add(new InstalledApp("org.videolan.vlc", "VLC"));
 
             // Camera settings list the gate's cameras; a player is chosen for the first one.
-            AndroidStandIn.Dispatch(() => dashboard.Menu.ModuleSettingsCommand.Execute());
+            run.RightMenu(1);
             run.WaitFor<ModuleSettingsViewModel>();
-            AppRun.Bound<Button>(AndroidStandIn.TopActivity.ContentView, "Click", "CameraSettingsCommand").PerformClick();
+            AppRun.Bound<Button>(AppRun.Screen, "Click", "CameraSettingsCommand").PerformClick();
             var cameras = run.WaitFor<CameraSettingsViewModel>();
-            var list = AppRun.Bound<ListView>(AndroidStandIn.TopActivity.ContentView, "ItemsSource", "CamList");
+            var list = AppRun.Bound<ListView>(AppRun.Screen, "ItemsSource", "CamList");
             Assert.Equal(new[] { "Home (1. cam)", "Home (2. cam)" }, Enumerable.Range(0, list.ChildCount)
                 .Select(i => AppRun.Bound<TextView>(list.GetChildAt(i), "Text", "GateControlName").Text));
             AppRun.Bound<ImageButton>(list.GetChildAt(0), "Click", "ModifiedCommand").PerformClick();
@@ -114,15 +114,15 @@ namespace GateControl.Tests
             playerView.FindViewById<Button>(Resource.Id.VideoTestButton).PerformClick();
             run.WaitFor<ShowCameraTestViewModel>();
             Assert.Equal("rtsp://127.0.0.1:554/cam1", AndroidStandIn.MediaPlayerOpens.Last().ConnectionUrl);
-            AppRun.Bound<Button>(AndroidStandIn.TopActivity.ContentView, "Click", "CancelCommand").PerformClick();
+            AppRun.Bound<Button>(AppRun.Screen, "Click", "CancelCommand").PerformClick();
             run.WaitFor<RenderVideoPlayerViewModel>();
             playerView.FindViewById<Button>(Resource.Id.SaveButton).PerformClick();
             Assert.Same(cameras, run.WaitFor<CameraSettingsViewModel>());
             Assert.Equal("org.videolan.vlc", Settings.SavedRenderUrlToPlayerList.Single(p => p.CamUrl == "rtsp://127.0.0.1:554/cam1").PackageName);
             Assert.Equal("org.videolan.vlc", AppRun.Bound<TextView>(list.GetChildAt(0), "Text", "PackageName").Text);
-            AppRun.Bound<Button>(AndroidStandIn.TopActivity.ContentView, "Click", "SaveCommand").PerformClick();
+            AppRun.Bound<Button>(AppRun.Screen, "Click", "SaveCommand").PerformClick();
             run.WaitFor<ModuleSettingsViewModel>();
-            AppRun.Bound<Button>(AndroidStandIn.TopActivity.ContentView, "Click", "CancelCommand").PerformClick();
+            AppRun.Bound<Button>(AppRun.Screen, "Click", "CancelCommand").PerformClick();
 
             // The main screen's camera buttons play the URLs CAM? gave in the video player.
             run.WaitFor<DashboardViewModel>();
@@ -152,7 +152,7 @@ namespace GateControl.Tests
             AndroidStandIn.MediaPlayerAvailable = true;
 
             // The stream check: an empty URL gives the code's error, a typed one is played.
-            AndroidStandIn.Dispatch(() => run.WaitFor<DashboardViewModel>().Menu.CheckVideoTestCommand.Execute());
+            run.RightMenu(4);
             run.WaitFor<CheckVideoViewModel>();
             var check = AndroidStandIn.TopActivity;
             var url = AppRun.Bound<EditText>(check.ContentView, "Text", "VideoUrl");
@@ -170,9 +170,9 @@ namespace GateControl.Tests
         {
             if (AppProcess.Fork(this)) return;
             using var run = new AppRun();
-            AndroidStandIn.Dispatch(() => run.WaitFor<DashboardViewModel>().Menu.ContactCommand.Execute());
+            run.RightMenu(2);
             var contact = run.WaitFor<ContactViewModel>();
-            var root = AndroidStandIn.TopActivity.ContentView;
+            var root = AppRun.Screen;
             var version = AppRun.Bound<TextView>(root, "Click", "TesterCommand");
             // The version line carries the date the build stamped on the app.
             var built = DateTime.ParseExact(Regex.Match(version.Text, @"build date: (.*)\)").Groups[1].Value, "yyyy.MM.dd. HH:mm:ss", CultureInfo.InvariantCulture);

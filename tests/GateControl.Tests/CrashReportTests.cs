@@ -25,7 +25,7 @@ namespace GateControl.Tests
             int port = ((IPEndPoint)closed.LocalEndpoint).Port;
             closed.Stop();
             using var run = new AppRun(r => r.Save("restServiceUrlKey", $"http://127.0.0.1:{port}/gatecontrol/v1"));
-            GateRegistrationTests.OpenInternetReg(run.WaitFor<DashboardViewModel>(), run);
+            GateRegistrationTests.OpenInternetReg(run);
 
             AndroidStandIn.QueueScanResult("A1B2C3D4E5F6");
             AndroidStandIn.TopActivity.FindViewById<LinearLayout>(R.Id.ScanBarcodeButtonInternet).PerformClick();

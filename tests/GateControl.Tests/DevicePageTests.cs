@@ -19,25 +19,6 @@ namespace GateControl.Tests
     {
         private static string[] Names(EventLogViewModel log) => log.EventLogList.Select(e => e.Uname).ToArray();
 
-        private static void Press(Android.Views.View root, string command) => AppRun.Bound<Android.Views.View>(root, "Click", command).PerformClick();
-
-        /// <summary>The date-time dialog the button opens: its date picker, its time picker, then OK.</summary>
-        private static void Pick(Button button, DateTime value)
-        {
-            button.PerformClick();
-            var dialog = (AlertDialog)AndroidStandIn.CurrentDialog;
-            void Choose(int id, Action<Android.Views.View> set)
-            {
-                dialog.ContentView.FindViewById<Button>(id).PerformClick();
-                var picker = (AlertDialog)AndroidStandIn.CurrentDialog;
-                set(picker.ContentView);
-                AndroidStandIn.Dispatch(() => picker.PerformButtonClick(DialogButtonType.Positive));
-            }
-            Choose(Resource.Id.FromDateButton, v => ((DatePicker)v).DateTime = value.Date);
-            Choose(Resource.Id.ToDateButton, v => (((TimePicker)v).CurrentHour, ((TimePicker)v).CurrentMinute) = (Java.Lang.Integer.ValueOf(value.Hour), Java.Lang.Integer.ValueOf(value.Minute)));
-            AndroidStandIn.Dispatch(() => dialog.PerformButtonClick(DialogButtonType.Positive));
-        }
-
         [Fact]
         public void EventLogDownloadsPagesFiltersInvertsAndMails()
         {
@@ -55,7 +36,7 @@ namespace GateControl.Tests
                 return ((DialogFragment)page.Activity.SupportFragmentManager.Fragments.Last()).Dialog.ContentView;
             }
 
-            Press(page.View, "ConnectCommand");
+            AppRun.Press(page.View, "ConnectCommand");
             AppRun.Until(() => log.EventLogList?.Count > 0);
             Assert.Equal(new[] { "U10", "U9", "U8", "U7", "U6", "U5", "U4", "+36309999999", "Bob", "Ann" }, Names(log));
             Assert.Contains("CMTAB => TRANSL<00>STAT", run.Server.Commands.Skip(sent));
@@ -63,7 +44,7 @@ namespace GateControl.Tests
 
             // Filter dialog: by type (the call entries), OK runs the filter.
             var dialog = Filter();
-            Press(dialog, "IsTypesFilterCommand");
+            AppRun.Press(dialog, "IsTypesFilterCommand");
             dialog.FindViewById<Spinner>(Resource.Id.eventLogTypesSpinner).SetSelection(3);
             dialog.FindViewById<Button>(Resource.Id.okButton).PerformClick();
             AppRun.Until(() => log.EventLogList?.Count == 1);
@@ -72,37 +53,37 @@ namespace GateControl.Tests
 
             // By date: 5 to 8 February. A from-date after the to-date is refused with a notice.
             dialog = Filter();
-            Press(dialog, "IsTypesFilterCommand");
-            Press(dialog, "IsDateFilterCommand");
-            Pick(dialog.FindViewById<Button>(Resource.Id.fromTimeButton), new DateTime(2024, 2, 5));
-            Pick(dialog.FindViewById<Button>(Resource.Id.toTimeButton), new DateTime(2024, 2, 8, 23, 59, 0));
-            Pick(dialog.FindViewById<Button>(Resource.Id.fromTimeButton), new DateTime(2024, 2, 9));
+            AppRun.Press(dialog, "IsTypesFilterCommand");
+            AppRun.Press(dialog, "IsDateFilterCommand");
+            AppRun.PickDateTime(dialog.FindViewById<Button>(Resource.Id.fromTimeButton), new DateTime(2024, 2, 5));
+            AppRun.PickDateTime(dialog.FindViewById<Button>(Resource.Id.toTimeButton), new DateTime(2024, 2, 8, 23, 59, 0));
+            AppRun.PickDateTime(dialog.FindViewById<Button>(Resource.Id.fromTimeButton), new DateTime(2024, 2, 9));
             Assert.Equal(new DateTime(2024, 2, 5), log.FromDate);
             Assert.EndsWith(log.SharedTextSource.GetText("ErrorFromDateText"), AndroidStandIn.Toasts.Last().Text);
             dialog.FindViewById<Button>(Resource.Id.okButton).PerformClick();
             AppRun.Until(() => log.EventLogList?.Count == 4);
             Assert.Equal(new[] { "U8", "U7", "U6", "U5" }, Names(log));
-            Press(page.View, "ListInverseCommand");
+            AppRun.Press(page.View, "ListInverseCommand");
             Assert.Equal(new[] { "U5", "U6", "U7", "U8" }, Names(log));
 
             // No filter: the newest ten, then the next ones.
             dialog = Filter();
-            Press(dialog, "IsDateFilterCommand");
+            AppRun.Press(dialog, "IsDateFilterCommand");
             dialog.FindViewById<Button>(Resource.Id.okButton).PerformClick();
             AppRun.Until(() => log.EventLogList?.Count == 10 && log.IsMoreTenItem);
-            Press(page.View, "NextTenCommand");
+            AppRun.Press(page.View, "NextTenCommand");
             AppRun.Until(() => !log.IsMoreTenItem);
             Assert.Equal(new[] { "U13", "U12", "U11", "U10" }, Names(log).Take(4));
             Assert.Equal(13, log.EventLogList.Count);
 
-            Press(page.View, "EmailCommand");
+            AppRun.Press(page.View, "EmailCommand");
             var email = (Intent)AndroidStandIn.ExternalIntents.Last().GetParcelableExtra(Intent.ExtraIntent);
             Assert.Equal("Home - EventLog", email.GetStringExtra(Intent.ExtraSubject));
             Assert.StartsWith("2024.02.13. 09:00:00\r\nallow\r\nU13", email.GetStringExtra(Intent.ExtraText).Replace(Environment.NewLine, "\r\n"));
 
             // Firmware 8000 and later: the newer query and its named answer.
             run.Server.Version = "8.02.05";
-            Press(page.View, "ConnectCommand");
+            AppRun.Press(page.View, "ConnectCommand");
             AppRun.Until(() => run.Server.Commands.Any(c => c.Contains("<type?><uname?>")) && log.EventLogList?.Count == 10);
             var last = log.EventLogList[0];
             Assert.Equal(("SMS", "U10", "10", "2024.02.10. 09:00:00", "allow"), (last.Type, last.Uname, last.Eid, last.Dtime, last.Res));
@@ -118,7 +99,7 @@ namespace GateControl.Tests
             var status = (StatusViewModel)page.ViewModel;
 
             var outputs = page.View.FindViewById<ListView>(Resource.Id.StatusFragment_OutputsListView);
-            AppRun.Until(() => outputs.Adapter != null && status.IsVisibleControllers);
+            AppRun.Until(() => outputs.Adapter != null && status.IsVisibleControllers && status.SelectedItem?.StatusInfoObj != null);
             var info = status.SelectedItem.StatusInfoObj;
             Assert.Equal((75, 13f, 12, "Gate - FW: 8.01.00"), (info.Gsm, info.Power, info.ResponseTime, AppRun.Bound<TextView>(page.View, "Text", "FullName").Text));
             Assert.Equal(4, status.InputList.Count);
@@ -160,19 +141,20 @@ namespace GateControl.Tests
             var page = run.OpenPage<SettingsFragment>(2);
             var settings = (SettingsViewModel)page.ViewModel;
 
-            Press(page.View, "ConnectCommand");
-            AppRun.Until(() => settings.ToDate == new DateTime(2027, 2, 21));
+            AppRun.Press(page.View, "ConnectCommand");
+            // The end's time is the read's last step.
+            AppRun.Until(() => settings.ToTime == new DateTime(2027, 2, 21));
             Assert.Equal((GlobalSecurityEnum.AcceptUser, true, new DateTime(2027, 2, 15, 7, 0, 0)), (settings.SelectedGlobalSecurity, settings.IsEnableDate, settings.FromDate));
 
             // Denied from the spinner, a new window from the pickers; an end before the start is refused.
             page.View.FindViewById<Spinner>(Resource.Id.spinner_security).SetSelection(settings.SecurityList.IndexOf(GlobalSecurityEnum.Denied));
-            Pick(page.View.FindViewById<Button>(Resource.Id.endDate_button), new DateTime(2027, 3, 6, 18, 30, 0));
-            Pick(page.View.FindViewById<Button>(Resource.Id.startDate_button), new DateTime(2027, 3, 2, 8, 0, 0));
-            Pick(page.View.FindViewById<Button>(Resource.Id.endDate_button), new DateTime(2027, 3, 1, 18, 30, 0));
+            AppRun.PickDateTime(page.View.FindViewById<Button>(Resource.Id.endDate_button), new DateTime(2027, 3, 6, 18, 30, 0));
+            AppRun.PickDateTime(page.View.FindViewById<Button>(Resource.Id.startDate_button), new DateTime(2027, 3, 2, 8, 0, 0));
+            AppRun.PickDateTime(page.View.FindViewById<Button>(Resource.Id.endDate_button), new DateTime(2027, 3, 1, 18, 30, 0));
             Assert.Equal(new DateTime(2027, 3, 6, 18, 30, 0), settings.ToDate);
             Assert.EndsWith(settings.SharedTextSource.GetText("ErrorToDateText"), AndroidStandIn.Toasts.Last().Text);
 
-            Press(page.View, "SaveCommand");
+            AppRun.Press(page.View, "SaveCommand");
             AppRun.Until(() => run.LastDialog == settings.SharedTextSource.GetText("SaveSuccessfully"));
             Assert.Equal(("D", "2027.03.02. 08:00:00", "2027.03.06. 18:30:00"),
                 (run.Server.Properties["GATE:GPRM.TYPE"], run.Server.Properties["GATE:GPRM.ON"], run.Server.Properties["GATE:GPRM.OFF"]));

@@ -33,21 +33,13 @@ namespace GateControl.Tests
 
         /// <summary>The view of the screen on top whose layout binds the target (Click, Text, ...) to the path.</summary>
         private static T View<T>(string target, string path) where T : Android.Views.View
-            => AppRun.Bound<T>(AndroidStandIn.TopActivity.ContentView, target, path);
+            => AppRun.Bound<T>(AppRun.Screen, target, path);
 
-        private static void Press(string command) => View<Android.Views.View>("Click", command).PerformClick();
-
-        private static void Enter(string path, string text) => AndroidStandIn.Dispatch(() => View<EditText>("Text", path).Text = text);
-
-        /// <summary>A tap on the right menu's entry whose icon (and screen) is imageIndex.</summary>
-        private static void RightMenu(DashboardViewModel dashboard, int imageIndex)
-            => AppRun.ItemClick(View<ListView>("ItemsSource", "RightMenuItems"), dashboard.Menu.RightMenuItems.ToList().FindIndex(m => m.ImageIndex == imageIndex));
-
-        internal static InternetRegViewModel OpenInternetReg(DashboardViewModel dashboard, AppRun run)
+        internal static InternetRegViewModel OpenInternetReg(AppRun run)
         {
-            RightMenu(dashboard, 0);
+            run.RightMenu(0);
             run.WaitFor<GateRegistrationViewModel>();
-            Press("InternetRegCommand");
+            AppRun.Press(AppRun.Screen, "InternetRegCommand");
             return run.WaitFor<InternetRegViewModel>();
         }
 
@@ -60,10 +52,10 @@ namespace GateControl.Tests
                 r.Save("aes128KeyKey", Key);
                 r.Save("fcmTokenKey", "token-1");
             });
-            var internetReg = OpenInternetReg(run.WaitFor<DashboardViewModel>(), run);
+            var internetReg = OpenInternetReg(run);
             var scan = AndroidStandIn.TopActivity.FindViewById<LinearLayout>(R.Id.ScanBarcodeButtonInternet);
 
-            Press("SendCommand");
+            AppRun.Press(AppRun.Screen, "SendCommand");
             Assert.Equal(internetReg.SharedTextSource.GetText("EmptyText"), Messages.Last());
             AndroidStandIn.QueueScanResult("not a code");
             scan.PerformClick();
@@ -86,9 +78,9 @@ namespace GateControl.Tests
             scan.PerformClick();
             Assert.Equal(("127.0.0.1", SimId, true), (internetReg.IpAddress, internetReg.SimId, internetReg.IsPassword));
 
-            Enter("Username", "Dora");
-            Enter("Password", "1234");
-            Press("SendCommand");
+            AppRun.Type(AppRun.Screen, "Username", "Dora");
+            AppRun.Type(AppRun.Screen, "Password", "1234");
+            AppRun.Press(AppRun.Screen, "SendCommand");
 
             AppRun.Until(() => Settings.SavedNewButtonList.Any(g => g.GCInfo != null));
             var gate = Settings.SavedNewButtonList.Single();
@@ -107,26 +99,26 @@ namespace GateControl.Tests
             if (AppProcess.Fork(this)) return;
             using var run = new AppRun(r => r.Save("aes128KeyKey", Key));
             var dashboard = run.WaitFor<DashboardViewModel>();
-            RightMenu(dashboard, 0);
+            run.RightMenu(0);
             var registration = run.WaitFor<GateRegistrationViewModel>();
             Assert.True(registration.IsEnableSmsReg);
             Assert.True(View<Button>("Click", "SmsRegCommand").Enabled);
-            Press("SmsRegCommand");
+            AppRun.Press(AppRun.Screen, "SmsRegCommand");
             var smsReg = run.WaitFor<SmsRegViewModel>();
 
-            Press("SendCommand");
+            AppRun.Press(AppRun.Screen, "SendCommand");
             string sms = AndroidStandIn.ExternalIntents.Last().GetStringExtra("sms_body");
             Assert.Matches("^APPID=[0-9A-F]{40},HWNAME=SMS$", sms);
 
-            Enter("SmsText", Convert.ToBase64String(Encrypt("127.0.0.1,2016")));
-            Press("ValidationCommand");
+            AppRun.Type(AppRun.Screen, "SmsText", Convert.ToBase64String(Encrypt("127.0.0.1,2016")));
+            AppRun.Press(AppRun.Screen, "ValidationCommand");
             AppRun.Until(() => smsReg.SmsText == "");
             Assert.Equal(smsReg.TextSource.GetText("SmsErrorText"), Messages.Last());
 
             // The device registers the app id the SMS carried (as Ann) and answers with its address.
             lock (run.Server.Sync) run.Server.Phones[sms[6..46]] = "Ann";
-            Enter("SmsText", Convert.ToBase64String(Encrypt($"127.0.0.1,{run.Server.TcpPort},{SimId}")));
-            Press("ValidationCommand");
+            AppRun.Type(AppRun.Screen, "SmsText", Convert.ToBase64String(Encrypt($"127.0.0.1,{run.Server.TcpPort},{SimId}")));
+            AppRun.Press(AppRun.Screen, "ValidationCommand");
 
             AppRun.Until(() => AndroidStandIn.TopActivity is DashboardView);
             var gate = Settings.SavedNewButtonList.Single();
@@ -154,27 +146,27 @@ namespace GateControl.Tests
 
             // Refresh reads the permission again: the device now has this phone's user as A (not M).
             lock (run.Server.Sync) run.Server.Users.Set(run.Server.Users.Find("Ann"), "master", "A");
-            Press("RefreshCommand");
+            AppRun.Press(AppRun.Screen, "RefreshCommand");
             AppRun.Until(() => !Settings.SavedNewButtonList.Single().IsAdmin && !AndroidStandIn.Dialogs.Last().IsShowing);
 
-            Press("DetailsCommand");
+            AppRun.Press(AppRun.Screen, "DetailsCommand");
             var details = run.WaitFor<GateControlDetailsViewModel>();
             Assert.Equal(SimId, details.NewButton.SimId);
             Assert.Equal(SimId, View<TextView>("Text", "NewButton.SimId").Text);
-            Press("CancelCommand");
+            AppRun.Press(AppRun.Screen, "CancelCommand");
 
-            Press("BrowseCommand");
+            AppRun.Press(AppRun.Screen, "BrowseCommand");
             run.WaitFor<IconsViewModel>();
             AppRun.ItemClick(AndroidStandIn.TopActivity.FindViewById<ExpandableHeightGridView>(R.Id.IconsGridView), 1);
             Assert.Same(editorView, AndroidStandIn.TopActivity);
             Assert.Equal("/Assets/Icons/Garage.png", editor.ImgPath);
 
-            Enter("NewButton.GateName", "Garage");
-            Press("IsGateOpenRestrictionCommand");
+            AppRun.Type(AppRun.Screen, "NewButton.GateName", "Garage");
+            AppRun.Press(AppRun.Screen, "IsGateOpenRestrictionCommand");
             var seconds = editorView.FindViewById<Spinner>(R.Id.SecondSpinner);
             seconds.SetSelection(0);
             seconds.SetSelection(3);
-            Press("SaveCommand");
+            AppRun.Press(AppRun.Screen, "SaveCommand");
             AppRun.Until(() => AndroidStandIn.TopActivity is DashboardView);
             var gate = Settings.SavedNewButtonList.Single();
             Assert.Equal(("Garage", "/Assets/Icons/Garage.png", 20), (gate.GateName, gate.PicturePath, gate.GateOpeningTimeLimit));
@@ -183,7 +175,7 @@ namespace GateControl.Tests
             AppRun.ItemClick(grid, 0);
             edit.PerformClick();
             editor = run.WaitFor<NewControlButtonViewModel>();
-            Press("DeleteCommand");
+            AppRun.Press(AppRun.Screen, "DeleteCommand");
             AppRun.Confirm();
             AppRun.Until(() => run.Server.Commands.Any(c => c.StartsWith("CMGC => APP.DEL:<appid=")) && AndroidStandIn.TopActivity is DashboardView);
             Assert.Empty(Settings.SavedNewButtonList);
@@ -198,34 +190,34 @@ namespace GateControl.Tests
             var old = new DeviceRegistrationItem { Name = "Old", SimId = "8936000000000000555", IpAddress = "127.0.0.1", Port = "1" };
             using var run = new AppRun(r => r.Save("deviceRegistrationListKey", new List<DeviceRegistrationItem> { old }));
             // Without a password the user asks to be registered (USR.ADDX); the request waits on this phone's list.
-            var internetReg = OpenInternetReg(run.WaitFor<DashboardViewModel>(), run);
-            Enter("Username", "Dora");
-            Enter("IpAddress", "127.0.0.1");
-            Enter("Port", run.Server.TcpPort.ToString());
-            Enter("SimId", SimId);
+            var internetReg = OpenInternetReg(run);
+            AppRun.Type(AppRun.Screen, "Username", "Dora");
+            AppRun.Type(AppRun.Screen, "IpAddress", "127.0.0.1");
+            AppRun.Type(AppRun.Screen, "Port", run.Server.TcpPort.ToString());
+            AppRun.Type(AppRun.Screen, "SimId", SimId);
             View<CheckBox>("Checked", "IsPassword").PerformClick();
             Assert.False(internetReg.IsPassword);
-            Press("SendCommand");
+            AppRun.Press(AppRun.Screen, "SendCommand");
             AppRun.Until(() => AndroidStandIn.Activities.Count(a => a is DashboardView) == 2);
             Assert.Equal(new[] { "Old", "Dora" }, Settings.SavedDeviceRegistrationList.Select(d => d.Name));
             Assert.Equal("1", run.Server.Users.Get(run.Server.Users.Find("Dora"), "inv"));
 
-            RightMenu(run.WaitFor<DashboardViewModel>(), 3);
+            run.RightMenu(3);
             var registrations = run.WaitFor<DeviceRegistrationViewModel>();
             Assert.Equal(new[] { "Old", "Dora" }, registrations.DeviceRegistrationList.Select(d => d.Name));
-            Press("HelpCommand");
+            AppRun.Press(AppRun.Screen, "HelpCommand");
             Assert.True(registrations.IsVisibleInstruction);
 
             var list = AndroidStandIn.TopActivity.FindViewById<ListView>(R.Id.DeviceRegistrationListView);
             AppRun.ItemClick(list, 0);
-            Press("DeleteCommand");
+            AppRun.Press(AppRun.Screen, "DeleteCommand");
             AppRun.Confirm();
             Assert.Equal("Dora", registrations.DeviceRegistrationList.Single().Name);
             Assert.Equal("Dora", Settings.SavedDeviceRegistrationList.Single().Name);
 
             // Not accepted yet: sent again (push registration and USR.ADDX).
             AppRun.ItemClick(list, 0);
-            Press("SendCommand");
+            AppRun.Press(AppRun.Screen, "SendCommand");
             AppRun.Confirm();
             AppRun.Until(() => run.Server.Commands.Count(c => c.StartsWith("CMGC => USR.ADDX:<name=Dora>")) == 2);
             AppRun.Until(() => Messages.Contains(registrations.SharedTextSource.GetText("PushTextInDeviceRegistration")));
@@ -237,7 +229,7 @@ namespace GateControl.Tests
                 run.Server.Users.Set(dora, "inv", "0");
                 run.Server.Users.Set(dora, "master", "A");
             }
-            Press("SendCommand");
+            AppRun.Press(AppRun.Screen, "SendCommand");
             AppRun.Confirm();
             AppRun.Until(() => Settings.SavedNewButtonList.Any(g => g.GCInfo != null));
             Assert.Equal(SimId, Settings.SavedNewButtonList.Single().SimId);

@@ -17,19 +17,6 @@ namespace GateControl.Tests
     /// <summary>J6, J9-J12: the gate's tables, each through its dashboard page against GateServer.</summary>
     public class GateTableTests
     {
-        /// <summary>The screen on top.</summary>
-        private static View Screen => AndroidStandIn.TopActivity.ContentView;
-
-        /// <summary>A tap on the view under root that binds Click to the command.</summary>
-        private static void Press(View root, string command) => AppRun.Bound<View>(root, "Click", command).PerformClick();
-
-        /// <summary>Typing into the field under root that binds Text to the path.</summary>
-        private static void Type(View root, string path, string text)
-        {
-            var field = AppRun.Bound<EditText>(root, "Text", path);
-            AndroidStandIn.Dispatch(() => field.Text = text);
-        }
-
         /// <summary>A tap on a button the page's code handles.</summary>
         private static void PressId(View root, int id) => root.FindViewById<Button>(id).PerformClick();
 
@@ -53,7 +40,7 @@ namespace GateControl.Tests
         }
 
         /// <summary>The start (or end) button of the day's row in an edit screen's day list.</summary>
-        private static View DayButton(int day, int id) => Screen.FindViewById<ListView>(Resource.Id.edit_days_of_week_list).GetChildAt(day).FindViewById<Button>(id);
+        private static View DayButton(int day, int id) => AppRun.Screen.FindViewById<ListView>(Resource.Id.edit_days_of_week_list).GetChildAt(day).FindViewById<Button>(id);
 
 
         /// <summary>A cell of GateServer's table (null when there is no such row).</summary>
@@ -79,19 +66,19 @@ namespace GateControl.Tests
             var users = (UsersViewModel)page.ViewModel;
 
             // Connect: the schemes and the first ten of twelve users; next ten: the last two.
-            Press(page.View, "ConnectCommand");
+            AppRun.Press(page.View, "ConnectCommand");
             AppRun.Until(() => users.UserList?.Count == 10 && users.IsMoreTenItem);
             Assert.Equal(new[] { "Workdays", "Weekend" }, users.SelectedSchemeList.Select(s => s.Name));
-            Press(page.View, "NextTenCommand");
+            AppRun.Press(page.View, "NextTenCommand");
             AppRun.Until(() => users.UserList.Count == 12);
             Assert.Equal("User12", users.UserList.Last().Name);
 
             // The filter dialog: name, scheme and specific rule.
             PressId(page.View, Resource.Id.filter_button);
             var filter = AndroidStandIn.CurrentDialog.ContentView;
-            Type(filter, "UserName", "b");
-            Press(filter, "IsSchemeFilterCommand");
-            Press(filter, "IsSpecRulFilterCommand");
+            AppRun.Type(filter, "UserName", "b");
+            AppRun.Press(filter, "IsSchemeFilterCommand");
+            AppRun.Press(filter, "IsSpecRulFilterCommand");
             filter.FindViewById<Spinner>(Resource.Id.schemeSpinner).SetSelection(1);
             filter.FindViewById<Spinner>(Resource.Id.specificRuleSpinner).SetSelection((int)SpecificRuleEnum.None);
             filter.FindViewById<Button>(Resource.Id.okButton).PerformClick();
@@ -102,14 +89,14 @@ namespace GateControl.Tests
             // New user: a bad phone number is refused, then it is saved (USR.ADD) and listed.
             PressId(page.View, Resource.Id.newButton);
             var edit = run.WaitFor<EditUserViewModel>();
-            Type(Screen, "UserItem.Name", "Dan");
-            Type(Screen, "UserItem.PhoneNumber", "36x");
-            Press(Screen, "SaveCommand");
+            AppRun.Type(AppRun.Screen, "UserItem.Name", "Dan");
+            AppRun.Type(AppRun.Screen, "UserItem.PhoneNumber", "36x");
+            AppRun.Press(AppRun.Screen, "SaveCommand");
             Assert.Equal(edit, run.Top<EditUserViewModel>());
             AppRun.Until(() => AndroidStandIn.Toasts.Any(t => t.Text.Contains(edit.SharedTextSource.GetText("PhoneNumberError"))));
-            Type(Screen, "UserItem.PhoneNumber", "+36304444444");
-            AppRun.ItemClick(Screen.FindViewById<ListView>(Resource.Id.shemaListView), 1);
-            Press(Screen, "SaveCommand");
+            AppRun.Type(AppRun.Screen, "UserItem.PhoneNumber", "+36304444444");
+            AppRun.ItemClick(AppRun.Screen.FindViewById<ListView>(Resource.Id.shemaListView), 1);
+            AppRun.Press(AppRun.Screen, "SaveCommand");
             AppRun.Until(() => users.UserList.Any(u => u.Name == "Dan") && run.Top<DashboardViewModel>() != null);
             Assert.Equal(";Weekend;", Cell(run, "USER", "Dan", "schem"));
             Assert.Equal("+36304444444", Cell(run, "USER", "Dan", "phnr"));
@@ -120,8 +107,8 @@ namespace GateControl.Tests
             PressId(page.View, Resource.Id.editButton);
             edit = run.WaitFor<EditUserViewModel>();
             Assert.Equal("Bob", edit.UserItem.Name);
-            Type(Screen, "UserItem.PhoneNumber", "+36305555555");
-            Press(Screen, "SaveCommand");
+            AppRun.Type(AppRun.Screen, "UserItem.PhoneNumber", "+36305555555");
+            AppRun.Press(AppRun.Screen, "SaveCommand");
             AppRun.Until(() => users.UserList[0].PhoneNumber == "+36305555555" && run.Top<DashboardViewModel>() != null);
             Assert.Equal("+36305555555", Cell(run, "USER", "Bob", "phnr"));
 
@@ -142,7 +129,7 @@ namespace GateControl.Tests
             var page = run.OpenPage<TimerControlFragment>(3);
             var timers = (TimerControlViewModel)page.ViewModel;
 
-            Press(page.View, "ConnectCommand");
+            AppRun.Press(page.View, "ConnectCommand");
             AppRun.Until(() => timers.TimerControlList?.Count == 2);
             Assert.Equal(new[] { "Morning", "Evening" }, timers.TimerControlList.Select(t => t.Name));
             Assert.Equal(7, timers.TimerControlList[0].DaysList[0].FromTime.Hour);
@@ -151,13 +138,13 @@ namespace GateControl.Tests
             // New: without a name nothing is sent; then Monday 11:00-13:00 on output 1 (TCN.ADD).
             PressId(page.View, Resource.Id.newButton);
             var edit = run.WaitFor<EditTimerControlViewModel>();
-            Press(Screen, "SaveCommand");
+            AppRun.Press(AppRun.Screen, "SaveCommand");
             Assert.Contains(edit.SharedTextSource.GetText("EditNameText"), AndroidStandIn.Toasts.Last().Text);
-            Type(Screen, "Name", "Noon");
+            AppRun.Type(AppRun.Screen, "Name", "Noon");
             PickTime(DayButton(0, Resource.Id.startDateButton), 11);
             PickTime(DayButton(0, Resource.Id.endDateButton), 13);
-            Press(Screen, "Out1IsCheckedCommand");
-            Press(Screen, "SaveCommand");
+            AppRun.Press(AppRun.Screen, "Out1IsCheckedCommand");
+            AppRun.Press(AppRun.Screen, "SaveCommand");
             AppRun.Until(() => timers.TimerControlList.Count == 3 && run.Top<DashboardViewModel>() != null);
             Assert.Equal("11:00-13:00", Cell(run, "FSCH", "Noon", "mon"));
             Assert.Equal("1", Cell(run, "FSCH", "Noon", "o1"));
@@ -170,7 +157,7 @@ namespace GateControl.Tests
             Assert.Equal("Morning", edit.Name);
             PickTime(DayButton(5, Resource.Id.startDateButton), 8);
             PickTime(DayButton(5, Resource.Id.endDateButton), 10);
-            Press(Screen, "SaveCommand");
+            AppRun.Press(AppRun.Screen, "SaveCommand");
             AppRun.Until(() => timers.TimerControlList[0].DaysList[5].ToTime.Hour == 10 && run.Top<DashboardViewModel>() != null);
             Assert.Equal("08:00-10:00", Cell(run, "FSCH", "Morning", "sat"));
             Assert.Equal("07:00-09:00", Cell(run, "FSCH", "Morning", "mon"));
@@ -193,7 +180,7 @@ namespace GateControl.Tests
             var page = run.OpenPage<EntrySchemesFragment>(4);
             var schemes = (EntrySchemesViewModel)page.ViewModel;
 
-            Press(page.View, "ConnectCommand");
+            AppRun.Press(page.View, "ConnectCommand");
             AppRun.Until(() => schemes.EntrySchemeList?.Count == 2);
             Assert.Equal(new[] { "Workdays", "Weekend" }, schemes.EntrySchemeList.Select(e => e.Name));
             Assert.Equal(16, schemes.EntrySchemeList[0].DaysList[4].ToTime.Hour);
@@ -201,11 +188,11 @@ namespace GateControl.Tests
             // New: without a name nothing is sent; then Night, 22:00-23:59 on Sunday (SCH.ADD).
             PressId(page.View, Resource.Id.newButton);
             var edit = run.WaitFor<EditEntrySchemeViewModel>();
-            Press(Screen, "SaveCommand");
+            AppRun.Press(AppRun.Screen, "SaveCommand");
             Assert.Contains(edit.SharedTextSource.GetText("EditNameText"), AndroidStandIn.Toasts.Last().Text);
-            Type(Screen, "Name", "Night");
+            AppRun.Type(AppRun.Screen, "Name", "Night");
             PickTime(DayButton(6, Resource.Id.startDateButton), 22);
-            Press(Screen, "SaveCommand");
+            AppRun.Press(AppRun.Screen, "SaveCommand");
             AppRun.Until(() => schemes.EntrySchemeList.Count == 3 && run.Top<DashboardViewModel>() != null);
             Assert.Equal("22:00-23:59", Cell(run, "SCHEMAS", "Night", "sun"));
             Assert.Equal("00:00-23:59", Cell(run, "SCHEMAS", "Night", "mon"));
@@ -217,7 +204,7 @@ namespace GateControl.Tests
             edit = run.WaitFor<EditEntrySchemeViewModel>();
             Assert.Equal("Workdays", edit.Name);
             PickTime(DayButton(4, Resource.Id.endDateButton), 12);
-            Press(Screen, "SaveCommand");
+            AppRun.Press(AppRun.Screen, "SaveCommand");
             AppRun.Until(() => schemes.EntrySchemeList[0].DaysList[4].ToTime.Hour == 12 && run.Top<DashboardViewModel>() != null);
             Assert.Equal("08:00-12:00", Cell(run, "SCHEMAS", "Workdays", "fri"));
 
@@ -231,23 +218,12 @@ namespace GateControl.Tests
             Assert.Equal(new[] { "Workdays", "Night" }, schemes.EntrySchemeList.Select(e => e.Name));
         }
 
-        /// <summary>Picks a day and an hour in the dialog the button opens (its date, then its time button), and confirms.</summary>
-        private static void PickDateTime(int buttonId, DateTime value)
-        {
-            PressId(Screen, buttonId);
-            var dialog = AndroidStandIn.CurrentDialog.ContentView;
-            PressId(dialog, Resource.Id.FromDateButton);
-            Pick<DatePicker>(p => p.DateTime = value.Date);
-            PickTime(dialog.FindViewById<Button>(Resource.Id.ToDateButton), value.Hour);
-            Pick<View>(_ => { });
-        }
-
         /// <summary>The end date, then the start date, through EditGlobalRuleView's date buttons.</summary>
         private static void PickDates(DateTime? from, DateTime to)
         {
-            PickDateTime(Resource.Id.editGlobalUntilDateButton, to);
+            AppRun.PickDateTime(AppRun.Screen.FindViewById<Button>(Resource.Id.editGlobalUntilDateButton), to);
             if (from != null)
-                PickDateTime(Resource.Id.editGlobalFromDateButton, from.Value);
+                AppRun.PickDateTime(AppRun.Screen.FindViewById<Button>(Resource.Id.editGlobalFromDateButton), from.Value);
         }
 
         [Fact]
@@ -262,7 +238,7 @@ namespace GateControl.Tests
             var page = run.OpenPage<GlobalRuleFragment>(2);
             var rules = (GlobalRuleViewModel)page.ViewModel;
 
-            Press(page.View, "ConnectCommand");
+            AppRun.Press(page.View, "ConnectCommand");
             AppRun.Until(() => rules.GlobalRuleList?.Count == 2);
             Assert.Equal(new[] { "Xmas", "Works" }, rules.GlobalRuleList.Select(g => g.Name));
             Assert.Equal(new DateTime(2027, 2, 21), rules.GlobalRuleList[1].ToDate);
@@ -271,12 +247,12 @@ namespace GateControl.Tests
             // New (ADD): an end before the start is refused; then Easter, allowed, for admins.
             PressId(page.View, Resource.Id.newButton);
             var edit = run.WaitFor<EditGlobalRuleViewModel>();
-            Type(Screen, "Name", "Easter");
-            Press(Screen, "IsAllowedCommand");
+            AppRun.Type(AppRun.Screen, "Name", "Easter");
+            AppRun.Press(AppRun.Screen, "IsAllowedCommand");
             PickDates(null, DateTime.Now.AddDays(-3));
             Assert.Contains(edit.SharedTextSource.GetText("ErrorToDateText"), AndroidStandIn.Toasts.Last().Text);
             PickDates(new DateTime(2030, 4, 20, 6, 0, 0), new DateTime(2030, 4, 21, 23, 0, 0));
-            Press(Screen, "SaveCommand");
+            AppRun.Press(AppRun.Screen, "SaveCommand");
             AppRun.Until(() => rules.GlobalRuleList.Count == 3 && run.Top<DashboardViewModel>() != null);
             var uid = rules.GlobalRuleList[2].Uid;
             Assert.Equal("Easter", Cell(run, "GPRML", uid, "name"));
@@ -291,8 +267,8 @@ namespace GateControl.Tests
             PressId(page.View, Resource.Id.editButton);
             edit = run.WaitFor<EditGlobalRuleViewModel>();
             Assert.Equal("Works", edit.Name);
-            Type(Screen, "Name", "Roadworks");
-            Press(Screen, "SaveCommand");
+            AppRun.Type(AppRun.Screen, "Name", "Roadworks");
+            AppRun.Press(AppRun.Screen, "SaveCommand");
             AppRun.Until(() => rules.GlobalRuleList[1].Name == "Roadworks" && run.Top<DashboardViewModel>() != null);
             Assert.Equal("Roadworks", Cell(run, "GPRML", "2", "name"));
             Assert.Equal(("2027.02.15. 07:00:00", "2027.02.21. 00:00:00"), (Cell(run, "GPRML", "2", "on"), Cell(run, "GPRML", "2", "off")));
@@ -322,7 +298,7 @@ namespace GateControl.Tests
             var save = page.View.FindViewById<Button>(Resource.Id.HolidaysFragment_SaveAction_Button);
 
             // The calendar marks the controller's days.
-            Press(page.View, "ConnectCommand");
+            AppRun.Press(page.View, "ConnectCommand");
             AppRun.Until(() => calendar.SelectedDates.Count == 2);
             Assert.Equal(new[] { new DateTime(2024, 12, 25), month.AddDays(9) }, calendar.SelectedDates);
 

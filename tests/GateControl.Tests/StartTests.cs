@@ -37,7 +37,7 @@ namespace GateControl.Tests
             using var run = new AppRun(r => r.Save("passwordKey", "4321"));
 
             var password = run.WaitFor<PasswordViewModel>();
-            var screen = AndroidStandIn.TopActivity.ContentView;
+            var screen = AppRun.Screen;
             var typed = AppRun.Bound<EditText>(screen, "Text", "Password");
             var login = AppRun.Bound<Button>(screen, "Click", "LoginCommand");
             typed.Text = "1234";

@@ -26,9 +26,9 @@ namespace GateControl.Tests
             var gate = run.AddGate();
             var context = Application.Context;
             // The app's language, applied on the settings screen, is the widget's too.
-            AndroidStandIn.Dispatch(() => run.WaitFor<DashboardViewModel>().Menu.ModuleSettingsCommand.Execute());
+            run.RightMenu(1);
             run.WaitFor<ModuleSettingsViewModel>();
-            AppRun.Bound<MvxSpinner>(AndroidStandIn.TopActivity.ContentView, "SelectedItem", "SelectLanguages").SetSelection(1);
+            AppRun.Bound<MvxSpinner>(AppRun.Screen, "SelectedItem", "SelectLanguages").SetSelection(1);
             AndroidStandIn.Dispatch(() => AndroidStandIn.TopActivity.FindViewById<Button>(Resource.Id.ApplyModuleSettingsButton).PerformClick());
             var languageFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "language.xml");
 
