@@ -84,9 +84,9 @@ namespace GateControl.Tests
             Assert.NotSame(menuItems, dashboard.Menu.MenuItems);
             Assert.Equal("Menu", dashboard.MenuText);
             // The new password is asked for on the way back.
-            var password = run.WaitFor<PasswordViewModel>();
-            password.Password = "2468";
-            AndroidStandIn.Dispatch(() => password.LoginCommand.Execute());
+            run.WaitFor<PasswordViewModel>();
+            AppRun.Type(AppRun.Screen, "Password", "2468");
+            AppRun.Press(AppRun.Screen, "LoginCommand");
             run.WaitFor<DashboardViewModel>();
         }
 
