@@ -53,9 +53,6 @@ namespace Android.App
 
         public LayoutInflater LayoutInflater => LayoutInflater.From(this);
 
-        /// <summary>Stand-in only: the layout id given to SetContentView (0 when none).</summary>
-        public int ContentLayoutId { get; private set; }
-
         /// <summary>Stand-in only: the root view of the screen (made on the first lookup if none was set).</summary>
         public View ContentView => _content ??= new LinearLayout(this);
 
@@ -65,11 +62,7 @@ namespace Android.App
         /// <summary>Stand-in only: the data intent SetResult recorded.</summary>
         public Intent ResultData { get; private set; }
 
-        public virtual void SetContentView(int layoutResID)
-        {
-            ContentLayoutId = layoutResID;
-            _content = LayoutInflater.Inflate(layoutResID, null);
-        }
+        public virtual void SetContentView(int layoutResID) => _content = LayoutInflater.Inflate(layoutResID, null);
 
         public virtual void SetContentView(View view)
         {

@@ -177,8 +177,6 @@ namespace Android.Views
 
         public event EventHandler Click;
 
-        public event EventHandler<LongClickEventArgs> LongClick;
-
         public event EventHandler<TouchEventArgs> Touch;
 
         public void SetTag(int key, Java.Lang.Object tag) => (_keyedTags ??= new Dictionary<int, Java.Lang.Object>())[key] = tag;
@@ -201,15 +199,6 @@ namespace Android.Views
             var handler = Click;
             AndroidStandIn.Dispatch(() => handler?.Invoke(this, EventArgs.Empty));
             return handler != null;
-        }
-
-        /// <summary>Raises LongClick, as a long press does. True when a listener handled it.</summary>
-        public bool PerformLongClick()
-        {
-            var args = new LongClickEventArgs(true);
-            var handler = LongClick;
-            AndroidStandIn.Dispatch(() => handler?.Invoke(this, args));
-            return handler != null && args.Handled;
         }
 
         /// <summary>Stand-in only: delivers a touch to the touch listener and the Touch event. True when handled.</summary>
@@ -296,16 +285,6 @@ namespace Android.Views
         public interface IOnTouchListener
         {
             bool OnTouch(View v, MotionEvent e);
-        }
-
-        public class LongClickEventArgs : EventArgs
-        {
-            public LongClickEventArgs(bool handled)
-            {
-                Handled = handled;
-            }
-
-            public bool Handled { get; set; }
         }
 
         public class TouchEventArgs : EventArgs

@@ -1,8 +1,8 @@
 // Stand-in for Android's compiled resources: reads the app's Resources folder (layout/, values/) next to the
 // running program, as a Xamarin.Android project holds it. A layout's id names its file through the app's
 // Resource class (Resource.Layout.X -> layout/X.xml); inflating builds the view tree from the file: element
-// name -> view type, android:id="@+id/x" -> Resource.Id.x, <include> and <merge>. Strings and colours come
-// from values/*.xml.
+// name -> view type, android:id="@+id/x" -> Resource.Id.x, a <merge> root. Strings and colours come from
+// values/*.xml.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -65,11 +65,7 @@ namespace Android.Content.Res
             return System.Text.RegularExpressions.Regex.Replace(text, @"\\(.)", m => m.Groups[1].Value switch { "n" => "\n", "t" => "\t", var c => c });
         }
 
-        /// <summary>"@string/x" gives the string x; other text stays as written.</summary>
-        internal static string Text(string text)
-            => text != null && text.StartsWith("@string/", StringComparison.Ordinal) ? AndroidStandIn.StringValue(Id(text)) : text;
-
-        /// <summary>The id a reference ("@+id/x", "@id/x", "@layout/x") names in the app's Resource class.</summary>
+        /// <summary>The id a reference ("@+id/x", "@id/x") names in the app's Resource class.</summary>
         internal static int Id(string reference)
         {
             var name = reference.TrimStart('@', '+');
@@ -116,13 +112,6 @@ namespace Android.Content.Res
         private static View Create(XElement element, Context context)
         {
             var attributes = new LayoutAttributeSet(element);
-            if (element.Name.LocalName == "include")
-            {
-                var included = Inflate(Id(attributes["layout"]), context, null, false);
-                if (attributes["id"] != null)
-                    included.Id = Id(attributes["id"]);
-                return included;
-            }
             var view = ViewFactory.Create(ViewType(element.Name.LocalName), context, attributes);
             view.LayoutAttributes = attributes;
             if (attributes["id"] != null)
@@ -131,15 +120,6 @@ namespace Android.Content.Res
                 view.Visibility = (ViewStates)Enum.Parse(typeof(ViewStates), attributes["visibility"], true);
             if (attributes["enabled"] != null)
                 view.Enabled = bool.Parse(attributes["enabled"]);
-            if (view is TextView textView)
-            {
-                if (attributes["text"] != null)
-                    textView.Text = Text(attributes["text"]);
-                if (attributes["hint"] != null)
-                    textView.Hint = Text(attributes["hint"]);
-            }
-            if (view is CompoundButton button && attributes["checked"] != null)
-                button.Checked = bool.Parse(attributes["checked"]);
             if (element.HasElements)
             {
                 if (!(view is ViewGroup group))

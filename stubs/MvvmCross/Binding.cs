@@ -61,14 +61,12 @@ namespace MvvmCross.Binding
     {
         Default,
         OneWay,
-        TwoWay,
-        OneTime,
     }
 }
 
 namespace MvvmCross.Binding.Bindings
 {
-    /// <summary>One clause of an MvxBind attribute: "Target Path, Converter=Name, ConverterParameter=Value, Mode=TwoWay".</summary>
+    /// <summary>One clause of an MvxBind attribute: "Target Path, Converter=Name, ConverterParameter=Value, Mode=OneWay".</summary>
     public sealed class MvxBindingDescription
     {
         public string TargetName { get; private set; }
@@ -79,8 +77,6 @@ namespace MvvmCross.Binding.Bindings
         public string ConverterName { get; private set; }
 
         public string ConverterParameter { get; private set; }
-
-        public string CommandParameter { get; private set; }
 
         public MvxBindingMode Mode { get; private set; }
 
@@ -111,9 +107,6 @@ namespace MvvmCross.Binding.Bindings
                             break;
                         case "ConverterParameter":
                             description.ConverterParameter = value;
-                            break;
-                        case "CommandParameter":
-                            description.CommandParameter = value;
                             break;
                         case "Mode":
                             description.Mode = (MvxBindingMode)Enum.Parse(typeof(MvxBindingMode), value);

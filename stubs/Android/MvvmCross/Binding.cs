@@ -1,7 +1,7 @@
 // Stand-in for MvvmCross 6's Android binding: a layout inflated for an activity, fragment or dialog
 // (SetContentView, BindingInflate), or an item template for a list row, binds each view's local:MvxBind to
 // the binding context (the view model, or the row's item). Source -> view on PropertyChanged, view -> source
-// for input views, events -> ICommand.Execute (when CanExecute), value converters by name, the custom
+// for input views, Click -> ICommand.Execute (when CanExecute), value converters by name, the custom
 // target bindings the set-up registers. Only the binding syntax the app's layouts use.
 using System;
 using System.Collections;
@@ -137,51 +137,24 @@ namespace MvvmCross.Platforms.Android.Binding.BindingContext
             var custom = Mvx.IoCProvider.Resolve<IMvxTargetBindingFactoryRegistry>().CreateBinding(view, description.TargetName);
             if (custom != null)
                 _setTarget = value => custom.SetValue(Convert(value, custom.TargetType));
-            else if (IsEvent(description.TargetName, out var hook))
+            else if (description.TargetName == "Click")
             {
-                // The command is read when the event fires, so a command replaced later is the one run.
-                _unhook = hook(() =>
+                // The command is read when the view is clicked, so a command replaced later is the one run.
+                EventHandler click = (s, e) =>
                 {
                     var command = _source.GetValue() as ICommand;
-                    var parameter = description.CommandParameter;
-                    if (command?.CanExecute(parameter) == true)
-                        command.Execute(parameter);
-                });
+                    if (command?.CanExecute(null) == true)
+                        command.Execute(null);
+                };
+                view.Click += click;
+                _unhook = () => view.Click -= click;
                 return;
             }
             else
                 _setTarget = Target(description.TargetName, out _unhook);
 
-            if (description.Mode != MvxBindingMode.OneTime)
-                _source.Changed += (s, e) => UpdateTarget();
+            _source.Changed += (s, e) => UpdateTarget();
             UpdateTarget();
-        }
-
-        private bool IsEvent(string name, out Func<Action, Action> hook)
-        {
-            var view = _view;
-            switch (name)
-            {
-                case "Click":
-                    hook = run =>
-                    {
-                        EventHandler handler = (s, e) => run();
-                        view.Click += handler;
-                        return () => view.Click -= handler;
-                    };
-                    return true;
-                case "LongClick":
-                    hook = run =>
-                    {
-                        EventHandler<View.LongClickEventArgs> handler = (s, e) => run();
-                        view.LongClick += handler;
-                        return () => view.LongClick -= handler;
-                    };
-                    return true;
-                default:
-                    hook = null;
-                    return false;
-            }
         }
 
         /// <summary>The setter of the named view target; input views also report the user's changes to the source.</summary>
@@ -203,11 +176,6 @@ namespace MvvmCross.Platforms.Android.Binding.BindingContext
                     return value => spinner.SelectedItem = value;
                 case "Visible":
                     return value => view.Visibility = true.Equals(Convert(value, typeof(bool))) ? ViewStates.Visible : ViewStates.Gone;
-                case "Hidden":
-                    return value => view.Visibility = true.Equals(Convert(value, typeof(bool))) ? ViewStates.Gone : ViewStates.Visible;
-                case "Visibility":
-                    return value => view.Visibility = value is ViewStates state ? state
-                        : true.Equals(Convert(value, typeof(bool))) ? ViewStates.Visible : ViewStates.Gone;
                 default:
                     // Any other public property of the view (ItemsSource, ItemClick, Enabled, ...).
                     var property = view.GetType().GetProperties().FirstOrDefault(p => p.Name == name && p.CanWrite && p.GetIndexParameters().Length == 0)
@@ -218,7 +186,7 @@ namespace MvvmCross.Platforms.Android.Binding.BindingContext
 
         private Action TwoWay<TArgs>(Action<EventHandler<TArgs>> add, Action<EventHandler<TArgs>> remove, Func<object> read)
         {
-            if (_description.Mode == MvxBindingMode.OneWay || _description.Mode == MvxBindingMode.OneTime)
+            if (_description.Mode == MvxBindingMode.OneWay)
                 return null;
             EventHandler<TArgs> handler = (s, e) =>
             {

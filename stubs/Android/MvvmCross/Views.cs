@@ -1,5 +1,5 @@
 // Stand-in for MvvmCross 6's Android views and presenter (MvxActivity, the v4 MvxFragment and
-// MvxDialogFragment, MvxListView, MvxGridView, MvxSpinner): a view model is shown by starting the activity
+// MvxDialogFragment, MvxListView, MvxSpinner): a view model is shown by starting the activity
 // named like it; views carry their view model as the binding context of the layouts they inflate
 // (see Binding.cs). The bound lists show their ItemsSource through their item templates.
 using System;
@@ -176,38 +176,10 @@ namespace MvvmCross.Droid.Support.V4
 
 namespace MvvmCross.Platforms.Android.Binding.Views
 {
-    /// <summary>A list of its ItemsSource (local:MvxItemTemplate rows); ItemClick and ItemLongClick run with the row's item.</summary>
+    /// <summary>A list of its ItemsSource (local:MvxItemTemplate rows); ItemClick runs with the row's item.</summary>
     public class MvxListView : ListView
     {
         public MvxListView(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-            Adapter = new MvxAdapter(context) { ItemTemplateId = MvxAdapter.TemplateId(attrs, "MvxItemTemplate") };
-            base.ItemClick += (s, e) => Execute(ItemClick, e.Position);
-            base.ItemLongClick += (s, e) => Execute(ItemLongClick, e.Position);
-        }
-
-        public IEnumerable ItemsSource
-        {
-            get => (Adapter as MvxAdapter)?.ItemsSource;
-            set => ((MvxAdapter)Adapter).ItemsSource = value;
-        }
-
-        public new ICommand ItemClick { get; set; }
-
-        public new ICommand ItemLongClick { get; set; }
-
-        internal void Execute(ICommand command, int position)
-        {
-            var item = (Adapter as MvxAdapter)?.GetRawItem(position);
-            if (command?.CanExecute(item) == true)
-                command.Execute(item);
-        }
-    }
-
-    /// <summary>A grid of its ItemsSource, as MvxListView is a list.</summary>
-    public class MvxGridView : GridView
-    {
-        public MvxGridView(Context context, IAttributeSet attrs) : base(context, attrs)
         {
             Adapter = new MvxAdapter(context) { ItemTemplateId = MvxAdapter.TemplateId(attrs, "MvxItemTemplate") };
             base.ItemClick += (s, e) =>
