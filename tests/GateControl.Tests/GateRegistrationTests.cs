@@ -91,6 +91,17 @@ namespace GateControl.Tests
             Assert.NotNull(run.Server.Users.Find("Dora"));
             var dashboard = run.WaitFor<DashboardViewModel>();
             AppRun.Until(() => dashboard.MainScreen.GcButtonList?.SingleOrDefault()?.GCId == gate.GCId);
+
+            // A second gate, typed in on the registration screen the right menu's row opens.
+            OpenInternetReg(run);
+            AppRun.Type(AppRun.Screen, "IpAddress", "127.0.0.1");
+            AppRun.Type(AppRun.Screen, "Port", run.Server.TcpPort.ToString());
+            AppRun.Type(AppRun.Screen, "SimId", "8936000000000000002");
+            AppRun.Type(AppRun.Screen, "Username", "Eve");
+            AppRun.Type(AppRun.Screen, "Password", "1234");
+            AppRun.Press(AppRun.Screen, "SendCommand");
+            AppRun.Until(() => dashboard.MainScreen.GcButtonList?.Count == 2 && run.Top<DashboardViewModel>() != null);
+            Assert.Equal(new[] { SimId, "8936000000000000002" }, Settings.SavedNewButtonList.Select(g => g.SimId));
         }
 
         [Fact]

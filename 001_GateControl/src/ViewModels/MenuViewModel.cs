@@ -330,7 +330,7 @@ namespace GateControl.ViewModels
 			{
 				case 0:
 					{
-						Services.NavigationService.getInstance().ShowViewModel(Enums.ViewModelTypeEnum.GR, null);
+						NewButtonExecute();
 						break;
 					}
 				case 1:
