@@ -43,6 +43,8 @@ namespace GateControl.Tests
             Assert.Equal(new[] { LanguagesEnum.Hungarian, LanguagesEnum.English, LanguagesEnum.German, LanguagesEnum.Sweden, LanguagesEnum.Czech },
                 languages.ItemsSource.Cast<LanguagesEnum>());
             Assert.Equal(new[] { ThemesEnum.Green, ThemesEnum.Purple, ThemesEnum.Orange, ThemesEnum.Red }, themes.ItemsSource.Cast<ThemesEnum>());
+            Assert.Equal(new[] { "Hungarian", "English", "German", "Swedish", "Czech" }, AppRun.RowTexts(languages));
+            Assert.Equal(new[] { "Green", "Purple", "Orange", "Red" }, AppRun.RowTexts(themes));
             themes.SetSelection(3);
             languages.SetSelection(2);
             AppRun.Bound<Button>(root, "Click", "CancelCommand").PerformClick();
