@@ -65,7 +65,7 @@ namespace Android.Content
 
         public string GetString(int resId) => Resources.GetString(resId);
 
-        public TypedArray ObtainStyledAttributes(IAttributeSet set, int[] attrs) => new TypedArray();
+        public TypedArray ObtainStyledAttributes(IAttributeSet set, int[] attrs) => new TypedArray(ResourceFiles.StyledValues(set, attrs));
     }
 
     public class ContextWrapper : Context
@@ -631,16 +631,19 @@ namespace Android.Content.Res
         }
     }
 
-    /// <summary>Styled attributes are not read: every one is absent (the layouts set none of the app's own).</summary>
+    /// <summary>The values a layout element gives for a styleable's attributes, in the styleable's order; null where it gives none.</summary>
     public class TypedArray : Java.Lang.Object
     {
-        internal TypedArray()
+        private readonly string[] _values;
+
+        internal TypedArray(string[] values)
         {
+            _values = values;
         }
 
-        public string GetString(int index) => null;
+        public string GetString(int index) => index < _values.Length ? _values[index] : null;
 
-        public int GetInteger(int index, int defValue) => defValue;
+        public int GetInteger(int index, int defValue) => GetString(index) is string value ? int.Parse(value, System.Globalization.CultureInfo.InvariantCulture) : defValue;
 
         public void Recycle()
         {

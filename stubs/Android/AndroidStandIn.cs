@@ -347,6 +347,7 @@ namespace Android.App
         private static readonly Dictionary<(string Kind, string Name), int> ResourceIds = new Dictionary<(string, string), int>();
         private static readonly Dictionary<int, string> ResourceNames = new Dictionary<int, string>();
         private static readonly Dictionary<string, int> PlatformIds = new Dictionary<string, int>();
+        private static readonly Dictionary<int[], string> Styleables = new Dictionary<int[], string>();
         private static bool _resourcesRegistered;
 
         /// <summary>
@@ -363,6 +364,9 @@ namespace Android.App
                     var kind = nested.Name.ToLowerInvariant();
                     foreach (var field in nested.GetFields(BindingFlags.Public | BindingFlags.Static))
                     {
+                        // A styleable (an int[] of Resource.Styleable) is known by the array itself.
+                        if (field.GetValue(null) is int[] styleable)
+                            Styleables[styleable] = field.Name;
                         if (field.FieldType != typeof(int))
                             continue;
                         var value = (int)field.GetValue(null);
@@ -383,6 +387,14 @@ namespace Android.App
             EnsureResources();
             lock (Sync)
                 return ResourceNames.TryGetValue(id, out var name) ? name : null;
+        }
+
+        /// <summary>The name of the registered R class's styleable that is this very array, or null.</summary>
+        internal static string StyleableName(int[] attrs)
+        {
+            EnsureResources();
+            lock (Sync)
+                return attrs != null && Styleables.TryGetValue(attrs, out var name) ? name : null;
         }
 
         private static void EnsureResources()

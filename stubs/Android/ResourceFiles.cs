@@ -1,8 +1,8 @@
 // Stand-in for Android's compiled resources: reads the app's Resources folder (layout/, values/) next to the
 // running program, as a Xamarin.Android project holds it. A layout's id names its file through the app's
 // Resource class (Resource.Layout.X -> layout/X.xml); inflating builds the view tree from the file: element
-// name -> view type, android:id="@+id/x" -> Resource.Id.x, a <merge> root. Strings and colours come from
-// values/*.xml.
+// name -> view type, android:id="@+id/x" -> Resource.Id.x, a <merge> root. Strings, colours and the
+// styleables' attributes come from values/*.xml.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -40,6 +40,7 @@ namespace Android.Content.Res
         private static readonly ConcurrentDictionary<string, XElement> Layouts = new ConcurrentDictionary<string, XElement>();
         private static readonly ConcurrentDictionary<string, Type> ViewTypes = new ConcurrentDictionary<string, Type>();
         private static Dictionary<string, Dictionary<string, string>> _values;
+        private static ILookup<string, string> _styleables;
 
         private static string Folder(string name) => Path.Combine(AndroidStandIn.ResourcesDirectory, name);
 
@@ -53,6 +54,21 @@ namespace Android.Content.Res
             if (!_values.TryGetValue(kind, out var names) || !names.TryGetValue(name, out var value))
                 return null;
             return value.StartsWith("@" + kind + "/", StringComparison.Ordinal) ? Value(kind, value.Substring(kind.Length + 2)) : value;
+        }
+
+        /// <summary>
+        /// The values the layout element gives (any namespace) for the attributes values/*.xml declares in the
+        /// styleable that attrs is, in their declared order; an attribute it doesn't give is null.
+        /// </summary>
+        internal static string[] StyledValues(IAttributeSet set, int[] attrs)
+        {
+            _styleables ??= (Directory.Exists(Folder("values"))
+                    ? Directory.GetFiles(Folder("values"), "*.xml").SelectMany(f => XDocument.Load(f).Root.Elements("declare-styleable"))
+                    : Enumerable.Empty<XElement>())
+                .SelectMany(s => s.Elements("attr").Select(a => ((string)s.Attribute("name"), (string)a.Attribute("name"))))
+                .ToLookup(a => a.Item1, a => a.Item2);
+            var styleable = AndroidStandIn.StyleableName(attrs);
+            return styleable == null ? new string[0] : _styleables[styleable].Select(name => (set as LayoutAttributeSet)?[name]).ToArray();
         }
 
         /// <summary>As aapt reads a value: quotes keep white space (and are dropped), else runs of it become one space; \n, \t, \', \" and \\ escapes.</summary>
