@@ -804,11 +804,14 @@ namespace Android.Widget
             set => RawAdapter = value;
         }
 
-        /// <summary>Selects the item and raises ItemSelected (not again from inside its own ItemSelected handler).</summary>
+        /// <summary>
+        /// Selects the item and raises ItemSelected, as Android's layout pass does: only for a position the
+        /// adapter holds, and not again from inside its own ItemSelected handler.
+        /// </summary>
         public override void SetSelection(int position)
         {
             base.SetSelection(position);
-            if (_selecting)
+            if (_selecting || position < 0 || position >= Count)
                 return;
             _selecting = true;
             try
