@@ -234,8 +234,12 @@ namespace MvvmCross.Binding.Bindings.Source
 
         private void OnChanged()
         {
-            Unsubscribe();
-            Subscribe();
+            // Properties change on whichever thread sets them, so two changes may re-subscribe at once.
+            lock (_subscriptions)
+            {
+                Unsubscribe();
+                Subscribe();
+            }
             Changed?.Invoke(this, EventArgs.Empty);
         }
 
@@ -248,7 +252,8 @@ namespace MvvmCross.Binding.Bindings.Source
 
         public void Dispose()
         {
-            Unsubscribe();
+            lock (_subscriptions)
+                Unsubscribe();
             Changed = null;
         }
     }
