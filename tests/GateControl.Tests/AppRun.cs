@@ -74,9 +74,16 @@ namespace GateControl.Tests
             Until(() => dashboard.MainScreen.GcButtonList?.Count == 1);
             var view = AndroidStandIn.TopActivity;
             ItemClick(view.FindViewById<Android.Widget.GridView>(GateControl.Droid.Resource.Id.gridView), 0);
+            return ShowPage<T>(menuIndex);
+        }
+
+        /// <summary>Taps the left menu's entry for the page and returns the page it shows.</summary>
+        public T ShowPage<T>(int menuIndex) where T : Android.Support.V4.App.Fragment
+        {
+            var dashboard = WaitFor<DashboardViewModel>();
             Until(() => dashboard.Menu.MenuItems.Any(m => m.MenuIndex == menuIndex));
-            ItemClick(Bound<Android.Widget.ListView>(view.ContentView, "ItemsSource", "MenuItems"), dashboard.Menu.MenuItems.ToList().FindIndex(m => m.MenuIndex == menuIndex));
-            return ((GateControl.Droid.Views.DashboardView)view).SupportFragmentManager.Fragments.OfType<T>().Single();
+            ItemClick(Bound<Android.Widget.ListView>(Screen, "ItemsSource", "MenuItems"), dashboard.Menu.MenuItems.ToList().FindIndex(m => m.MenuIndex == menuIndex));
+            return ((GateControl.Droid.Views.DashboardView)AndroidStandIn.TopActivity).SupportFragmentManager.Fragments.OfType<T>().Single();
         }
 
         /// <summary>A tap on the row at the position of a list or grid.</summary>
@@ -108,6 +115,10 @@ namespace GateControl.Tests
             return Tree(root).Where(Binds).OfType<T>().FirstOrDefault()
                 ?? throw new Xunit.Sdk.XunitException($"No {typeof(T).Name} binds {target} to {source}.");
         }
+
+        /// <summary>The words each row of a bound list or spinner shows (its item template's Text binding of the item).</summary>
+        public static string[] RowTexts(Android.Widget.AdapterView list)
+            => Enumerable.Range(0, list.Count).Select(i => Bound<Android.Widget.TextView>(list.GetChildAt(i), "Text", "").Text).ToArray();
 
         /// <summary>The views of the screen on top.</summary>
         public static Android.Views.View Screen => AndroidStandIn.TopActivity.ContentView;

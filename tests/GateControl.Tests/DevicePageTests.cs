@@ -99,9 +99,11 @@ namespace GateControl.Tests
             var status = (StatusViewModel)page.ViewModel;
 
             var outputs = page.View.FindViewById<ListView>(Resource.Id.StatusFragment_OutputsListView);
-            AppRun.Until(() => outputs.Adapter != null && status.IsVisibleControllers && status.SelectedItem?.StatusInfoObj != null);
+            // The name is the read's last step.
+            var name = AppRun.Bound<TextView>(page.View, "Text", "FullName");
+            AppRun.Until(() => outputs.Adapter != null && status.IsVisibleControllers && !string.IsNullOrEmpty(name.Text));
             var info = status.SelectedItem.StatusInfoObj;
-            Assert.Equal((75, 13f, 12, "Gate - FW: 8.01.00"), (info.Gsm, info.Power, info.ResponseTime, AppRun.Bound<TextView>(page.View, "Text", "FullName").Text));
+            Assert.Equal((75, 13f, 12, "Gate - FW: 8.01.00"), (info.Gsm, info.Power, info.ResponseTime, name.Text));
             Assert.Equal(4, status.InputList.Count);
             Assert.False(status.OutputList[0].IsActive);
 
@@ -138,7 +140,9 @@ namespace GateControl.Tests
             if (AppProcess.Fork(this)) return;
             // A window still to come.
             using var run = new AppRun(r => (r.Server.Properties["GATE:GPRM.ON"], r.Server.Properties["GATE:GPRM.OFF"]) = ("2027.02.15. 07:00:00", "2027.02.21. 00:00:00"));
-            var page = run.OpenPage<SettingsFragment>(2);
+            // The page is shown twice, as a user comes back to it.
+            run.OpenPage<SettingsFragment>(2);
+            var page = run.ShowPage<SettingsFragment>(2);
             var settings = (SettingsViewModel)page.ViewModel;
 
             AppRun.Press(page.View, "ConnectCommand");
@@ -146,8 +150,9 @@ namespace GateControl.Tests
             AppRun.Until(() => settings.ToTime == new DateTime(2027, 2, 21));
             Assert.Equal((GlobalSecurityEnum.AcceptUser, true, new DateTime(2027, 2, 15, 7, 0, 0)), (settings.SelectedGlobalSecurity, settings.IsEnableDate, settings.FromDate));
 
-            // Denied from the spinner, a new window from the pickers; an end before the start is refused.
-            page.View.FindViewById<Spinner>(Resource.Id.spinner_security).SetSelection(settings.SecurityList.IndexOf(GlobalSecurityEnum.Denied));
+            // Accept calls from the spinner's rows, a new window from the pickers; an end before the start is refused.
+            var types = page.View.FindViewById<Spinner>(Resource.Id.spinner_security);
+            types.SetSelection(Array.IndexOf(AppRun.RowTexts(types), "Accept calls"));
             AppRun.PickDateTime(page.View.FindViewById<Button>(Resource.Id.endDate_button), new DateTime(2027, 3, 6, 18, 30, 0));
             AppRun.PickDateTime(page.View.FindViewById<Button>(Resource.Id.startDate_button), new DateTime(2027, 3, 2, 8, 0, 0));
             AppRun.PickDateTime(page.View.FindViewById<Button>(Resource.Id.endDate_button), new DateTime(2027, 3, 1, 18, 30, 0));
@@ -156,8 +161,14 @@ namespace GateControl.Tests
 
             AppRun.Press(page.View, "SaveCommand");
             AppRun.Until(() => run.LastDialog == settings.SharedTextSource.GetText("SaveSuccessfully"));
-            Assert.Equal(("D", "2027.03.02. 08:00:00", "2027.03.06. 18:30:00"),
+            Assert.Equal(("B", "2027.03.02. 08:00:00", "2027.03.06. 18:30:00"),
                 (run.Server.Properties["GATE:GPRM.TYPE"], run.Server.Properties["GATE:GPRM.ON"], run.Server.Properties["GATE:GPRM.OFF"]));
+
+            // None: no rule and no window.
+            types.SetSelection(Array.IndexOf(AppRun.RowTexts(types), "None"));
+            Assert.False(settings.IsEnableDate);
+            AppRun.Press(page.View, "SaveCommand");
+            AppRun.Until(() => run.Server.Properties["GATE:GPRM.TYPE"] == "");
         }
     }
 }

@@ -89,6 +89,9 @@ namespace GateControl.Tests
             // New user: a bad phone number is refused, then it is saved (USR.ADD) and listed.
             PressId(page.View, Resource.Id.newButton);
             var edit = run.WaitFor<EditUserViewModel>();
+            // An administrator's roles, in words.
+            Assert.Equal(new[] { "User", "Administrator", "Open", "PIN", "PIN in a time window" },
+                AppRun.RowTexts(AppRun.Bound<MvxSpinner>(AppRun.Screen, "ItemsSource", "RuleList")));
             AppRun.Type(AppRun.Screen, "UserItem.Name", "Dan");
             AppRun.Type(AppRun.Screen, "UserItem.PhoneNumber", "36x");
             AppRun.Press(AppRun.Screen, "SaveCommand");
@@ -293,8 +296,9 @@ namespace GateControl.Tests
             var calendar = page.View.FindViewById<Droid.Views.Calendar.Calendar>(Resource.Id.HolidaysFragment_Calendar);
             var weeks = calendar.FindViewById<ListView>(Resource.Id.list_view);
             int[] dayIds = { Resource.Id.day1Monday, Resource.Id.day2Tuesday, Resource.Id.day3Wednesday, Resource.Id.day4Thursday, Resource.Id.day5Friday, Resource.Id.day6Saturday, Resource.Id.day7Sunday };
-            void Tap(DateTime day) => Enumerable.Range(0, weeks.Count).SelectMany(w => dayIds.Select(id => weeks.GetChildAt(w).FindViewById<ExtraButtonOnlyText>(id)))
-                .First(b => b.Date == day && b.IsEnabled).PerformClick();
+            ExtraButtonOnlyText Day(DateTime day) => Enumerable.Range(0, weeks.Count).SelectMany(w => dayIds.Select(id => weeks.GetChildAt(w).FindViewById<ExtraButtonOnlyText>(id)))
+                .First(b => b.Date == day && b.IsEnabled);
+            void Tap(DateTime day) => Day(day).PerformClick();
             var save = page.View.FindViewById<Button>(Resource.Id.HolidaysFragment_SaveAction_Button);
 
             // The calendar marks the controller's days.
@@ -309,6 +313,8 @@ namespace GateControl.Tests
             // Unmark the 10th, mark the 3rd and the 17th, save: THL.DEL and THL.ADD.
             Tap(month.AddDays(9));
             Tap(month.AddDays(2));
+            // A tapped day shows as picked at once.
+            Assert.Equal(calendar.SelectedTextColor.ToArgb(), Day(month.AddDays(2)).CurrentTextColor);
             Tap(month.AddDays(16));
             save.PerformClick();
             AppRun.Until(() => holidays.HolidayList.Count == 3 && Cell(run, "HOL", month.AddDays(9).ToString("yyyy.MM.dd"), "date") == null);
