@@ -364,12 +364,13 @@ namespace Android.App
                     var kind = nested.Name.ToLowerInvariant();
                     foreach (var field in nested.GetFields(BindingFlags.Public | BindingFlags.Static))
                     {
+                        var raw = field.GetValue(null);
                         // A styleable (an int[] of Resource.Styleable) is known by the array itself.
-                        if (field.GetValue(null) is int[] styleable)
+                        if (raw is int[] styleable)
                             Styleables[styleable] = field.Name;
                         if (field.FieldType != typeof(int))
                             continue;
-                        var value = (int)field.GetValue(null);
+                        var value = (int)raw;
                         // Names are case-sensitive (cancelButton, CancelButton); the lower-cased name is a fallback.
                         ResourceIds[(kind, field.Name)] = value;
                         ResourceIds.TryAdd((kind, field.Name.ToLowerInvariant()), value);
