@@ -39,18 +39,22 @@ namespace Android.Content.Res
     {
         private static readonly ConcurrentDictionary<string, XElement> Layouts = new ConcurrentDictionary<string, XElement>();
         private static readonly ConcurrentDictionary<string, Type> ViewTypes = new ConcurrentDictionary<string, Type>();
+        private static List<XElement> _valueElements;
         private static Dictionary<string, Dictionary<string, string>> _values;
         private static ILookup<string, string> _styleables;
 
         private static string Folder(string name) => Path.Combine(AndroidStandIn.ResourcesDirectory, name);
 
+        /// <summary>The top-level elements of values/*.xml, read once.</summary>
+        private static List<XElement> ValueElements() => _valueElements ??= Directory.Exists(Folder("values"))
+            ? Directory.GetFiles(Folder("values"), "*.xml").SelectMany(f => XDocument.Load(f).Root.Elements()).ToList()
+            : new List<XElement>();
+
         /// <summary>A value of values/*.xml by kind ("string", "color", "dimen") and name, references followed; null when missing.</summary>
         internal static string Value(string kind, string name)
         {
-            _values ??= Directory.Exists(Folder("values"))
-                ? Directory.GetFiles(Folder("values"), "*.xml").SelectMany(f => XDocument.Load(f).Root.Elements())
-                    .GroupBy(e => e.Name.LocalName).ToDictionary(g => g.Key, g => g.ToDictionary(e => (string)e.Attribute("name"), e => Unescape(e.Value)))
-                : new Dictionary<string, Dictionary<string, string>>();
+            _values ??= ValueElements()
+                .GroupBy(e => e.Name.LocalName).ToDictionary(g => g.Key, g => g.ToDictionary(e => (string)e.Attribute("name"), e => Unescape(e.Value)));
             if (!_values.TryGetValue(kind, out var names) || !names.TryGetValue(name, out var value))
                 return null;
             return value.StartsWith("@" + kind + "/", StringComparison.Ordinal) ? Value(kind, value.Substring(kind.Length + 2)) : value;
@@ -62,9 +66,7 @@ namespace Android.Content.Res
         /// </summary>
         internal static string[] StyledValues(IAttributeSet set, int[] attrs)
         {
-            _styleables ??= (Directory.Exists(Folder("values"))
-                    ? Directory.GetFiles(Folder("values"), "*.xml").SelectMany(f => XDocument.Load(f).Root.Elements("declare-styleable"))
-                    : Enumerable.Empty<XElement>())
+            _styleables ??= ValueElements().Where(e => e.Name.LocalName == "declare-styleable")
                 .SelectMany(s => s.Elements("attr").Select(a => ((string)s.Attribute("name"), (string)a.Attribute("name"))))
                 .ToLookup(a => a.Item1, a => a.Item2);
             var styleable = AndroidStandIn.StyleableName(attrs);
