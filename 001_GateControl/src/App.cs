@@ -92,12 +92,12 @@ namespace GateControl
                     Settings.SavedLanguage = LanguagesEnum.German;
                     Settings.SavedSelectedLang = LanguagesEnum.German.ToString();
                 }
-                else if(ci.Name.Contains("se"))
+                else if(ci.Name.Contains("sv"))
                 {
                     Settings.SavedLanguage = LanguagesEnum.Sweden;
                     Settings.SavedSelectedLang = LanguagesEnum.Sweden.ToString();
                 }
-                else if(ci.Name.Contains("cz"))
+                else if(ci.Name.Contains("cs"))
                 {
                     Settings.SavedLanguage = LanguagesEnum.Czech;
                     Settings.SavedSelectedLang = LanguagesEnum.Czech.ToString();
