@@ -192,9 +192,11 @@ namespace GateControl.Services
             // observes completion or exceptions. Results arrive only through the handlers.
             Task.Factory.StartNew(async () =>
             {
-                // A blocking Wait on a pool thread. If a sequence throws before releasing, later
-                // commands wait forever.
+                // A blocking Wait on a pool thread. A sequence that throws before releasing
+                // releases in its catch, so later commands do not wait forever.
                 mutex.Wait();
+                try
+                {
                 operationLoadingHandler(true, SharedTextSourceSingleton.Instance.SharedTextSource.GetText("ConnectToServer"));
 
                 var authenticateStatus = await Authenticate(device);
@@ -241,6 +243,13 @@ namespace GateControl.Services
                 }
 
                 LastCommandCalled(statusResponse, operationCompletedHandler, operationLoadingHandler);
+                }
+                catch
+                {
+                    mutex.Release();
+                    operationLoadingHandler(false, "");
+                    throw;
+                }
             });
         }
 
@@ -249,6 +258,8 @@ namespace GateControl.Services
             Task.Factory.StartNew(async () =>
             {
                 mutex.Wait();
+                try
+                {
                 progressbarLoadingHandler(true, SharedTextSourceSingleton.Instance.SharedTextSource.GetText("ConnectToServer"));
 
                 var authenticateStatus = await Authenticate(device);
@@ -287,6 +298,13 @@ namespace GateControl.Services
                 _socket.Disconnect();
 
                 mutex.Release();
+                }
+                catch
+                {
+                    mutex.Release();
+                    progressbarLoadingHandler(false, "");
+                    throw;
+                }
             });
         }
 
@@ -295,6 +313,8 @@ namespace GateControl.Services
             Task.Factory.StartNew(async () =>
          {
              mutex.Wait();
+             try
+             {
              progressbarLoadingHandler(true, SharedTextSourceSingleton.Instance.SharedTextSource.GetText("ConnectToServer"));
 
              var authenticateStatus = await Authenticate(device);
@@ -335,6 +355,13 @@ namespace GateControl.Services
              _socket.Disconnect();
 
              mutex.Release();
+             }
+             catch
+             {
+                 mutex.Release();
+                 progressbarLoadingHandler(false, "");
+                 throw;
+             }
          });
         }
 
