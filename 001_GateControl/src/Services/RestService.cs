@@ -91,9 +91,10 @@ namespace GateControl.Services
                 str2 = Helper.CreateErrorList(statusResponse.Error, 0);
                 // The server reports errors in the body even with an OK status, so a non-empty
                 // error list is reported as UNKNOWN_ERROR and null is returned. On this path the
-                // loading handler is not turned off.
+                // loading handler is turned off before the result.
                 if (str2.Length > 0)
                 {
+                    operationLoadingHandler(false, "");
                     showResultHandler(ResponseStatusEnum.UNKNOWN_ERROR, str2);
                     return null;
                 }
