@@ -215,8 +215,8 @@ namespace GateControl.Services
 
         public static LanguagesEnum SavedLanguage
         {
-            get => JsonConvert.DeserializeObject<LanguagesEnum>(
-                AppSettings.GetValue(LanguageKey, LanguageDefault));
+            get => JsonConvert.DeserializeObject<LanguagesEnum?>(
+                AppSettings.GetValue(LanguageKey, LanguageDefault)) ?? default(LanguagesEnum);
             set
             {
                 var jsonValue = JsonConvert.SerializeObject(value);
