@@ -16,7 +16,7 @@ namespace GateControl.Utils
         {
             get
             {
-                return " ^(\\+)?[0-9][0-9]{0,29}";
+                return "^(\\+)?[0-9][0-9]{0,29}$";
             }
         }
     }
