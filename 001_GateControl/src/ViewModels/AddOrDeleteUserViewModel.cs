@@ -105,7 +105,7 @@ namespace GateControl.ViewModels
                 {
                     var nbi = new NewButtonItem();
                     nbi.IpAddress = UserItem.GcIpAddress;
-                    nbi.Port = UserItem.GcPort;
+                    nbi.Port = UserItem.GcPort ?? GcItem?.Port;
                     nbi.SimId = UserItem.GcSimId;
                     // Each request built here uses the fixed password "RP0".
                     nbi.Password = "RP0";
@@ -256,7 +256,7 @@ namespace GateControl.ViewModels
             this.IsVisibleOuts = TellService.IsGateControlMode2(GcItem);
 
             // Device calls run only when the device item has an IP address.
-            if (GcItem.IpAddress != null)
+            if (GcItem != null && GcItem.IpAddress != null)
             {
                 var nbi = new NewButtonItem();
                 nbi.IpAddress = GcItem.IpAddress;
