@@ -86,8 +86,8 @@ namespace GateControl.ViewModels
                 else
                 {
                     // An add message for a triple that is already saved is ignored, so a repeated
-                    // registration never creates duplicates. savedDevList may be null here if
-                    // nothing was saved before.
+                    // registration never creates duplicates. If nothing was saved before, a new
+                    // list is started.
                     if (savedDevItem == null)
                     {
                         DeviceRegistrationItem devItem = new DeviceRegistrationItem
@@ -98,6 +98,10 @@ namespace GateControl.ViewModels
                             Port = message.NewButton.Port,
                             IpAddress = message.NewButton.IpAddress
                         };
+                        if (savedDevList == null)
+                        {
+                            savedDevList = new List<DeviceRegistrationItem>();
+                        }
                         savedDevList.Add(devItem);
                         Settings.SavedDeviceRegistrationList = savedDevList;
                     }
@@ -330,8 +334,7 @@ namespace GateControl.ViewModels
                             x.SimId == SelectedDeviceRegistrationItem.SimId);
                         }
                         // Another path may have completed the registration meanwhile. Then the
-                        // entry is removed from the pending list, and the code below still runs
-                        // against the savedDevList snapshot taken before that removal.
+                        // entry is removed from the pending list and the resend stops there.
                         if (checkNbi != null)
                         {
                             DialogService.ShowDialogBox(SharedTextSource.GetText("InformationHeader"), SharedTextSource.GetText("InTheMeantimeSuccessfulRecordingText"));
@@ -355,12 +358,12 @@ namespace GateControl.ViewModels
                                     DeviceRegistrationList = new ObservableCollection<DeviceRegistrationItem>(newDeviceRegistrationList);
                                 }
                             }
+                            return;
                         }
                         if (savedDevList != null && savedDevList.Count > 0)
                         {
-                            // This searches the snapshot taken before any removal above. The entry
-                            // is therefore still found, and the existence check runs even for
-                            // units just shown as already recorded.
+                            // This searches the pending list snapshot. It is reached only for
+                            // units that are not yet on the home list.
                             DeviceRegistrationItem result = savedDevList.SingleOrDefault(x => x.IpAddress == SelectedDeviceRegistrationItem.IpAddress &&
                             x.Port == SelectedDeviceRegistrationItem.Port &&
                             x.SimId == SelectedDeviceRegistrationItem.SimId);
@@ -520,7 +523,7 @@ namespace GateControl.ViewModels
         public void RegistrationProcessUnit(NewButtonItem nbi)
         {
             List<NewButtonItem> newBtnItemList = new List<NewButtonItem>();
-            List<NewButtonItem> savedNi = Settings.SavedNewButtonList;
+            List<NewButtonItem> savedNi = Settings.SavedNewButtonList ?? new List<NewButtonItem>();
             // The match here also requires the password. A saved button with the same triple but a
             // different password falls into the append branch, and the final SimId grouping then
             // keeps the older saved button instead of the new one.
