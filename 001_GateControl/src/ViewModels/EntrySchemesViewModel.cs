@@ -223,8 +223,8 @@ namespace GateControl.ViewModels
                             if (SelectedItem != null)
                             {
                                 GetScheme();
-                                DialogService.HideProgressBar();
                             }
+                            DialogService.HideProgressBar();
                         }
                         else
                         {
@@ -372,6 +372,7 @@ namespace GateControl.ViewModels
         {
             SelectedItem = item;
             EntrySchemeList = null;
+            SelectedEntrySchemeItem = null;
         }
 
         #endregion
