@@ -313,13 +313,16 @@ namespace GateControl.ViewModels
 				DialogService.ShowProgressBar(SharedTextSource.GetText("Loading"));
 				Task.Factory.StartNew(() =>
 				{
-					// When no gate is selected, nothing is fetched and the progress bar is not
-					// hidden here.
+					// When no gate is selected, nothing is fetched and the progress bar is hidden.
 					if (NetworkService.CheckInternet() != NetworkEnum.None)
 					{
 						if (SelectedItem != null)
 						{
 							GetEventLogs();
+							DialogService.HideProgressBar();
+						}
+						else
+						{
 							DialogService.HideProgressBar();
 						}
 					}
@@ -410,6 +413,10 @@ namespace GateControl.ViewModels
 						{
 							NumberOfDownloaded = 0;
 							GetEventLogs();
+							DialogService.HideProgressBar();
+						}
+						else
+						{
 							DialogService.HideProgressBar();
 						}
 					}
@@ -677,6 +684,10 @@ namespace GateControl.ViewModels
 									}
 								}
 							}
+						}
+						else
+						{
+							DialogService.HideProgressBar();
 						}
 					}
 					else
