@@ -155,13 +155,13 @@ namespace GateControl.ViewModels
                 {
                     if (NetworkService.CheckInternet() != NetworkEnum.None)
                     {
-                        // With no gate selected, neither branch hides the progress bar.
+                        // The progress bar is hidden whether or not a gate is selected.
                         if (SelectedItem != null)
                         {
                             GetHoliday();
                             MessengerService.Publish(new CalendarMessageWp(this));
-                            DialogService.HideProgressBar();
                         }
+                        DialogService.HideProgressBar();
                     }
                     else
                     {
@@ -209,17 +209,9 @@ namespace GateControl.ViewModels
                     {
                         if (HolidayList.Count > 0)
                         {
-                            // Items are added on the main thread because HolidayList may be bound
-                            // to the view. The call's second argument is true, as in every other
-                            // main-thread call here.
-                            InvokeOnMainThread(() =>
-                            {
-                                foreach (var i in hList)
-                                {
-                                    HolidayList.Add(i);
-                                }
-                                RaisePropertyChanged(() => HolidayList);
-                            }, true);
+                            // The downloaded items are appended into a new collection, which is
+                            // assigned before the list is rebuilt below.
+                            HolidayList = new ObservableCollection<HolidayItem>(HolidayList.Concat(hList));
                         }
                         else
                         {
@@ -286,7 +278,7 @@ namespace GateControl.ViewModels
         /// </summary>
         private void SaveExecute()
         {
-            if (HolidayList != null)
+            if (HolidayList != null && Settings.SavedHolidayList != null)
             {
                 InvokeOnMainThread(() =>
                 {
@@ -295,9 +287,9 @@ namespace GateControl.ViewModels
                     {
                         if (NetworkService.CheckInternet() != NetworkEnum.None)
                         {
-                            // This assumes SavedHolidayList is not null. It is set in GetHoliday
-                            // whenever HolidayList is loaded, and the list-empty message clears
-                            // both.
+                            // SavedHolidayList is checked for null before the task starts. It is
+                            // set in GetHoliday whenever HolidayList is loaded, and the list-empty
+                            // message clears both.
                             var actualHolidayList = new ObservableCollection<HolidayItem>(Settings.SavedHolidayList);
                             SeparationSelectedDatesToLists(actualHolidayList);
                             if (IsNotEquivalentValues(actualHolidayList))
