@@ -216,6 +216,13 @@ namespace GateControl.ViewModels
                         SharedTextSource.GetText("InCorrectIdFormatum"));
                     return;
                 }
+                int parsedPort;
+                if (!int.TryParse(Port, out parsedPort))
+                {
+                    DialogService.ShowSaveSuccessfullyBox(SharedTextSource.GetText("InformationHeader"),
+                        SharedTextSource.GetText("HelpPort"));
+                    return;
+                }
                 InvokeOnMainThread(() =>
                 {
                     DialogService.ShowProgressBar(SharedTextSource.GetText("Processing"));
@@ -225,9 +232,8 @@ namespace GateControl.ViewModels
                     // the background thread.
                     Task.Factory.StartNew(() =>
                     {
-                        // PushReg calls int.Parse(Port), and validation only checks that Port is
-                        // non-empty. A non-numeric or out-of-range port throws FormatException or
-                        // OverflowException inside the task.
+                        // PushReg calls int.Parse(Port). Validation above has already checked that
+                        // Port parses as an int, so it does not throw here.
                         var pushResult = PushReg();
                         var tmpNewButtonItem = CreateTempNewButton();
                         
