@@ -707,8 +707,7 @@ namespace GateControl.ViewModels
           IsVisibleBGate = newButtonItem.IsVisibleBGate;
           IsVisibleLGate = newButtonItem.IsVisibleLGate;
           IsOpenBGate = newButtonItem.IsOpenBGate;
-          // IsOpenLGate is set from IsVisibleLGate, not from IsOpenLGate.
-          IsOpenLGate = newButtonItem.IsVisibleLGate;
+          IsOpenLGate = newButtonItem.IsOpenLGate;
 
           // только на обновление статуса
           if(simId == previousSimId)
