@@ -33,6 +33,7 @@ namespace GateControl.ViewModels
 		private Enums.ThemesEnum _themes;
 		private TrulyObservableCollection<MenuItem>? _menuItems;
 		private TrulyObservableCollection<RightMenuItem>? _rightMenuItems;
+		private MenuItem _lastSelectedItem = null!;
 
 		#endregion
 
@@ -384,9 +385,16 @@ namespace GateControl.ViewModels
 
 		public MenuItem LastSelectedItem
 		{
-			get;
-			set;
-		} = null!;
+			get
+			{
+				return _lastSelectedItem;
+			}
+			set
+			{
+				_lastSelectedItem = value;
+				RaisePropertyChanged(() => LastSelectedItem);
+			}
+		}
 
 		public Enums.ThemesEnum Themes
 		{
