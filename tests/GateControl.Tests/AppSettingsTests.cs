@@ -47,10 +47,17 @@ namespace GateControl.Tests
             Assert.Equal(new[] { "Green", "Purple", "Orange", "Red" }, AppRun.RowTexts(themes));
             themes.SetSelection(3);
             languages.SetSelection(2);
+            // A password switched on but typed twice differently is refused, and Cancel leaves it off.
+            AppRun.Bound<CheckBox>(root, "Click", "IsToggleCheckedCommand").PerformClick();
+            AppRun.Bound<EditText>(root, "Text", "Password").Text = "1357";
+            AppRun.Bound<EditText>(root, "Text", "PasswordAgain").Text = "1358";
+            AndroidStandIn.TopActivity.FindViewById<Button>(Resource.Id.ApplyModuleSettingsButton).PerformClick();
+            Assert.Equal(settings.TextSource.GetText("SamePasswordText"), run.LastDialog);
             AppRun.Bound<Button>(root, "Click", "CancelCommand").PerformClick();
             run.WaitFor<DashboardViewModel>();
             Assert.Equal(ThemesEnum.Green, Settings.SavedTheme);
             Assert.Equal(LanguagesEnum.English, Settings.SavedLanguage);
+            Assert.False(Settings.SavedPasswordToggle);
 
             run.RightMenu(1);
             settings = run.WaitFor<ModuleSettingsViewModel>();

@@ -278,13 +278,11 @@ namespace GateControl.ViewModels
             // toggle value was stored before.
             if(CurrentPlatform != PlatformEnum.WP8)
             { 
-			    Services.Settings.SavedPasswordToggle = _isToggleChecked;
-
                 // Turning the toggle off clears both input fields and the stored password, so a
                 // later enable starts empty.
                 if (!_isToggleChecked)
                 {
-                    if (!string.IsNullOrEmpty(_password) || !string.IsNullOrEmpty(_passwordAgain))
+                    if (!string.IsNullOrEmpty(_password) || !string.IsNullOrEmpty(_passwordAgain) || !string.IsNullOrEmpty(Services.Settings.SavedPassword))
                     {
                         Password = PasswordAgain = Services.Settings.SavedPassword = string.Empty;
                     }
@@ -294,7 +292,7 @@ namespace GateControl.ViewModels
             // Any password problem returns before language, theme, tiles, player, button order or
             // background are saved, and the screen stays open. Both fields must be non-empty and
             // equal.
-            if (Services.Settings.SavedPasswordToggle)
+            if (CurrentPlatform != PlatformEnum.WP8 ? _isToggleChecked : Services.Settings.SavedPasswordToggle)
             {
                 if(!string.IsNullOrEmpty(Password) && !string.IsNullOrEmpty(PasswordAgain))
                 { 
@@ -314,6 +312,11 @@ namespace GateControl.ViewModels
                     DialogService.ShowDialogBox(TextSource.GetText("PasswordTitle"), TextSource.GetText("PasswordText"));
                     return;
                 }
+            }
+
+            if (CurrentPlatform != PlatformEnum.WP8)
+            {
+                Services.Settings.SavedPasswordToggle = _isToggleChecked;
             }
 
 		    // Each group below is stored and announced only when it differs from the saved value,
@@ -525,13 +528,14 @@ namespace GateControl.ViewModels
         public MvxCommand IsToggleCheckedCommand => _isToggleCheckedCommand ?? (_isToggleCheckedCommand = new MvxCommand(IsToggleCheckedExecute));
 
         /// <summary>
-        /// Turning the toggle off removes the stored password at once, before Save is pressed.
+        /// Turning the toggle off removes the stored password at once only while the stored toggle
+        /// is already off; otherwise Save removes it.
         /// </summary>
         private void IsToggleCheckedExecute()
 		{
             IsToggleChecked = !IsToggleChecked;
 
-            if (!IsToggleChecked)
+            if (!IsToggleChecked && !Services.Settings.SavedPasswordToggle)
             {
                 DeletePasswordExecute();
             }
