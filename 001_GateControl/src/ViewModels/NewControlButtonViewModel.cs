@@ -502,6 +502,13 @@ namespace GateControl.ViewModels
                                 DialogService.HideProgressBar();
                             });
                         }
+                        else
+                        {
+                            NewButton.PicturePath = !string.IsNullOrEmpty(Settings.SavedPicture) ? Settings.SavedPicture : NewButton.PicturePath;
+                            NewButton.GateOpeningTimeLimit = IsGateOpenRestriction ? SelectedSecond : 0;
+                            list.Add(NewButton);
+                            Settings.SavedNewButtonList = list;
+                        }
 
                         MessengerService.Publish(new RefreshMainScreenListMessage(this, false));
                         // Reset so the next screen does not pick up this icon choice.
