@@ -68,6 +68,11 @@ namespace GateControl.ViewModels
 
         private void StreamUrlTestExecute()
         {
+            if (ParamCamObj == null)
+            {
+                return;
+            }
+
             var navigateParams = new InitParameters
             {
                 Url = ParamCamObj.CameraUrl,
@@ -84,9 +89,9 @@ namespace GateControl.ViewModels
 
         private void SaveExecute()
         {
-            // With no player selected, the command does nothing: nothing is saved and the screen
-            // stays open.
-            if (SelectedVidPlayer != null)
+            // With no player selected or no camera, the command does nothing: nothing is saved and
+            // the screen stays open.
+            if (SelectedVidPlayer != null && ParamCamObj != null)
             {
                 VidPlayerItem vidPlayerItem = new VidPlayerItem();
                 vidPlayerItem.CamUrl = ParamCamObj.CameraUrl;
