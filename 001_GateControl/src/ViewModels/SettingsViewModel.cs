@@ -85,9 +85,9 @@ namespace GateControl.ViewModels
                 // assignment that follows clears the flag again.
                 isMessage = true;
                 SelectedGateIndex = message.Index;
-                // Self-assignment re-runs the setter's check against the controller's mode. It
-                // runs before SelectedItem changes, so the check uses the previously selected
-                // controller.
+                // Self-assignment re-runs the setter's check against the controller's mode. The
+                // backing field is set first, so the check uses the newly selected controller.
+                _selectedItem = message.SelectedGc;
                 SelectedGlobalSecurity = SelectedGlobalSecurity;
                 SelectedItem = message.SelectedGc;
             });
@@ -307,15 +307,17 @@ namespace GateControl.ViewModels
                                             {
                                                 InvokeOnMainThread(() =>
                                                 {
-                                                    // On Android the values go through the validating
-                                                    // setters. Elsewhere the backing fields are written
+                                                    // The start values are written to the backing fields
                                                     // directly and change notifications are raised, so
                                                     // the start-before-end checks are bypassed while the
-                                                    // rule is loaded from the controller.
+                                                    // rule is loaded from the controller. Android also
+                                                    // rebuilds the display strings here.
                                                     if (CurrentPlatform == PlatformEnum.Android)
                                                     {
-                                                        FromDate = (DateTime)gr.FromDate;
-                                                        FromTime = (DateTime)gr.FromDate;
+                                                        _fromDate = (DateTime)gr.FromDate;
+                                                        RaisePropertyChanged(() => FromDate);
+                                                        _fromTime = (DateTime)gr.FromDate;
+                                                        RaisePropertyChanged(() => FromTime);
                                                         setDates();
                                                     }
                                                     else
@@ -432,6 +434,10 @@ namespace GateControl.ViewModels
                                 }
                             }
                         }
+                        else
+                        {
+                            DialogService.HideProgressBar();
+                        }
                     }
                     else
                     {
@@ -487,7 +493,7 @@ namespace GateControl.ViewModels
                 case GlobalSecurityEnum.AcceptOther:
                     // GcMode 5 does not allow AcceptOther, so the date window is left unchanged.
                     // The SelectedGlobalSecurity setter above has already reset the list.
-                    if (SelectedItem.GcMode != 5)
+                    if (SelectedItem == null || SelectedItem.GcMode != 5)
                     {
                         IsEnableDate = true;
                     }
@@ -686,9 +692,9 @@ namespace GateControl.ViewModels
             {
                 var invalidSelectedEvent = false;
                 // AcceptOther is rejected for a controller in GcMode 5. The list is reset to None
-                // and the date window is disabled. SelectedItem must not be null when AcceptOther
-                // is chosen.
-                if (value == GlobalSecurityEnum.AcceptOther && SelectedItem.GcMode == 5)
+                // and the date window is disabled. With no controller selected, AcceptOther is
+                // accepted.
+                if (value == GlobalSecurityEnum.AcceptOther && SelectedItem != null && SelectedItem.GcMode == 5)
                 {
                     // When the selection came from SelectedGateControlMessage, no dialog is shown
                     // and the flag is consumed instead.
