@@ -104,7 +104,7 @@ namespace GateControl.ViewModels
             {
                 // Same rewrite as the test screen: the first seven characters are kept as the
                 // scheme, and text before the last '@' is replaced by "username:pwd@".
-                if (CameraUrl.Length > 8)
+                if (CameraUrl != null && CameraUrl.Length > 8)
                 {
                     string[] splitString = CameraUrl.Split('@');
                     if (splitString.Length > 1)
