@@ -355,11 +355,11 @@ namespace GateControl.ViewModels
         {
             // Keeps the status already loaded for the current device, so picking the same device
             // again from the list still shows its name and firmware while the new request runs.
-            StatusItem statusItemTmp = SelectedItem.StatusInfoObj != null ? SelectedItem.StatusInfoObj : null;
+            StatusItem statusItemTmp = SelectedItem != null && SelectedItem.StatusInfoObj != null ? SelectedItem.StatusInfoObj : null;
 
             // Reuse applies only when the picked item has no status of its own and refers to the
             // same SIM id; a different device always starts without status.
-            if (item.StatusInfoObj == null && item.SimId == SelectedItem.SimId)
+            if (item.StatusInfoObj == null && SelectedItem != null && item.SimId == SelectedItem.SimId)
             {
                 item.StatusInfoObj = statusItemTmp;
             }
