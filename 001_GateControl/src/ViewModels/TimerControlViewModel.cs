@@ -335,6 +335,7 @@ namespace GateControl.ViewModels
         {
             SelectedItem = item;
             TimerControlList = null;
+            SelectedTimerControlItem = null;
         }
 
         public MvxCommand<TimerControlItem> SelectedItemCommand => new MvxCommand<TimerControlItem>(SelectedItemExecute);
