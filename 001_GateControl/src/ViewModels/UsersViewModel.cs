@@ -582,6 +582,10 @@ namespace GateControl.ViewModels
                             DialogService.HideProgressBar();
 
                         }
+                        else
+                        {
+                            DialogService.HideProgressBar();
+                        }
                     }
                     else
                     {
