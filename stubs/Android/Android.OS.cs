@@ -121,7 +121,8 @@ namespace Android.OS
                 callback.Cancel();
         }
 
-        protected override void Dispose(bool disposing)
+        /// <summary>With a null token, drops every callback still pending on this handler.</summary>
+        public void RemoveCallbacksAndMessages(Java.Lang.Object token)
         {
             List<PendingCallback> removed;
             lock (_pending)
@@ -131,6 +132,11 @@ namespace Android.OS
             }
             foreach (var callback in removed)
                 callback.Cancel();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            RemoveCallbacksAndMessages(null);
             base.Dispose(disposing);
         }
     }

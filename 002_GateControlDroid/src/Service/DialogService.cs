@@ -62,7 +62,7 @@ namespace GateControl.Droid.Service
 
         /// <summary>
         /// Used for the delayed dismissal after a cancel. The cancel button replaces it with a
-        /// fresh instance, and an EndProcessesMessage disposes it.
+        /// fresh instance, and an EndProcessesMessage removes its pending callbacks.
         /// </summary>
         private Handler h = new Handler();
 
@@ -129,9 +129,9 @@ namespace GateControl.Droid.Service
                 this._tokenEndProcesses = Mvx.IoCProvider.Resolve<IMvxMessenger>().Subscribe<EndProcessesMessage>((message) =>
                 {
                     // Unlike the other subscriptions, this one runs on the messenger's thread and
-                    // not through RunOnUiThread. Disposing the handler stops the pending delayed
-                    // dismissal from the cancel flow.
-                    this.h.Dispose();
+                    // not through RunOnUiThread. Removing the handler's callbacks stops the pending
+                    // delayed dismissal from the cancel flow.
+                    this.h.RemoveCallbacksAndMessages(null);
                     if (this._progressDialog != null)
                         this._progressDialog.Dismiss();
                 });
@@ -233,15 +233,15 @@ namespace GateControl.Droid.Service
             var cancelButton = view.FindViewById<Button>(Resource.Id.dialog_progress_cancel_button);
 
 
-            // These are multicast delegates, so every call that shows a progress dialog adds
-            // another subscriber bound to that dialog's views. They are only cleared in
+            // Every call that shows a progress dialog replaces the subscribers with ones bound to
+            // that dialog's views. The text and value ones are also cleared in
             // ReallyHideProgressBar, and the cancel handler is never cleared there.
-            _cancelVisibleHandler += (o, eventArgs) =>
+            _cancelVisibleHandler = (o, eventArgs) =>
             {
                 cancelButton.Visibility = ViewStates.Visible;
             };
 
-            _progressbarTextHandler += (o, eventArgs) =>
+            _progressbarTextHandler = (o, eventArgs) =>
             {
                 // Empty text updates are ignored, so the last non-empty text stays in view and is
                 // reused as the base for percentage updates.
@@ -252,7 +252,7 @@ namespace GateControl.Droid.Service
                 }
             };
 
-            _progressbarValueHandler += (o, eventArgs) =>
+            _progressbarValueHandler = (o, eventArgs) =>
             {
                 // The percentage is appended to the latest text update, or to the initial text if
                 // none arrived yet. For example, text "Opening" with value 40 shows "Opening (40
@@ -265,8 +265,7 @@ namespace GateControl.Droid.Service
             cancelButton.Visibility = ViewStates.Gone;
             cancelButton.Click += (sender, args) =>
             {
-                // A new handler is created because an EndProcessesMessage may already have
-                // disposed the previous one.
+                // Each cancel posts its delayed dismissal on a new handler.
                 h = new Handler();
                 Mvx.IoCProvider.Resolve<IMvxMessenger>().Publish(new CancelMessage(this, true));
 
