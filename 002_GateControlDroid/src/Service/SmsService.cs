@@ -85,6 +85,7 @@ namespace GateControl.Droid.Service
 
             public override void OnReceive(Context arg0, Intent arg1)
             {
+                _context.UnregisterReceiver(this);
                 IMvxLanguageBinder lang = SharedTextSourceSingleton.Instance.SharedTextSource;
                 string res;
 
