@@ -65,7 +65,14 @@ namespace GateControl.Droid.Service
         private async Task<bool> SendWithConnectionNotNullTcpSocket(DeviceInformation device, byte[] data, int timeOutInMilisec = 5000)
         {
             var connectTask = MyTcpClient.ConnectAsync(device.IpAddress, device.Port, false, default(CancellationToken), false, (ISocketLite.PCL.Model.TlsProtocolVersion)3);
-            connectTask.Wait(timeOutInMilisec);
+            try
+            {
+                connectTask.Wait(timeOutInMilisec);
+            }
+            catch (AggregateException)
+            {
+                return false;
+            }
             if (!connectTask.IsCompleted)
             {
                 return false;
@@ -101,6 +108,7 @@ namespace GateControl.Droid.Service
             
             var readResult = readTask.Result;
             readTask.Dispose();
+            Array.Resize(ref buffer, readResult > 0 ? readResult : 0);
             return readResult > 0 ? buffer : new byte[0];
         }
 
