@@ -492,6 +492,8 @@ namespace Org.Json
             return node is JsonValue value && value.TryGetValue(out string text) ? text : node.ToJsonString(Compact);
         }
 
+        public string OptString(string name, string fallback) => Has(name) ? GetString(name) : fallback;
+
         public override string ToString() => _object.ToJsonString(Compact);
     }
 }

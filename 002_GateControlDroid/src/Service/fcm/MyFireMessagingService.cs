@@ -74,7 +74,7 @@ namespace GateControl.Droid.Service.fcm
             // fields it fills.
             putRemoteMsgToBundle(remoteMessage);
 
-            string type = json.GetString("type");
+            string type = json.OptString("type", null);
 
             Log.Info("RegistrationIntentService", "type = " + type);
             Log.Info("RegistrationIntentService", "json = " + json.ToString());
@@ -214,7 +214,7 @@ namespace GateControl.Droid.Service.fcm
             }
             else
             {
-                CreateNotification(data, pushMessage);
+                CreateNotification(data, pushMessage, dataType);
             }
         }
 
