@@ -108,11 +108,14 @@ namespace GateControl.Droid.Services
                 // false.
                 if (!nbitem.IsSuccessfulLoginToGC)
                 {
+                    ServerChannelClose("SRCLOSE=CM");
                     return false;
                 }
                 else
                 {
-                    return nbitem.IsGcMode;
+                    var isGcMode = nbitem.IsGcMode;
+                    ServerChannelClose("SRCLOSE=CM");
+                    return isGcMode;
                 }
             }
             else
@@ -470,7 +473,7 @@ namespace GateControl.Droid.Services
         {
             Initialization(gcItem);
             nbitem = gcItem;
-            ServerChannelOpen(gcItem.GCId, TableNameEnum.TableGPRM);
+            ServerChannelOpen(gcItem.GCId, TableNameEnum.TableGCTC);
             Mvx.IoCProvider.Resolve<IMvxMessenger>()
             .Publish(new ProgressBarTextMessage(this, SharedTextSourceSingleton.Instance.SharedTextSource.GetText("DeleteText")));
 
@@ -631,8 +634,8 @@ namespace GateControl.Droid.Services
                                                            DateTimeStyles.None, out offDate);
                                     gr.ToDate = offDate;
                                     // Only the first character of the security field is kept. An
-                                    // empty field throws here.
-                                    gr.SecurityItem = split[6][0].ToString();
+                                    // empty field gives an empty security item.
+                                    gr.SecurityItem = split[6].Length > 0 ? split[6][0].ToString() : string.Empty;
                                     listGR.Add(gr);
                                 }
                             }
