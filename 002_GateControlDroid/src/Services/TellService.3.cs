@@ -272,7 +272,7 @@ namespace GateControl.Droid.Services
                                             break;
                                         }
                                     }
-                                    if (isExistInList == false)
+                                    if (isExistInList == false && singleWordArray.Length == 10)
                                     {
                                         entrySchemeItemList.Add(entrySchemeItem);
                                     }
