@@ -403,7 +403,7 @@ namespace GateControl.Droid.Services
                     }
                     try
                     {
-                        string isSmsdTemp = fields[21];
+                        string isSmsdTemp = fields[21].Split('>')[0];
                         if (isSmsdTemp == "1")
                         {
                             userItem.IsSmsd = true;
@@ -505,7 +505,7 @@ namespace GateControl.Droid.Services
                     }
                     try
                     {
-                        string isPusheTemp = fields[17];
+                        string isPusheTemp = fields[17].Split('>')[0];
                         if (isPusheTemp == "1")
                         {
                             userItem.IsPushe = true;
@@ -1206,9 +1206,11 @@ namespace GateControl.Droid.Services
                             failListText += item + "\n";
                         }
                     }
-                    // This overwrites whatever status the loop set, even when nothing failed. In
-                    // that case the message text is empty.
-                    gce.SetStatusCode(StatusCodesEnum.IdentifiedError.GetHashCode().ToString(), failListText);
+                    // This overwrites whatever status the loop set, but only when some dates failed.
+                    if (failedDate.Count != 0)
+                    {
+                        gce.SetStatusCode(StatusCodesEnum.IdentifiedError.GetHashCode().ToString(), failListText);
+                    }
                 }
                 else
                 {
