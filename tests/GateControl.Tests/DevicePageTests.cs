@@ -23,7 +23,8 @@ namespace GateControl.Tests
         public void EventLogDownloadsPagesFiltersInvertsAndMails()
         {
             if (AppProcess.Fork(this)) return;
-            using var run = new AppRun();
+            // A controller whose translation table has no name for denied calls.
+            using var run = new AppRun(r => r.Server.Transl.Rows.RemoveAll(row => row[0] == "ltCallRight_deny"));
             for (int i = 4; i <= 13; i++)
                 run.Server.Log.Add("SMS", "U" + i, i.ToString(), $"2024.02.{i:D2}. 09:00:00", "allow", "0");
             // A gate saved before its log-type names were known.

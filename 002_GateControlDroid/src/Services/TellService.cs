@@ -19,6 +19,7 @@ namespace GateControl.Droid.Services
         private Socket s;
 
         private MvxSubscriptionToken _tokenCancel;
+        private MvxSubscriptionToken _tokenProgressbar;
 
         const string serviceTAG = "GC_TellService";
         const string userTable = "USER";
@@ -50,7 +51,7 @@ namespace GateControl.Droid.Services
                 _isCanceled = message.IsCanceled;
             });
 
-            _tokenCancel = Mvx.IoCProvider.Resolve<IMvxMessenger>().Subscribe<ProgressbarPercentSettingMessage>((message) =>
+            _tokenProgressbar = Mvx.IoCProvider.Resolve<IMvxMessenger>().Subscribe<ProgressbarPercentSettingMessage>((message) =>
             {
                 _progressbarValue = message.ProgressbarValue;
             });
@@ -590,6 +591,7 @@ namespace GateControl.Droid.Services
                 }
 
                 string[] subs = Regex.Split(serverResponse, "\r\n");
+                bool rowFound = false;
 
                 foreach (string item in subs)
                 {
@@ -681,6 +683,7 @@ namespace GateControl.Droid.Services
 
                     if (item.Contains("><"))
                     {
+                        rowFound = true;
                         try
                         {
                             act = getNextRowValue(item);
@@ -690,6 +693,10 @@ namespace GateControl.Droid.Services
                             act = s * step;
                         }
                     }
+                }
+                if (!rowFound)
+                {
+                    break;
                 }
                 s += 1;
             }
