@@ -139,12 +139,14 @@ namespace GateControl.Droid.Utils
                 {
                     if (responseStatus != ResponseStatusEnum.OK)
                     {
-                        var dialogService = Mvx.IoCProvider.Resolve<IDialogService>();
-                        dialogService.ShowSaveSuccessfullyBox(SharedTextSourceSingleton.Instance.SharedTextSource.GetText("InformationHeader"),
-                            SharedTextSourceSingleton.Instance.SharedTextSource.GetText(responseStatus.GetErrorMessageKeyFromResponseStatus()));
-                        // This runs on a worker thread, not through RunOnUiThread as
-                        // ShowResultHandler does.
-                        _switch.Enabled = true;
+                        // Runs through RunOnUiThread, as ShowResultHandler does.
+                        OutputItemAdapter.statusActivity.RunOnUiThread(() =>
+                        {
+                            var dialogService = Mvx.IoCProvider.Resolve<IDialogService>();
+                            dialogService.ShowSaveSuccessfullyBox(SharedTextSourceSingleton.Instance.SharedTextSource.GetText("InformationHeader"),
+                                SharedTextSourceSingleton.Instance.SharedTextSource.GetText(responseStatus.GetErrorMessageKeyFromResponseStatus()));
+                            _switch.Enabled = true;
+                        });
                     }
                 });
             }
@@ -175,17 +177,18 @@ namespace GateControl.Droid.Utils
             /// </summary>
             public void StartTimer(TimeSpan interval, Func<bool> callback)
             {
-                handler = new Handler(Looper.MainLooper);
+                var timerHandler = new Handler(Looper.MainLooper);
+                handler = timerHandler;
                 handler.PostDelayed(new Action(() =>
                 {
                     if (callback())
                     {
                         StartTimer(interval, callback);
                     }
-                    // A repeat call in the callback has already replaced handler, so this disposes
-                    // the new one instead of the one that just fired.
-                    handler.Dispose();
-                    handler = null;
+                    // Only the handler that just fired is disposed; a newer one stays in place.
+                    timerHandler.Dispose();
+                    if (handler == timerHandler)
+                        handler = null;
                 }), (long)interval.TotalMilliseconds);
             }
 
