@@ -44,25 +44,40 @@ namespace GateControl.Droid.Views.Bases
 			var fromTimeButton = FindViewById<Button>(Resource.Id.fromTimeButton);
 			// The picker starts from the model's current date and time, and the callback writes
 			// both parts back.
-			fromTimeButton.Click += (sender, args) => DialogService.ShowDateTimeDialog_2(OnResult4Method, Model.FromDate, Model.FromTime, Model.ButtonBackgroundColor);
+			fromTimeButton.Click -= OnFromTimeButtonClick;
+			fromTimeButton.Click += OnFromTimeButtonClick;
 
 			var toTimeButton = FindViewById<Button>(Resource.Id.toTimeButton);
-			toTimeButton.Click += (sender, args) => DialogService.ShowDateTimeDialog_2(OnResult5Method, Model.ToDate, Model.ToTime, Model.ButtonBackgroundColor);
+			toTimeButton.Click -= OnToTimeButtonClick;
+			toTimeButton.Click += OnToTimeButtonClick;
 
 			ShemaListView = FindViewById<ListView>(Resource.Id.shemaListView);
 			// Multiple choice lets several schemes stay checked at once; the check state itself
 			// lives on each GcSchemeList item.
 			ShemaListView.ChoiceMode = ChoiceMode.Multiple;
-			ShemaListView.ItemClick += (sender, args) =>
-			{
-				OnListClick(args);
-			};
+			ShemaListView.ItemClick -= OnShemaItemClick;
+			ShemaListView.ItemClick += OnShemaItemClick;
 
 			var ruleSpinner = FindViewById<Spinner>(Resource.Id.ruleSpinner);
 			ruleSpinner.SetSelection(Model.SelectedRuleIndex);
 
 			var specificRuleSpinner = FindViewById<Spinner>(Resource.Id.specificRuleSpinner);
 			specificRuleSpinner.SetSelection(Model.SelectedSpecificRuleIndex);
+		}
+
+		private void OnFromTimeButtonClick(object sender, EventArgs args)
+		{
+			DialogService.ShowDateTimeDialog_2(OnResult4Method, Model.FromDate, Model.FromTime, Model.ButtonBackgroundColor);
+		}
+
+		private void OnToTimeButtonClick(object sender, EventArgs args)
+		{
+			DialogService.ShowDateTimeDialog_2(OnResult5Method, Model.ToDate, Model.ToTime, Model.ButtonBackgroundColor);
+		}
+
+		private void OnShemaItemClick(object sender, AdapterView.ItemClickEventArgs args)
+		{
+			OnListClick(args);
 		}
 
 		private void OnListClick(AdapterView.ItemClickEventArgs args)
