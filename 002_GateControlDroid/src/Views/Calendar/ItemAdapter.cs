@@ -176,7 +176,7 @@ namespace GateControl.Droid.Views.Calendar
         /// <summary>
         /// One view type per row means converted views are only reused for the same row position.
         /// </summary>
-        public override int ViewTypeCount => Items.Count;
+        public override int ViewTypeCount => Math.Max(1, Items?.Count ?? 0);
 
         protected override ViewHolder CreateViewHolder(View convertView, int position)
         {
