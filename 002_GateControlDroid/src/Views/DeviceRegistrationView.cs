@@ -49,8 +49,8 @@ namespace GateControl.Droid.Views
 
 				                                                   if (selectedDevice.IsSelected)
 				                                                   {
-					                                                   var linearLayoutContainer = FindViewById<LinearLayout>(Resource.Id.linearLayoutContainer);
-					                                                   linearLayoutContainer.SetBackgroundColor(Resources.GetColor(Resource.Color.layoutBackgroundColor));
+					                                                   var linearLayoutContainer = args.View?.FindViewById<LinearLayout>(Resource.Id.linearLayoutContainer);
+					                                                   linearLayoutContainer?.SetBackgroundColor(Resources.GetColor(Resource.Color.layoutBackgroundColor));
 					                                                   // Clearing SelectedDeviceRegistrationItem here keeps
 					                                                   // the view model in step with the row losing its
 					                                                   // highlight.
@@ -59,8 +59,8 @@ namespace GateControl.Droid.Views
 				                                                   }
 				                                                   else
 				                                                   {
-					                                                   var linearLayoutContainer = FindViewById<LinearLayout>(Resource.Id.linearLayoutContainer);
-					                                                   linearLayoutContainer.SetBackgroundResource(Resource.Drawable.listview_selector_green);
+					                                                   var linearLayoutContainer = args.View?.FindViewById<LinearLayout>(Resource.Id.linearLayoutContainer);
+					                                                   linearLayoutContainer?.SetBackgroundResource(Resource.Drawable.listview_selector_green);
 					                                                   Model.SelectedDeviceRegistrationItem = selectedDevice;
 					                                                   // All items are cleared before the tapped one is
 					                                                   // marked, so at most one item has IsSelected set.
