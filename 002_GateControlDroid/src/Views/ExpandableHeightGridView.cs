@@ -50,6 +50,7 @@ namespace GateControl.Droid.Views
 				// Copies the measured height into the layout params so the parent reserves that
 				// height.
 				param.Height = MeasuredHeight;
+				return;
 			}
 			else
 			{
