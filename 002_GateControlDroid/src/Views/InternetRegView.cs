@@ -135,9 +135,8 @@ namespace GateControl.Droid.Views
 					                             Model.Port = RemoveSpecialCharacters(bcParts[1]);
 					                             Model.SimId = RemoveSpecialCharacters(bcParts[2]);
 					                             // The password flag is on only when the fourth part
-					                             // begins with '1'; an empty fourth part would throw
-					                             // an index error here.
-					                             Model.IsPassword = bcParts.Count() > 3 && bcParts[3][0] == '1';
+					                             // begins with '1'; an empty fourth part leaves it off.
+					                             Model.IsPassword = bcParts.Count() > 3 && bcParts[3].Length > 0 && bcParts[3][0] == '1';
 					                             Model.IsExistScannedQrCode = true;
 				                             });
 			                             };
