@@ -478,6 +478,7 @@ namespace GateControl.Droid.Views
                 if (message.NewButton.IsVisibleLGate && message.NewButton.IsVisibleBGate)
                 {
                     littleGateOpenBtn.Visibility = ViewStates.Visible;
+                    bigGateOpenBtn.Visibility = ViewStates.Visible;
                     // Weights split the footer: 3 gives the edit button 1 and both gate buttons 2,
                     // 2 gives one gate button 1, 1 gives the edit button the whole row.
                     footer.WeightSum = 3;
@@ -500,6 +501,7 @@ namespace GateControl.Droid.Views
                     editBtn.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent, 1);
                     gatesLinearLayout.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent, 1);
 
+                    bigGateOpenBtn.Visibility = ViewStates.Visible;
                     bigGateOpenBtn.Text = SharedTextSourceSingleton.Instance.SharedTextSource.GetText("GateOpen");
                     bigGateOpenBtn.SetCompoundDrawablesRelativeWithIntrinsicBounds(0, Resource.Drawable.house, 0, 0);
                 }
@@ -512,6 +514,7 @@ namespace GateControl.Droid.Views
                     editBtn.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent, 1);
                     gatesLinearLayout.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent, 1);
 
+                    littleGateOpenBtn.Visibility = ViewStates.Visible;
                     littleGateOpenBtn.Text = SharedTextSourceSingleton.Instance.SharedTextSource.GetText("GateOpen");
                     littleGateOpenBtn.SetCompoundDrawablesRelativeWithIntrinsicBounds(0, Resource.Drawable.house, 0, 0);
                 }
@@ -534,6 +537,7 @@ namespace GateControl.Droid.Views
                     try
                     {
                         littleGateOpenBtn.Visibility = ViewStates.Visible;
+                        bigGateOpenBtn.Visibility = ViewStates.Visible;
                         footer.WeightSum = 3;
                         editBtn.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent, 1);
                         gatesLinearLayout.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent, 2);
@@ -588,6 +592,7 @@ namespace GateControl.Droid.Views
                     editBtn.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent, 1);
                     gatesLinearLayout.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent, 1);
 
+                    bigGateOpenBtn.Visibility = ViewStates.Visible;
                     bigGateOpenBtn.Text = SharedTextSourceSingleton.Instance.SharedTextSource.GetText("GateOpen");
 
                     if (message.NewButton.IsGs1)
@@ -622,6 +627,7 @@ namespace GateControl.Droid.Views
                     editBtn.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent, 1);
                     gatesLinearLayout.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent, 1);
 
+                    littleGateOpenBtn.Visibility = ViewStates.Visible;
                     littleGateOpenBtn.Text = SharedTextSourceSingleton.Instance.SharedTextSource.GetText("GateOpen");
 
                     if (message.NewButton.IsGs2)
@@ -658,12 +664,16 @@ namespace GateControl.Droid.Views
         }
 
         /// <summary>
-        /// Only two of the four subscription tokens are unsubscribed here.
+        /// All four subscription tokens are unsubscribed here.
         /// </summary>
         public override void OnDestroy()
         {
             Mvx.IoCProvider.Resolve<IMvxMessenger>().Unsubscribe<SendGateMessage>(_tokenRefreshGateStates);
             Mvx.IoCProvider.Resolve<IMvxMessenger>().Unsubscribe<ReconstructMessage>(_tokenReconstruct);
+            Mvx.IoCProvider.Resolve<IMvxMessenger>().Unsubscribe<ChangeThemeMessage>(_token);
+            Mvx.IoCProvider.Resolve<IMvxMessenger>().Unsubscribe<HideGateBottomButtonsMessage>(_tokenHideGateBottomButtons);
+            _token = null;
+            _tokenHideGateBottomButtons = null;
 
             _tokenRefreshGateStates = null;
             _tokenReconstruct = null;
@@ -795,6 +805,13 @@ namespace GateControl.Droid.Views
                                 // because the grid items may have changed during the 500 ms wait.
                                 var index = _adapter.ItemIndexBySimId(message.SimId);
 
+                                if (index < 0)
+                                {
+                                    Settings.IsWaiting = false;
+                                    Mvx.IoCProvider.Resolve<IMvxMessenger>().Publish(new RefreshEnableMessage(this, true));
+                                    return;
+                                }
+
                                 bool isMyItem = true;
 
                                 for (int i = 0; i < _adapter.Count; i++)
@@ -810,8 +827,8 @@ namespace GateControl.Droid.Views
                                     _adapter[index].IsSelected = true;
                                 }
 
-                                // If the SimId is no longer in the adapter, index is -1 and this
-                                // indexer is reached with it.
+                                // If the SimId is no longer in the adapter, the action has already
+                                // returned above.
                                 Model.SelectedNewButtonItem = _adapter[index];
 
                                 _adapter.NotifyDataSetChanged();
