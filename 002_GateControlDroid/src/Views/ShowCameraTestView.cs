@@ -82,16 +82,17 @@ namespace GateControl.Droid.Views
 
                             // Both branches fetch the same way; credentials embedded in the URL
                             // are read inside GetImageBitmapFromUrl.
+                            var cameraUrl = Model.CameraUrl;
                             if (uri.Authority.Contains("@"))
                             {
 
-                                var bitmap = GetImageBitmapFromUrl(Model.CameraUrl);
-                                image.SetImageBitmap(bitmap);
+                                System.Threading.Tasks.Task.Run(() => GetImageBitmapFromUrl(cameraUrl))
+                                    .ContinueWith(t => RunOnUiThread(() => image.SetImageBitmap(t.Result)));
                             }
                             else
                             {
-                                var bitmap = GetImageBitmapFromUrl(Model.CameraUrl);
-                                image.SetImageBitmap(bitmap);
+                                System.Threading.Tasks.Task.Run(() => GetImageBitmapFromUrl(cameraUrl))
+                                    .ContinueWith(t => RunOnUiThread(() => image.SetImageBitmap(t.Result)));
                             }
 
                         }
@@ -225,9 +226,9 @@ namespace GateControl.Droid.Views
                     var username = "";
                     var password = "";
 
-                    if (url.Length > 0 && url.Contains("@") && url.Contains("http://"))
+                    if (url.Length > 0 && url.Contains("@") && url.Contains("://"))
                     {
-                        var first = url.IndexOf("http://") + 7;
+                        var first = url.IndexOf("://") + 3;
                         var last = url.IndexOf("@");
 
                         if (last > first)
@@ -259,20 +260,26 @@ namespace GateControl.Droid.Views
                     {
                         // An empty response or any failure closes the test and shows the camera
                         // auth dialog, once only, guarded by IsFinishing. Null is then returned.
+                        RunOnUiThread(() =>
+                        {
+                            if (!IsFinishing)
+                            {
+                                Finish();
+                                Model.ShowCameraAuthDialog();
+                            }
+                        });
+                    }
+                }
+                catch (System.Exception)
+                {
+                    RunOnUiThread(() =>
+                    {
                         if (!IsFinishing)
                         {
                             Finish();
                             Model.ShowCameraAuthDialog();
                         }
-                    }
-                }
-                catch (System.Exception)
-                {
-                    if (!IsFinishing)
-                    {
-                        Finish();
-                        Model.ShowCameraAuthDialog();
-                    }
+                    });
                 }
             }
             return bitmap;
