@@ -97,15 +97,23 @@ namespace GateControl.Droid.Views
                             // extracted inside GetImageBitmapFromUrl, not here.
                             if (uri.Authority.Contains("@"))
                             {
-                                // This is a synchronous download on the UI thread. OnCreate does
-                                // not return until the image arrives or the request fails.
-                                Bitmap bitmap = GetImageBitmapFromUrl(Model.CameraUrl);
-                                imageView.SetImageBitmap(bitmap);
+                                // The download runs on a worker thread, and the image is set on
+                                // the UI thread when it arrives or the request fails.
+                                var cameraUrl = Model.CameraUrl;
+                                System.Threading.Tasks.Task.Run(() =>
+                                {
+                                    Bitmap bitmap = GetImageBitmapFromUrl(cameraUrl);
+                                    RunOnUiThread(() => imageView.SetImageBitmap(bitmap));
+                                });
                             }
                             else
                             {
-                                Bitmap bitmap = GetImageBitmapFromUrl(Model.CameraUrl);
-                                imageView.SetImageBitmap(bitmap);
+                                var cameraUrl = Model.CameraUrl;
+                                System.Threading.Tasks.Task.Run(() =>
+                                {
+                                    Bitmap bitmap = GetImageBitmapFromUrl(cameraUrl);
+                                    RunOnUiThread(() => imageView.SetImageBitmap(bitmap));
+                                });
                             }
 
                         }
@@ -241,8 +249,8 @@ namespace GateControl.Droid.Views
         }
 
         /// <summary>
-        /// Returns null whenever the download fails or is empty. In that case the activity is
-        /// already finishing, with the login dialog shown.
+        /// Returns null whenever the download fails or is empty. In that case finishing the
+        /// activity and showing the login dialog are posted to the UI thread.
         /// </summary>
         private Bitmap GetImageBitmapFromUrl(string url)
         {
@@ -255,9 +263,9 @@ namespace GateControl.Droid.Views
                     string login = "";
                     string password = "";
 
-                    if (url.Length > 0 && url.Contains("@") && url.Contains("http://"))
+                    if (url.Length > 0 && url.Contains("@") && (url.Contains("http://") || url.Contains("https://")))
                     {
-                        var indexOfHttp = url.IndexOf("http://") + 7;
+                        var indexOfHttp = url.IndexOf("://") + 3;
                         var indexOfAtChar = url.IndexOf("@");
                         if (indexOfAtChar > indexOfHttp)
                         {
@@ -284,20 +292,26 @@ namespace GateControl.Droid.Views
                     }
                     else {
                         // An empty response is treated like an authentication failure.
+                        RunOnUiThread(() =>
+                        {
+                            if (!IsFinishing)
+                            {
+                                Finish();
+                                Model.ShowCameraAuthDialog();
+                            }
+                        });
+                    }
+                }
+                catch (Exception)
+                {
+                    RunOnUiThread(() =>
+                    {
                         if (!IsFinishing)
                         {
                             Finish();
                             Model.ShowCameraAuthDialog();
                         }
-                    }
-                }
-                catch (Exception)
-                {
-                    if (!IsFinishing)
-                    {
-                        Finish();
-                        Model.ShowCameraAuthDialog();
-                    }
+                    });
                 }
             }
 
