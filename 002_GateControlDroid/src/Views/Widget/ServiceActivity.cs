@@ -134,7 +134,7 @@ namespace GateControl.Droid.Views.Widget
         {
             if (_networkService.CheckSim())
             {
-                string phoneNumber = ReadNewButtonItem(simId).GCPhoneNumber;
+                string phoneNumber = ReadNewButtonItem(simId)?.GCPhoneNumber;
                 if (string.IsNullOrEmpty(phoneNumber))
                 {
                     CustomToast.ShowToast(this, emptyPhoneNumber, "");
