@@ -364,6 +364,7 @@ namespace GateControl.ViewModels
             SelectedItem = item;
             // Changing the controller discards the rules of the previous one.
             GlobalRuleList = null;
+            SelectedGlobalRuleItem = null;
         }
 
         /// <summary>

@@ -889,6 +889,7 @@ namespace GateControl.ViewModels
         {
             SelectedItem = item;
             UserList = null;
+            SelectedUserListItem = null;
             isPermission = false;
             // A gate without a scheme list keeps the previous SelectedSchemeList.
             if (item.GCSchemeList != null)
