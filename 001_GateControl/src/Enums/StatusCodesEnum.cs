@@ -67,7 +67,7 @@ namespace GateControl.Enums
         EmptyNameField = 1002,
         ErrAppComFWVerErr = 1003,
         ErrServerOffline = 1004,
-        // The holiday saves close on these with the failed dates as the text, empty when none
+        // The holiday saves close on these with the failed dates as the text when some dates
         // failed; SetStatusCode keeps the text as it stands only for DefaultStatus (999).
         ErrorDateFormat = DefaultStatus,
         ErrorDirectoryTable = 1006,

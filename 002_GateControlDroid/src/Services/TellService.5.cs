@@ -106,9 +106,11 @@ namespace GateControl.Droid.Services
                         }
                     }
 
-                    // This runs after the loop whatever the per-date results were, so the returned
-                    // status is this one.
-                    newErrorCode.SetStatusCode(((int)StatusCodesEnum.ErrorDateFormat).ToString(), concatenatedWrongHolidays);
+                    // This overwrites whatever status the loop set, but only when some dates failed.
+                    if (wrongHolidayList.Count != 0)
+                    {
+                        newErrorCode.SetStatusCode(((int)StatusCodesEnum.ErrorDateFormat).ToString(), concatenatedWrongHolidays);
+                    }
                 }
                 else
                 {
