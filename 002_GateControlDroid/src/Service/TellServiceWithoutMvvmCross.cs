@@ -3690,7 +3690,7 @@ namespace GateControl.Droid.Service
 
                     try
                     {
-                        string IsSmsd = selectItems[21];
+                        string IsSmsd = selectItems[21].Split('>')[0];
 
                         if (IsSmsd == "1")
                         {
@@ -3793,7 +3793,7 @@ namespace GateControl.Droid.Service
 
                     try
                     {
-                        string IsPuse = selectItems[17];
+                        string IsPuse = selectItems[17].Split('>')[0];
 
                         if (IsPuse == "1")
                         {
