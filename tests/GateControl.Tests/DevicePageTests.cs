@@ -100,9 +100,9 @@ namespace GateControl.Tests
             var status = (StatusViewModel)page.ViewModel;
 
             var outputs = page.View.FindViewById<ListView>(Resource.Id.StatusFragment_OutputsListView);
-            // The name is the read's last step.
+            // The name is set before the fragment's output adapter replaces the layout's.
             var name = AppRun.Bound<TextView>(page.View, "Text", "FullName");
-            AppRun.Until(() => outputs.Adapter != null && status.IsVisibleControllers && !string.IsNullOrEmpty(name.Text));
+            AppRun.Until(() => outputs.Adapter is Droid.Utils.OutputItemAdapter && status.IsVisibleControllers && !string.IsNullOrEmpty(name.Text));
             var info = status.SelectedItem.StatusInfoObj;
             Assert.Equal((75, 13f, 12, "Gate - FW: 8.01.00"), (info.Gsm, info.Power, info.ResponseTime, name.Text));
             Assert.Equal(4, status.InputList.Count);
