@@ -52,12 +52,12 @@ namespace GateControl.ViewModels
         /// One-shot flag for FromTime. The first assignment, made in the constructor, skips the
         /// range check, because ToDate and ToTime do not hold comparable values yet.
         /// </summary>
-        bool asd = true;
+        bool isFirstFromTime = true;
         /// <summary>
-        /// One-shot flag for FromDate with the same purpose as asd. The constructor's first
+        /// One-shot flag for FromDate with the same purpose as isFirstFromTime. The constructor's first
         /// FromDate assignment goes through unchecked.
         /// </summary>
-        bool asd1 = true;
+        bool isFirstFromDate = true;
 
         /// <summary>
         /// Loads the language resources and theme before InitializeText runs, so the GetText calls
@@ -101,9 +101,9 @@ namespace GateControl.ViewModels
                 // is re-applied against the newly selected controller.
                 SelectedGlobalSecurity = SelectedGlobalSecurity;
             });
-            // The order matters. FromDate is set first while asd1 is still true, so it is stored
+            // The order matters. FromDate is set first while isFirstFromDate is still true, so it is stored
             // unchecked. ToDate then passes because it equals or follows it, and FromTime is
-            // stored unchecked through asd. ToTime is checked last, on the same date.
+            // stored unchecked through isFirstFromTime. ToTime is checked last, on the same date.
             FromDate = System.DateTime.Now;
             ToDate = System.DateTime.Now;
             // Copies the value the ToDate setter accepted, which is DateTime.Now unless the setter
@@ -683,11 +683,11 @@ namespace GateControl.ViewModels
             {
                 // The first assignment is stored without any check, then the flag turns the check
                 // on for every later assignment.
-                if (asd1)
+                if (isFirstFromDate)
                 {
                     _fromDate = value;
                     RaisePropertyChanged(() => FromDate);
-                    asd1 = false;
+                    isFirstFromDate = false;
                 }
                 else
                 {
@@ -939,11 +939,11 @@ namespace GateControl.ViewModels
             {
                 // The first assignment is stored unchecked. After that, the time is checked only
                 // when FromDate and ToDate fall on the same day.
-                if (asd)
+                if (isFirstFromTime)
                 {
                     _fromTime = value;
                     RaisePropertyChanged(() => FromTime);
-                    asd = false;
+                    isFirstFromTime = false;
                 }
                 else
                 {

@@ -43,8 +43,8 @@ namespace GateControl.ViewModels
         private DateTime _toDate;
         private DateTime _fromTime;
         private DateTime _toTime;
-        private bool asd = true;
-        private bool asd1 = true;
+        private bool isFirstFromTime = true;
+        private bool isFirstFromDate = true;
         private bool _isEnebleDate;
         private string _fromDateStr;
         private string _toDateStr;
@@ -91,14 +91,14 @@ namespace GateControl.ViewModels
                 SelectedGlobalSecurity = SelectedGlobalSecurity;
                 SelectedItem = message.SelectedGc;
             });
-            // FromDate is assigned first while asd1 is still true, so its setter stores the value
+            // FromDate is assigned first while isFirstFromDate is still true, so its setter stores the value
             // without comparing it to ToDate, which is still default(DateTime) at this point.
             FromDate = DateTime.Now;
             ToDate = DateTime.Now;
             // toDate keeps a copy of ToDate taken on construction and whenever the date window is
             // enabled on Android.
             toDate = ToDate;
-            // FromTime's first assignment also skips validation because asd is still true; ToTime
+            // FromTime's first assignment also skips validation because isFirstFromTime is still true; ToTime
             // then compares against the FromTime just set.
             FromTime = DateTime.Now;
             ToTime = DateTime.Now;
@@ -792,7 +792,7 @@ namespace GateControl.ViewModels
             {
                 //Ez azért kell android-re, mivel a label nem jeleníti ha indításkor x dátum van beállítva. 
                 //Ugyanez igaz a többi property-re is
-                if (!asd1)
+                if (!isFirstFromDate)
                 {
                     
                     if (CurrentPlatform == PlatformEnum.Android)
@@ -855,7 +855,7 @@ namespace GateControl.ViewModels
                 {
                     _fromDate = value;
                     RaisePropertyChanged(() => FromDate);
-                    asd1 = false;
+                    isFirstFromDate = false;
                 }
                 setDates();
             }
@@ -1074,8 +1074,8 @@ namespace GateControl.ViewModels
             set
             {
                 
-                // asd is true only for the first assignment, which is stored without validation.
-                if (!asd)
+                // isFirstFromTime is true only for the first assignment, which is stored without validation.
+                if (!isFirstFromTime)
                 {
                     // The time check is skipped while FromDate is still the default.
                     if (!FromDate.Year.Equals(1))
@@ -1147,7 +1147,7 @@ namespace GateControl.ViewModels
                 {
                     _fromTime = value;
                     RaisePropertyChanged(() => FromTime);
-                    asd = false;
+                    isFirstFromTime = false;
                 }
                 setDates();
             }
