@@ -4479,8 +4479,8 @@ namespace GateControl.Droid.Service
                         {
                             who += item + "\n";
                         }
+                        statCode.SetStatusCode(((int)StatusCodesEnum.ContainsError).GetHashCode().ToString(), who);
                     }
-                    statCode.SetStatusCode(((int)StatusCodesEnum.ContainsError).GetHashCode().ToString(), who);
                 }
                 else
                 {
@@ -4571,9 +4571,8 @@ namespace GateControl.Droid.Service
                         {
                             who += item + "\n";
                         }
+                        statCode.SetStatusCode(((int)StatusCodesEnum.ContainsError).GetHashCode().ToString(), who);
                     }
-
-                    statCode.SetStatusCode(((int)StatusCodesEnum.ContainsError).GetHashCode().ToString(), who);
                 }
                 else
                 {
