@@ -234,7 +234,6 @@ namespace GateControl.Droid.Service
             }
             catch (Exception)
             {
-                string xo = string.Empty;
             }
         }
 
@@ -3226,16 +3225,16 @@ namespace GateControl.Droid.Service
                         {
                             if (currNamesRow.Length > 5)
                             {
-                                UserListItem itemkecske = new UserListItem();
-                                itemkecske = DoOperationUserProperties(currNamesRow);
-                                itemkecske.GCSchemeList = localGcSchemeList;
+                                UserListItem userItem = new UserListItem();
+                                userItem = DoOperationUserProperties(currNamesRow);
+                                userItem.GCSchemeList = localGcSchemeList;
 
 
                                 bool isContain = false;
 
                                 foreach (UserListItem item1 in itemList)
                                 {
-                                    if (item1.Name.Equals(itemkecske.Name))
+                                    if (item1.Name.Equals(userItem.Name))
                                     {
                                         isContain = true;
                                     }
@@ -3245,7 +3244,7 @@ namespace GateControl.Droid.Service
 
                                 if (!isContain)
                                 {
-                                    itemList.Add(itemkecske);
+                                    itemList.Add(userItem);
 
                                 }
                             }
@@ -4411,13 +4410,13 @@ namespace GateControl.Droid.Service
 
             StatusCode statCode = new StatusCode();
 
-            string who = string.Empty;
+            string failListText = string.Empty;
             string date = string.Empty;
             if (_nbitem.IsSuccessfulLoginToGC)
             {
                 if (hList.Count > 0)
                 {
-                    List<string> failCounter = new List<string>();
+                    List<string> failedDates = new List<string>();
 
                     foreach (HolidayItem item in hList)
                     {
@@ -4448,7 +4447,7 @@ namespace GateControl.Droid.Service
                         }
                         else if (response.Contains("Error("))
                         {
-                            failCounter.Add(item.ToString());
+                            failedDates.Add(item.ToString());
 
                             string code = GetValue(response, "Error(", "):");
                             string message = string.Empty;
@@ -4470,16 +4469,16 @@ namespace GateControl.Droid.Service
                         }
                     }
 
-                    who = string.Empty;
+                    failListText = string.Empty;
 
-                    if (failCounter.Count != 0)
+                    if (failedDates.Count != 0)
                     {
-                        who = "DeletingErrorByDates";
-                        foreach (string item in failCounter)
+                        failListText = "DeletingErrorByDates";
+                        foreach (string item in failedDates)
                         {
-                            who += item + "\n";
+                            failListText += item + "\n";
                         }
-                        statCode.SetStatusCode(((int)StatusCodesEnum.ContainsError).GetHashCode().ToString(), who);
+                        statCode.SetStatusCode(((int)StatusCodesEnum.ContainsError).GetHashCode().ToString(), failListText);
                     }
                 }
                 else
@@ -4508,13 +4507,13 @@ namespace GateControl.Droid.Service
 
             StatusCode statCode = new StatusCode();
 
-            string who = string.Empty;
+            string failListText = string.Empty;
             string date = string.Empty;
             if (_nbitem.IsSuccessfulLoginToGC)
             {
                 if (hList.Count > 0)
                 {
-                    List<string> failCounter = new List<string>();
+                    List<string> failedDates = new List<string>();
 
                     foreach (HolidayItem item in hList)
                     {
@@ -4540,7 +4539,7 @@ namespace GateControl.Droid.Service
                         }
                         else if (response.Contains("Error("))
                         {
-                            failCounter.Add(item.ToString());
+                            failedDates.Add(item.ToString());
 
                             string code = GetValue(response, "Error(", "):");
                             string message = string.Empty;
@@ -4562,16 +4561,16 @@ namespace GateControl.Droid.Service
                         }
                     }
 
-                    who = string.Empty;
+                    failListText = string.Empty;
 
-                    if (failCounter.Count != 0)
+                    if (failedDates.Count != 0)
                     {
-                        who = "DeletingErrorByDates \n";
-                        foreach (string item in failCounter)
+                        failListText = "DeletingErrorByDates \n";
+                        foreach (string item in failedDates)
                         {
-                            who += item + "\n";
+                            failListText += item + "\n";
                         }
-                        statCode.SetStatusCode(((int)StatusCodesEnum.ContainsError).GetHashCode().ToString(), who);
+                        statCode.SetStatusCode(((int)StatusCodesEnum.ContainsError).GetHashCode().ToString(), failListText);
                     }
                 }
                 else
@@ -4859,34 +4858,34 @@ namespace GateControl.Droid.Service
                 try
                 {
                     string lastRow = tableRows[lastRowIndex];
-                    string[] roww = lastRow.Split(':');
+                    string[] rowParts = lastRow.Split(':');
 
-                    if (roww.Length != 0)
+                    if (rowParts.Length != 0)
                     {
-                        string xx = roww[0];
+                        string paddedIndex = rowParts[0];
 
                         int startIndex = 0;
 
-                        if (xx[0] == '0')
+                        if (paddedIndex[0] == '0')
                         {
                             startIndex = 1;
                         }
 
-                        if (xx[0] == '0' && xx[1] == '0')
+                        if (paddedIndex[0] == '0' && paddedIndex[1] == '0')
                         {
                             startIndex = 2;
                         }
 
-                        if (xx[0] == '0' && xx[1] == '0' && xx[2] == '0')
+                        if (paddedIndex[0] == '0' && paddedIndex[1] == '0' && paddedIndex[2] == '0')
                         {
                             startIndex = 3;
                         }
 
                         string numberWithoutZero = string.Empty;
 
-                        for (int i = startIndex; i < xx.Length; i++)
+                        for (int i = startIndex; i < paddedIndex.Length; i++)
                         {
-                            numberWithoutZero += xx[i];
+                            numberWithoutZero += paddedIndex[i];
                         }
 
                         nextIndexPair = int.Parse(numberWithoutZero);
@@ -4919,36 +4918,36 @@ namespace GateControl.Droid.Service
                     if (lastRow.StartsWith("<"))
                     {
 
-                        string[] roww = lastRow.Split('>');
+                        string[] rowParts = lastRow.Split('>');
 
-                        if (roww.Length != 0)
+                        if (rowParts.Length != 0)
                         {
-                            string xo0 = roww[0];
+                            string indexField = rowParts[0];
 
-                            string xx = xo0.Substring(1, xo0.Length - 1);
+                            string paddedIndex = indexField.Substring(1, indexField.Length - 1);
 
                             int startIndex = 0;
 
-                            if (xx[0] == '0')
+                            if (paddedIndex[0] == '0')
                             {
                                 startIndex = 1;
                             }
 
-                            if (xx[0] == '0' && xx[1] == '0')
+                            if (paddedIndex[0] == '0' && paddedIndex[1] == '0')
                             {
                                 startIndex = 2;
                             }
 
-                            if (xx[0] == '0' && xx[1] == '0' && xx[2] == '0')
+                            if (paddedIndex[0] == '0' && paddedIndex[1] == '0' && paddedIndex[2] == '0')
                             {
                                 startIndex = 3;
                             }
 
                             string numberWithoutZero = string.Empty;
 
-                            for (int i = startIndex; i < xx.Length; i++)
+                            for (int i = startIndex; i < paddedIndex.Length; i++)
                             {
-                                numberWithoutZero += xx[i];
+                                numberWithoutZero += paddedIndex[i];
                             }
 
                             nextIndexPair = int.Parse(numberWithoutZero);
