@@ -86,16 +86,16 @@ namespace GateControl.Services
             }
             else
             {
-                string str2 = "";
+                string errorMessages = "";
                 StatusResponse statusResponse = JsonConvert.DeserializeObject<StatusResponse>(json);
-                str2 = Helper.CreateErrorList(statusResponse.Error, 0);
+                errorMessages = Helper.CreateErrorList(statusResponse.Error, 0);
                 // The server reports errors in the body even with an OK status, so a non-empty
                 // error list is reported as UNKNOWN_ERROR and null is returned. On this path the
                 // loading handler is turned off before the result.
-                if (str2.Length > 0)
+                if (errorMessages.Length > 0)
                 {
                     operationLoadingHandler(false, "");
-                    showResultHandler(ResponseStatusEnum.UNKNOWN_ERROR, str2);
+                    showResultHandler(ResponseStatusEnum.UNKNOWN_ERROR, errorMessages);
                     return null;
                 }
                 si = BuildStatusHelper.getInstance().buildStatusItem(statusResponse, nbitem);
@@ -145,16 +145,16 @@ namespace GateControl.Services
             else
             {
                 progressbarLoadingHandler(false, "");
-                string str2 = "";
+                string errorMessages = "";
                 ErrorArray errorArray = JsonConvert.DeserializeObject<ErrorArray>(json);
                 // Here the timeout is passed to the error list, but the other calls pass 0. An
                 // empty list gives an empty message. Otherwise the list is prefixed with a newline
                 // and "Errors: ".
-                str2 += Helper.CreateErrorList(errorArray.Error, dInf.ReOpenTimeoutSec); //create Error messages from list
+                errorMessages += Helper.CreateErrorList(errorArray.Error, dInf.ReOpenTimeoutSec); //create Error messages from list
 
                 // The third argument tells the caller whether the error list includes a re-opened
                 // error.
-                showResultHandler(outIndex, str2.Length == 0 ? "" : "\nErrors: " + str2, Helper.IsExistReOpenedError(errorArray.Error));
+                showResultHandler(outIndex, errorMessages.Length == 0 ? "" : "\nErrors: " + errorMessages, Helper.IsExistReOpenedError(errorArray.Error));
             }
         }
 
@@ -187,20 +187,19 @@ namespace GateControl.Services
             {
                 progressbarLoadingHandler(false, "");
                 showResultHandler(status, "");
-                DeviceRegistrationItem neww = null;
-                return neww;
+                return null;
             }
             else
             {
-                string str2 = "";
-                LocateDeviceResponse pwr = JsonConvert.DeserializeObject<LocateDeviceResponse>(json);
-                str2 = Helper.CreateErrorList(pwr.Error, 0); //create Error messages from list
+                string errorMessages = "";
+                LocateDeviceResponse locateResponse = JsonConvert.DeserializeObject<LocateDeviceResponse>(json);
+                errorMessages = Helper.CreateErrorList(locateResponse.Error, 0); //create Error messages from list
 
                 // The loading handler is turned off after the result here. On the other paths it
                 // is turned off before the result.
-                if (str2.Length > 0)
+                if (errorMessages.Length > 0)
                 {
-                    showResultHandler(ResponseStatusEnum.UNKNOWN_ERROR, str2);
+                    showResultHandler(ResponseStatusEnum.UNKNOWN_ERROR, errorMessages);
                     progressbarLoadingHandler(false, "");
                     return null;
                 }
@@ -209,8 +208,8 @@ namespace GateControl.Services
                     // The returned item holds the server address from the response, and the
                     // hardware id is the one the caller asked for.
                     var r = new DeviceRegistrationItem();
-                    r.IpAddress = pwr.ServerIp;
-                    r.Port = pwr.ServerPort;
+                    r.IpAddress = locateResponse.ServerIp;
+                    r.Port = locateResponse.ServerPort;
                     r.SimId = hardwareId;
                     progressbarLoadingHandler(false, "");
                     showResultHandler(ResponseStatusEnum.OK, "");

@@ -278,12 +278,12 @@ namespace GateControl.Droid.Service
                 if (Settings.IsOpeningInProgress)
                 {
                     ShowProgressBar(SharedTextSourceSingleton.Instance.SharedTextSource.GetText("StopProcesses"));
-                    var abc = new Action(() =>
+                    var dismissProgressDialog = new Action(() =>
                     {
                         if (this._progressDialog != null)
                             this._progressDialog.Dismiss();
                     });
-                    h.PostDelayed(abc, 25000);
+                    h.PostDelayed(dismissProgressDialog, 25000);
                 }
             };
 

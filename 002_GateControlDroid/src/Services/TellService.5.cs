@@ -718,19 +718,19 @@ namespace GateControl.Droid.Services
                     if (serverResponse.Contains("SRSTATUS="))
                     {
                         string statusValStr = serverResponse.Substring((serverResponse.IndexOf("SRSTATUS=") + 9));
-                        string ges = string.Empty;
+                        string trimmedStatusValStr = string.Empty;
                         if (statusValStr[statusValStr.Length - 1].ToString().Equals(ClosingByte))
                         {
-                            ges = statusValStr.Remove(statusValStr.Length - 3);
+                            trimmedStatusValStr = statusValStr.Remove(statusValStr.Length - 3);
                         }
                         else
                         {
-                            ges = statusValStr;
+                            trimmedStatusValStr = statusValStr;
                         }
 
-                        if (!string.IsNullOrEmpty(ges))
+                        if (!string.IsNullOrEmpty(trimmedStatusValStr))
                         {
-                            SetStatusInfo(ges, string.Empty);
+                            SetStatusInfo(trimmedStatusValStr, string.Empty);
                         }
                     }
 
@@ -900,22 +900,22 @@ namespace GateControl.Droid.Services
                         if (serverResponse.Contains("SRSTATUS="))
                         {
                             string statusValStr = serverResponse.Substring((serverResponse.IndexOf("SRSTATUS=") + 9));
-                            string ges = string.Empty;
+                            string trimmedStatusValStr = string.Empty;
                             // When the reply ends with ClosingByte, the last three characters are
                             // dropped before the status text is stored. Otherwise the whole tail
                             // after "SRSTATUS=" is kept.
                             if (statusValStr[statusValStr.Length - 1].ToString().Equals(ClosingByte))
                             {
-                                ges = statusValStr.Remove(statusValStr.Length - 3);
+                                trimmedStatusValStr = statusValStr.Remove(statusValStr.Length - 3);
                             }
                             else
                             {
-                                ges = statusValStr;
+                                trimmedStatusValStr = statusValStr;
                             }
 
-                            if (!string.IsNullOrEmpty(ges))
+                            if (!string.IsNullOrEmpty(trimmedStatusValStr))
                             {
-                                SetStatusInfo(ges, string.Empty);
+                                SetStatusInfo(trimmedStatusValStr, string.Empty);
                             }
                         }
 

@@ -459,11 +459,11 @@ namespace GateControl.Droid.Views
             public static bool IsConnectedFast(Context context)
             {
                 NetworkInfo info = GetNetworkInfo(context);
-                TelephonyManager nekkek = TelephonyManager.FromContext(context);
+                TelephonyManager telephonyManager = TelephonyManager.FromContext(context);
                  
                 // The mobile subtype comes from TelephonyManager rather than from NetworkInfo. For
                 // a Wi-Fi connection it is ignored.
-                return (info != null && info.IsConnected && IsConnectionFast(info.Type, nekkek.NetworkType));
+                return (info != null && info.IsConnected && IsConnectionFast(info.Type, telephonyManager.NetworkType));
             }
 
             // Check if the connection is fast
