@@ -740,9 +740,8 @@ namespace GateControl.ViewModels
           });
         }
       }
-      catch(Exception ex)
+      catch(Exception)
       {
-        var z = ex.Message;
         IsMenuVisible = false;
         MessengerService.Publish(new MenuVisibleMessage(this, false));
       }

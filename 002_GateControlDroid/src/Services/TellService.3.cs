@@ -518,10 +518,10 @@ namespace GateControl.Droid.Services
                     // batch is sent.
                     Mvx.IoCProvider.Resolve<IMvxMessenger>().Publish(new ProgressbarPercentSettingMessage(this, 1));
                     Mvx.IoCProvider.Resolve<IMvxMessenger>().Publish(new ProgressBarTextMessage(this, SharedTextSourceSingleton.Instance.SharedTextSource.GetText("DownloadContinueText")));
-                    int firstiterator = 0;
+                    int batchCounter = 0;
                     foreach (KeyValuePair<int, int> keyValue in indexPairs)
                     {
-                        firstiterator++;
+                        batchCounter++;
                         if (CancelExecute())
                         {
                             // On cancel, the start index of the next unrequested batch is kept so
@@ -684,10 +684,10 @@ namespace GateControl.Droid.Services
                             // numberOfDownloaded 0 and a table count of 10, 10 == 0 + 2*5, so the
                             // list is complete (-1). With a count of 25, nextIndex is stored
                             // instead, for the next call.
-                            if (firstiterator == 5)
+                            if (batchCounter == 5)
                             {
-                                int var = numberOfDownloaded == 0 ? 0 : numberOfDownloaded - 1;
-                                if (tableCountInt == var + (2 * firstiterator))
+                                int lastDownloadedIndex = numberOfDownloaded == 0 ? 0 : numberOfDownloaded - 1;
+                                if (tableCountInt == lastDownloadedIndex + (2 * batchCounter))
                                 {
                                     staticNumberOfDownload = -1;
                                     usersNumberOfDownloaded = 0;

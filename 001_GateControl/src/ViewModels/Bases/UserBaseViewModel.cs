@@ -72,10 +72,10 @@ namespace GateControl.ViewModels.Bases
         /// </summary>
         public void setDates()
         {
-            string s = FromTime.ToString("HH:mm", CultureInfo.InvariantCulture);
-            FromDateStr = FromDate.ToString(CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern) + " " + s;
-            string uds = ToTime.ToString("HH:mm", CultureInfo.InvariantCulture);
-            ToDateStr = ToDate.ToString(CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern) + " " + uds;
+            string fromTimeStr = FromTime.ToString("HH:mm", CultureInfo.InvariantCulture);
+            FromDateStr = FromDate.ToString(CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern) + " " + fromTimeStr;
+            string toTimeStr = ToTime.ToString("HH:mm", CultureInfo.InvariantCulture);
+            ToDateStr = ToDate.ToString(CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern) + " " + toTimeStr;
         }
 
         UserListItem _userItem;
