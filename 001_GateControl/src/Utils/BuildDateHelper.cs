@@ -63,11 +63,11 @@ namespace GateControl.Utils
             // the sub-second part, and ×10,000,000 turns seconds into ticks. For example, 1500
             // becomes 1, then 10,000,000 ticks, which is one second after the epoch.
             DateTime zeroTime = new DateTime(1970, 1, 1);
-            long nanoSeconds = InstallationTime / 1000 * 10000000;
-            DateTime firstlogin = new DateTime(zeroTime.Ticks + nanoSeconds);
+            long ticks = InstallationTime / 1000 * 10000000;
+            DateTime lastUpdateTime = new DateTime(zeroTime.Ticks + ticks);
             // A fixed one-hour shift, with no daylight-saving adjustment.
-            firstlogin = firstlogin.AddHours(1);
-            return firstlogin.ToString("yyyy.MM.dd. HH:mm:ss", CultureInfo.InvariantCulture);
+            lastUpdateTime = lastUpdateTime.AddHours(1);
+            return lastUpdateTime.ToString("yyyy.MM.dd. HH:mm:ss", CultureInfo.InvariantCulture);
         }
     }
 }

@@ -171,7 +171,7 @@ namespace GateControl.ViewModels
                                                                      }
                                                                      else
                                                                      {
-                                                                         var block = new TimerControlItem()
+                                                                         var timerControlItem = new TimerControlItem()
                                                                          {
                                                                              Name = Name,
                                                                              DaysList = DaysList,
@@ -180,7 +180,7 @@ namespace GateControl.ViewModels
                                                                              IsVisibleOuts = IsVisibleOuts
                                                                          };
 
-                                                                         string saveDatasAnswer = TellService.UpdateTimeControl(GcItem, block);
+                                                                         string saveDatasAnswer = TellService.UpdateTimeControl(GcItem, timerControlItem);
                                                                          // This branch shows the problem text without hiding
                                                                          // the progress bar itself; the unconditional hide
                                                                          // after the if/else closes it in every outcome.
@@ -198,7 +198,7 @@ namespace GateControl.ViewModels
                                                                          {
                                                                              DialogService.HideProgressBar();
                                                                              CancelExecute();
-                                                                             MessengerService.Publish(new AddTimerListMessage(this, block, IsEnableName));
+                                                                             MessengerService.Publish(new AddTimerListMessage(this, timerControlItem, IsEnableName));
                                                                          }
                                                                      }
                                                                  }

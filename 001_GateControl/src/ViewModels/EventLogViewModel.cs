@@ -352,7 +352,7 @@ namespace GateControl.ViewModels
 			//FIFO -> LIFO
 			if (EventLogList != null && EventLogList.Count > 0)
 			{
-				reserveEventList(EventLogList);
+				reverseEventList(EventLogList);
 			}
 		}
 
@@ -361,7 +361,7 @@ namespace GateControl.ViewModels
 		/// in place, so the view receives a single property change. The items themselves are
 		/// shared, not copied.
 		/// </summary>
-		private void reserveEventList(ObservableCollection<EventLogItem> eventLogList)
+		private void reverseEventList(ObservableCollection<EventLogItem> eventLogList)
 		{
 			var newReveredEventLogList = new ObservableCollection<EventLogItem>();
 			for (int i = eventLogList.Count - 1; i >= 0; i--)
@@ -509,7 +509,7 @@ namespace GateControl.ViewModels
 						logtype,
 						Name, true, IsVisibleDates, IsVisibleTypes));
 
-					// The service result is copied in reverse into eList. reserveEventList then
+					// The service result is copied in reverse into eList. reverseEventList then
 					// reverses it again, so EventLogList ends up in the service's order and
 					// originalEventList in the opposite order.
 					for (int i = eLogs.Count - 1; i >= 0; i--)
@@ -529,7 +529,7 @@ namespace GateControl.ViewModels
 								DialogService.ShowDialogBox(SharedTextSource.GetText("InformationHeader"), SharedTextSource.GetText("GcEmptyLogFilter"));
 							}
 							originalEventList = new ObservableCollection<EventLogItem>(eList);
-							reserveEventList(eList);
+							reverseEventList(eList);
 						}
 						else
 						{
@@ -539,7 +539,7 @@ namespace GateControl.ViewModels
 							if (eList.Count + EventLogList.Count > TellService.GetAllItemEventLogs())
 							{
 								originalEventList = new ObservableCollection<EventLogItem>(eList);
-								reserveEventList(eList);
+								reverseEventList(eList);
 							}
 							else
 							{
@@ -554,7 +554,7 @@ namespace GateControl.ViewModels
 										EventLogList.Add(e);
 									}
 									originalEventList = new ObservableCollection<EventLogItem>(EventLogList);
-									reserveEventList(originalEventList);
+									reverseEventList(originalEventList);
 									RaisePropertyChanged(() => EventLogList);
 								}, forceInvocation: true);
 							}
@@ -563,7 +563,7 @@ namespace GateControl.ViewModels
 					else
 					{
 						originalEventList = new ObservableCollection<EventLogItem>(eList);
-						reserveEventList(eList);
+						reverseEventList(eList);
 					}
 
 					// A value of -1 from the service means there are no further pages, so the

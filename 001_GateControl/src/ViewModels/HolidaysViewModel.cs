@@ -416,7 +416,7 @@ namespace GateControl.ViewModels
             }
             else
             {
-                int hasValue = 0;
+                int matchCount = 0;
                 foreach (var actDate in actualDateList)
                 {
                     bool hasAct = false;
@@ -430,11 +430,11 @@ namespace GateControl.ViewModels
 
                     if (hasAct)
                     {
-                        hasValue++;
+                        matchCount++;
                     }
                 }
 
-                if (hasValue == HolidayList.Count)
+                if (matchCount == HolidayList.Count)
                 {
                     return false;
                 }

@@ -17,8 +17,8 @@ namespace GateControl.ViewModels
 	{
 		private int _itemIndex;
 
-		private bool _lastIndex;
-		private bool _firstIndex;
+		private bool _isLastItem;
+		private bool _isFirstItem;
 
 		private MvxSubscriptionToken _token;
 
@@ -231,7 +231,7 @@ namespace GateControl.ViewModels
 		/// </summary>
 		private void SelectedSortItemExecute(NewButtonItem item)
 		{
-			_firstIndex = false; _lastIndex = false;
+			_isFirstItem = false; _isLastItem = false;
 
 			ButtonItem = item;
 
@@ -241,15 +241,15 @@ namespace GateControl.ViewModels
 
 			if (_itemIndex == SortList.Count - 1)
 			{
-				_lastIndex = true;
+				_isLastItem = true;
 			}
 
 			if (_itemIndex == 0)
 			{
-				_firstIndex = true;
+				_isFirstItem = true;
 			}
 
-			if (_firstIndex)
+			if (_isFirstItem)
 			{
 				IsDownEnable = true;
 				IsUpEnable = false;
@@ -257,13 +257,13 @@ namespace GateControl.ViewModels
 
 			// This runs after the first-position check, so for a one-item list the last-position
 			// state wins: Up enabled, Down disabled.
-			if (_lastIndex)
+			if (_isLastItem)
 			{
 				IsDownEnable = false;
 				IsUpEnable = true;
 			}
 
-			if (!_firstIndex && !_lastIndex)
+			if (!_isFirstItem && !_isLastItem)
 			{
 				IsDownEnable = true;
 				IsUpEnable = true;

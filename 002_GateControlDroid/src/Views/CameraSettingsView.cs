@@ -12,9 +12,9 @@ namespace GateControl.Droid.Views
         #region Attributes
 
         /// <summary>
-        /// In spite of its name this is a one-shot flag: false until the first OnResume.
+        /// A one-shot flag: false until the first OnResume.
         /// </summary>
-        private bool reloadCounter;
+        private bool hasResumed;
         #endregion
 
         #region Overrides
@@ -33,9 +33,9 @@ namespace GateControl.Droid.Views
 
             // The first resume comes right after creation and is skipped. Only later resumes, on
             // return from another screen, reload the list.
-            if (!reloadCounter)
+            if (!hasResumed)
             {
-                reloadCounter = true;
+                hasResumed = true;
                 return;
             }
 

@@ -78,7 +78,7 @@ namespace GateControl.Droid.Views
 				                             Utils.Utils.ScanBarcode(this, (data) =>
 				                             {
 					                             var dataForSplit = data;
-					                             var throwException = false;
+					                             var isErrorShown = false;
 					                             // Data-matrix codes skip local parsing and are
 					                             // resolved through the server.
 					                             if (Model.IsDataMatrix(RemoveSpecialCharacters(dataForSplit)))
@@ -109,7 +109,7 @@ namespace GateControl.Droid.Views
 							                             // Notes that the error was already shown, so the
 							                             // part-count check below does not show a second
 							                             // dialog.
-							                             throwException = true;
+							                             isErrorShown = true;
 						                             }
 					                             }
 
@@ -118,7 +118,7 @@ namespace GateControl.Droid.Views
 					                             // failed decryption, is rejected.
 					                             if (bcParts.Count() != 3 && bcParts.Count() != 4)
 					                             {
-						                             if (!throwException)
+						                             if (!isErrorShown)
 						                             {
 							                             ShowDialogBox("InformationHeader",
 							                                           Model.SharedTextSource.GetText("WrongBarcode"));

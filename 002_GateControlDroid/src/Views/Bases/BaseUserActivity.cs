@@ -67,12 +67,12 @@ namespace GateControl.Droid.Views.Bases
 
 		private void OnFromTimeButtonClick(object sender, EventArgs args)
 		{
-			DialogService.ShowDateTimeDialog_2(OnResult4Method, Model.FromDate, Model.FromTime, Model.ButtonBackgroundColor);
+			DialogService.ShowDateTimeDialog_2(OnFromDateTimeSelected, Model.FromDate, Model.FromTime, Model.ButtonBackgroundColor);
 		}
 
 		private void OnToTimeButtonClick(object sender, EventArgs args)
 		{
-			DialogService.ShowDateTimeDialog_2(OnResult5Method, Model.ToDate, Model.ToTime, Model.ButtonBackgroundColor);
+			DialogService.ShowDateTimeDialog_2(OnToDateTimeSelected, Model.ToDate, Model.ToTime, Model.ButtonBackgroundColor);
 		}
 
 		private void OnShemaItemClick(object sender, AdapterView.ItemClickEventArgs args)
@@ -109,13 +109,13 @@ namespace GateControl.Droid.Views.Bases
 			}
 		}
 
-		private void OnResult4Method(DateTime timeDate, DateTime timeTime)
+		private void OnFromDateTimeSelected(DateTime timeDate, DateTime timeTime)
 		{
 			Model.FromDate = timeDate;
 			Model.FromTime = timeTime;
 		}
 
-		private void OnResult5Method(DateTime timeDate, DateTime timeTime)
+		private void OnToDateTimeSelected(DateTime timeDate, DateTime timeTime)
 		{
 			Model.ToDate = timeDate;
 			Model.ToTime = timeTime;

@@ -339,9 +339,9 @@ namespace GateControl.Droid.Views.Calendar
             _prevButton.SetBackgroundColor(_nativeColor);
         }
 
-        private string GetDayName(string empty)
+        private string GetDayName(string textKey)
         {
-            return SharedTextSourceSingleton.Instance.SharedTextSource.GetText(empty);
+            return SharedTextSourceSingleton.Instance.SharedTextSource.GetText(textKey);
         }
 
         private static string GetMonthNameFromNumberOfMonth(int nr)

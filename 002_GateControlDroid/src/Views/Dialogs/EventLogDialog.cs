@@ -48,10 +48,10 @@ namespace GateControl.Droid.Views.Dialogs
             // GetView.
             var dialogService = new DialogService(Activity);
             var fromTimeButton = view.FindViewById<Button>(Resource.Id.fromTimeButton);
-            fromTimeButton.Click += (sender, args) => dialogService.ShowDateTimeDialog_2(OnResult4Method, Model.FromDate, Model.FromTime, Model.ButtonBackgroundColor);
+            fromTimeButton.Click += (sender, args) => dialogService.ShowDateTimeDialog_2(OnFromDateTimeSelected, Model.FromDate, Model.FromTime, Model.ButtonBackgroundColor);
 
             var toTimeButton = view.FindViewById<Button>(Resource.Id.toTimeButton);
-            toTimeButton.Click += (sender, args) => dialogService.ShowDateTimeDialog_2(OnResult5Method, Model.ToDate, Model.ToTime, Model.ButtonBackgroundColor);
+            toTimeButton.Click += (sender, args) => dialogService.ShowDateTimeDialog_2(OnToDateTimeSelected, Model.ToDate, Model.ToTime, Model.ButtonBackgroundColor);
 
             var eventLogTypesSpinner = view.FindViewById<Spinner>(Resource.Id.eventLogTypesSpinner);
             eventLogTypesSpinner.ItemSelected += (sender, args) =>
@@ -67,13 +67,13 @@ namespace GateControl.Droid.Views.Dialogs
         /// <summary>
         /// Each picker callback writes both the date and the time part of its bound.
         /// </summary>
-        private void OnResult4Method(DateTime timeDate, DateTime timeTime)
+        private void OnFromDateTimeSelected(DateTime timeDate, DateTime timeTime)
         {
             Model.FromDate = timeDate;
             Model.FromTime = timeTime;
         }
 
-        private void OnResult5Method(DateTime timeDate, DateTime timeTime)
+        private void OnToDateTimeSelected(DateTime timeDate, DateTime timeTime)
         {
             Model.ToDate = timeDate;
             Model.ToTime = timeTime;
