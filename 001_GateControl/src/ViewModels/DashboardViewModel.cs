@@ -328,10 +328,8 @@ namespace GateControl.ViewModels
                             // Error codes 201 and 202 are compared as strings because the service
                             // reports its last error code as text; they produce the authentication
                             // message with the code appended, e.g. "(201)".
-                            string errorCode_201 = 201.ToString();
-                            string errorCode_202 = 202.ToString();
 
-                            if (TellService.ActErrorCodeStrText == errorCode_201 || TellService.ActErrorCodeStrText == errorCode_202)
+                            if (TellService.ActErrorCodeStrText == ((int)StatusCodesEnum.NoSRDEVID).ToString() || TellService.ActErrorCodeStrText == ((int)StatusCodesEnum.NoSRCAUTH).ToString())
                             {
                                 DialogService.ShowDialogBox(SharedTextSource.GetText("InformationHeader"), SharedTextSource.GetText("AuthenticationProblem") + " (" + TellService.ActErrorCodeStrText + ")");
                             }

@@ -253,10 +253,8 @@ namespace GateControl.ViewModels
                 {
                     // The service reports its error code as text, so the numeric codes are
                     // compared as strings.
-                    string ErrorCoede201 = 201.ToString();
-                    string ErrorCoede202 = 202.ToString();
 
-                    if (TellService.ActErrorCodeStrText == ErrorCoede201 || TellService.ActErrorCodeStrText == ErrorCoede202)
+                    if (TellService.ActErrorCodeStrText == ((int)StatusCodesEnum.NoSRDEVID).ToString() || TellService.ActErrorCodeStrText == ((int)StatusCodesEnum.NoSRCAUTH).ToString())
                     {
                         DialogService.ShowDialogBox(SharedTextSource.GetText("InformationHeader"), SharedTextSource.GetText("AuthenticationProblem") + " (" + TellService.ActErrorCodeStrText + ")");
                     }

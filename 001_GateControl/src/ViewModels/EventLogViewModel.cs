@@ -476,10 +476,8 @@ namespace GateControl.ViewModels
 				{
 					// These are the strings "201" and "202". They are compared against the
 					// service's error code text to select the authentication message.
-					var ok401 = 201.ToString();
-					var ok402 = 202.ToString();
 
-					if (TellService.ActErrorCodeStrText == ok401 || TellService.ActErrorCodeStrText == ok402)
+					if (TellService.ActErrorCodeStrText == ((int)StatusCodesEnum.NoSRDEVID).ToString() || TellService.ActErrorCodeStrText == ((int)StatusCodesEnum.NoSRCAUTH).ToString())
 					{
 						DialogService.ShowDialogBox(SharedTextSource.GetText("InformationHeader"), SharedTextSource.GetText("AuthenticationProblem") + " (" + TellService.ActErrorCodeStrText + ")");
 					}

@@ -258,9 +258,7 @@ namespace GateControl.ViewModels
                 {
                     // Codes 201 and 202 are compared as strings against ActErrorCodeStrText and
                     // are shown as an authentication problem together with the code.
-                    string code201 = 201.ToString();
-                    string code202 = 202.ToString();
-                    if (TellService.ActErrorCodeStrText == code201 || TellService.ActErrorCodeStrText == code202)
+                    if (TellService.ActErrorCodeStrText == ((int)StatusCodesEnum.NoSRDEVID).ToString() || TellService.ActErrorCodeStrText == ((int)StatusCodesEnum.NoSRCAUTH).ToString())
                     {
                         DialogService.ShowDialogBox(SharedTextSource.GetText("InformationHeader"), SharedTextSource.GetText("AuthenticationProblem") + " (" + TellService.ActErrorCodeStrText + ")");
                     }

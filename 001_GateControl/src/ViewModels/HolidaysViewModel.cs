@@ -189,9 +189,7 @@ namespace GateControl.ViewModels
                 {
                     // Codes 201 and 202 are compared as strings because ActErrorCodeStrText holds
                     // the code as text. Both show the authentication message along with the code.
-                    var error201 = (201).ToString();
-                    var error202 = (202).ToString();
-                    if (TellService.ActErrorCodeStrText == error201 || TellService.ActErrorCodeStrText == error202)
+                    if (TellService.ActErrorCodeStrText == ((int)StatusCodesEnum.NoSRDEVID).ToString() || TellService.ActErrorCodeStrText == ((int)StatusCodesEnum.NoSRCAUTH).ToString())
                     {
                         DialogService.ShowDialogBox(SharedTextSource.GetText("InformationHeader"), SharedTextSource.GetText("AuthenticationProblem") + " (" + TellService.ActErrorCodeStrText + ")");
                     }

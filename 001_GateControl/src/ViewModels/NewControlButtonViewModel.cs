@@ -291,12 +291,10 @@ namespace GateControl.ViewModels
                             {
                                 if (!NewButton.IsSuccessfulLoginToGC)
                                 {
-                                    var str1 = 201.ToString();
-                                    var str2 = 202.ToString();
 
                                     // Error codes 201 and 202 are shown as an authentication
                                     // problem together with the code.
-                                    if (TellService.ActErrorCodeStrText == str1 || TellService.ActErrorCodeStrText == str2)
+                                    if (TellService.ActErrorCodeStrText == ((int)StatusCodesEnum.NoSRDEVID).ToString() || TellService.ActErrorCodeStrText == ((int)StatusCodesEnum.NoSRCAUTH).ToString())
                                     {
                                         DialogService.ShowDialogBox(SharedTextSource.GetText("InformationHeader"), $"{SharedTextSource.GetText("AuthenticationProblem")} ({TellService.ActErrorCodeStrText})");
                                     }

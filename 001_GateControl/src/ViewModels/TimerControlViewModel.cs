@@ -240,10 +240,8 @@ namespace GateControl.ViewModels
                     // Codes 201 and 202 get the authentication message with the code appended;
                     // other failures get StCd304 only when the connection status differs from the
                     // StCdList0a text.
-                    string authErrorCode201 = 201.ToString();
-                    string authErrorCode202 = 202.ToString();
 
-                    if (TellService.ActErrorCodeStrText == authErrorCode201 || TellService.ActErrorCodeStrText == authErrorCode202)
+                    if (TellService.ActErrorCodeStrText == ((int)StatusCodesEnum.NoSRDEVID).ToString() || TellService.ActErrorCodeStrText == ((int)StatusCodesEnum.NoSRCAUTH).ToString())
                     {
                         DialogService.ShowDialogBox(SharedTextSource.GetText("InformationHeader"), SharedTextSource.GetText("AuthenticationProblem") + " (" + TellService.ActErrorCodeStrText + ")");
                     }

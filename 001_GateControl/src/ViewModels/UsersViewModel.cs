@@ -688,9 +688,7 @@ namespace GateControl.ViewModels
                 {
                     // The codes are compared as strings because ActErrorCodeStrText holds the code
                     // as text.
-                    var loginIlegal = 201.ToString();
-                    var loginFailedConnectController = 202.ToString();
-                    if (TellService.ActErrorCodeStrText == loginIlegal || TellService.ActErrorCodeStrText == loginFailedConnectController)
+                    if (TellService.ActErrorCodeStrText == ((int)StatusCodesEnum.NoSRDEVID).ToString() || TellService.ActErrorCodeStrText == ((int)StatusCodesEnum.NoSRCAUTH).ToString())
                     {
                         DialogService.ShowDialogBox(SharedTextSource.GetText("InformationHeader"), SharedTextSource.GetText("AuthenticationProblem") + " (" + TellService.ActErrorCodeStrText + ")");
                     }
