@@ -296,9 +296,7 @@ namespace GateControl.Droid.Services
             string crc = Crc8.ComputeChecksum(Encoding.UTF8.GetBytes(message));
             Send(OpenerByte + message + crc + ClosingByte);
 
-            string res = Receive();
-
-            return res;
+            return Receive();
         }
 
         public bool SaveProperty(string message)

@@ -712,8 +712,7 @@ namespace GateControl.Droid.Services
             {
                 rowNumber += row[i];
             }
-            int result = int.Parse(rowNumber) + 1;
-            return result;
+            return int.Parse(rowNumber) + 1;
         }
 
         public void Initialization(NewButtonItem item)

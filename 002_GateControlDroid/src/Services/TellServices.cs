@@ -632,8 +632,7 @@ namespace GateControl.Droid.Services
 
         public string GetGCInfo(string message, string norm)
         {
-            string gcInfo = GetProperty(message, norm);
-            return gcInfo;
+            return GetProperty(message, norm);
         }
         #endregion functioncall
 

@@ -123,16 +123,14 @@ namespace GateControl.Droid.Utils
         public string GetAppId()
         {
             // Returns an empty string when no id has been saved.
-            var value = ReadString(AppIdKey, "");
-            return value;
+            return ReadString(AppIdKey, "");
         }
 
         public string GetAppIdFromApp()
         {
             // Reads AndroidSaveAppIdKey, which SaveAppId never writes; SaveAppId writes only
             // AppIdKey.
-            var value = ReadString(AndroidSaveAppIdKey, "");
-            return value;
+            return ReadString(AndroidSaveAppIdKey, "");
         }
         public void SaveAppId(string appId)
         {

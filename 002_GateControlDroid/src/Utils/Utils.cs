@@ -236,8 +236,7 @@ namespace GateControl.Droid.Utils
             // "img/icons/Gate.png" gives "Gate"; a name with no '.' throws.
             var divined = imagePath.Substring(imagePath.LastIndexOf('/') + 1);
             var resourceName = divined.Remove(divined.LastIndexOf('.'));
-            var id = GetIdentifier(context, resourceName);
-            return id;
+            return GetIdentifier(context, resourceName);
         }
 
         public static int GetBackgroundId(string imagePath, Context context)

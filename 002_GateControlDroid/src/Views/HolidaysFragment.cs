@@ -106,8 +106,7 @@ namespace GateControl.Droid.Views
                                                                             Settings.SavedHolidayList = calendar.SelectedDates.ConvertAll(
                                                                                 input =>
                                                                                     {
-                                                                                        var holidayItem = new HolidayItem { HolidayDate = input };
-                                                                                        return holidayItem;
+                                                                                        return new HolidayItem { HolidayDate = input };
                                                                                     });
                                                                             this.Model.SaveCommand.Execute();
                                                                         }

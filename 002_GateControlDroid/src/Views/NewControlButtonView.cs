@@ -87,7 +87,7 @@ namespace GateControl.Droid.Views
                 {
                     // Maps seconds back to a position: 20 s gives 20 / 5 - 1 = 3. A value below 5
                     // gives a negative position.
-                    secondSpinner.SetSelection((int)Model.SelectedSecond / 5 - 1);
+                    secondSpinner.SetSelection(Model.SelectedSecond / 5 - 1);
                     isCheck = true;
                 }
             };
@@ -99,7 +99,7 @@ namespace GateControl.Droid.Views
                     // which uses the same mapping as above.
                     case "SelectedSecondIndex":
 
-                        secondSpinner.SetSelection((int)Model.SelectedSecond / 5 - 1);
+                        secondSpinner.SetSelection(Model.SelectedSecond / 5 - 1);
                         break;
                 }
             };

@@ -89,7 +89,7 @@ namespace GateControl.Droid.Views
             {
                 // Messages may arrive on a background thread, so the list adapters are rebuilt on
                 // the UI thread.
-                Activity.RunOnUiThread((Action)(() =>
+                Activity.RunOnUiThread(() =>
                 {
                     // Logging reads the first two outputs, so it only runs when there are at least
                     // two.
@@ -99,7 +99,7 @@ namespace GateControl.Droid.Views
                         Android.Util.Log.Info("status_info_obj_contain", "StatusInfoObj_outputs_isActives:" + StatusInfoObj_outputs_isActives);
                     }
                     createLists(message.nbitem);
-                }));
+                });
             });
                 // With no gate selected, the first gate in GcList is selected before the lists are
                 // built; with an empty or null GcList the lists stay empty.

@@ -222,11 +222,9 @@ namespace GateControl.Droid.Service.fcm
         // counts. Visible or service importance is treated as background.
         private bool isForeground()
         {
-            bool isResult = false;
             var varappinfo = new ActivityManager.RunningAppProcessInfo();
             ActivityManager.GetMyMemoryState(varappinfo);
-            isResult = varappinfo.Importance == Importance.Foreground;
-            return isResult;
+            return varappinfo.Importance == Importance.Foreground;
         }
 
         // Every data pair goes into both the bundle and the JSON. The notification title and body

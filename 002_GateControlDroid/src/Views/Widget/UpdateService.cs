@@ -65,8 +65,7 @@ namespace GateControl.Droid.Views.Widget
         private NewButtonItem ReadNewButtonItem(string simId)
         {
             var results = AppSettings.GetInstance(this).ReadValue<List<NewButtonItem>>("newButtonListKey", new List<NewButtonItem>());
-            NewButtonItem found = results.Find(item => item.SimId == simId);
-            return found;
+            return results.Find(item => item.SimId == simId);
         }
 
         public override StartCommandResult OnStartCommand(Intent intent, [GeneratedEnum] StartCommandFlags flags, int startId)
