@@ -220,9 +220,9 @@ namespace GateControl.Services
                 }
 
                 operationLoadingHandler(true, SharedTextSourceSingleton.Instance.SharedTextSource.GetText("WaitServerResponse"));
-                // 152 is passed to the open-gate message as given. The firmware version from the
-                // earlier step selects the message format.
-                var openGateResponse = await SendAndReciveSocketMessage(device, TellServiceMessageHelper.CmOpenGateMessage(currentFwVersion, 152, gateNumber));
+                // The old-firmware threshold is passed to the open-gate message. The firmware
+                // version from the earlier step selects the message format.
+                var openGateResponse = await SendAndReciveSocketMessage(device, TellServiceMessageHelper.CmOpenGateMessage(currentFwVersion, TellServiceConstants.OldFwVersion, gateNumber));
                 // The channel close result is ignored. The gate result decides the outcome either
                 // way.
                 await CloseCmChannel(device);
@@ -426,7 +426,7 @@ namespace GateControl.Services
             var crc = Crc8.ComputeChecksum(messageBytes);
             // Frame: 0x1A, payload, CRC text, 0x1B. The CRC is computed over the UTF-8 payload
             // bytes and then appended through string concatenation.
-            var completeString = (char)26 + message + crc + (char)27;
+            var completeString = TellServiceConstants.FirstByte + message + crc + TellServiceConstants.LastByte;
             return Encoding.UTF8.GetBytes(completeString);
         }
 
@@ -434,7 +434,7 @@ namespace GateControl.Services
         {
             // Strips the frame markers and NUL padding from the receive buffer. Every 0x1A and
             // 0x1B is removed, including any inside the payload.
-            var sRead = Encoding.UTF8.GetString(buffer, 0, buffer.Length).Replace("\u001a", "").Replace("\u001b", "").Trim('\0');
+            var sRead = Encoding.UTF8.GetString(buffer, 0, buffer.Length).Replace(TellServiceConstants.FirstByte, "").Replace(TellServiceConstants.LastByte, "").Trim('\0');
             var message2 = "";
             if (sRead.Length > 2)
             {

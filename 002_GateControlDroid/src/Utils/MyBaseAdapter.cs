@@ -18,7 +18,7 @@ namespace GateControl.Droid.Utils
         private readonly int _layoutId;
         private readonly Context _context;
 
-        private const int HOLDER_KEY = 2131427340;
+        private const int HOLDER_KEY = Resource.String.HolderKey;
 
         protected Context Context
         {

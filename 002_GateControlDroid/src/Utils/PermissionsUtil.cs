@@ -20,7 +20,7 @@ namespace GateControl.Droid.Utils
         {
             // API level 23 is the first level with runtime permissions; earlier versions grant
             // them at install.
-            return ((int)Build.VERSION.SdkInt) >= 23;
+            return Build.VERSION.SdkInt >= BuildVersionCodes.M;
         }
 
         public static string[] GetPermissions(Context context)
