@@ -18,7 +18,7 @@ using Xunit;
 namespace GateControl.Tests
 {
     // Not beside the other class that writes the widget's language file (language.xml in the personal folder).
-    /// <summary>J16 app settings, J17 cameras, J18 contact.</summary>
+    /// <summary>App settings, cameras, contact.</summary>
     [Collection("language.xml")]
     public class AppSettingsTests
     {

@@ -12,7 +12,7 @@ using R = GateControl.Droid.Resource;
 
 namespace GateControl.Tests
 {
-    /// <summary>J22: the crash report.</summary>
+    /// <summary>The crash report.</summary>
     public class CrashReportTests
     {
         [Fact]

@@ -14,7 +14,7 @@ using Xunit;
 
 namespace GateControl.Tests
 {
-    /// <summary>J13 event log, J14 status, J15 device settings: dashboard pages of a saved gate.</summary>
+    /// <summary>Event log, status, device settings: dashboard pages of a saved gate.</summary>
     public class DevicePageTests
     {
         private static string[] Names(EventLogViewModel log) => log.EventLogList.Select(e => e.Uname).ToArray();

@@ -15,7 +15,7 @@ using R = GateControl.Droid.Resource;
 
 namespace GateControl.Tests
 {
-    /// <summary>J2, J3, J4, J8: adding a gate over the Internet or by SMS, editing it, this phone's registrations.</summary>
+    /// <summary>Adding a gate over the Internet or by SMS, editing it, this phone's registrations.</summary>
     public class GateRegistrationTests
     {
         private const string Key = "0123456789abcdef";
@@ -44,7 +44,7 @@ namespace GateControl.Tests
         }
 
         [Fact]
-        public void J2_AGateAddedOverTheInternetIsRegisteredDownloadedAndSaved()
+        public void AGateAddedOverTheInternetIsRegisteredDownloadedAndSaved()
         {
             if (AppProcess.Fork(this)) return;
             using var run = new AppRun(r =>
@@ -105,7 +105,7 @@ namespace GateControl.Tests
         }
 
         [Fact]
-        public void J3_AGateAddedBySmsComesFromTheDecryptedReply()
+        public void AGateAddedBySmsComesFromTheDecryptedReply()
         {
             if (AppProcess.Fork(this)) return;
             using var run = new AppRun(r => r.Save("aes128KeyKey", Key));
@@ -140,7 +140,7 @@ namespace GateControl.Tests
         }
 
         [Fact]
-        public void J4_EditingAGateRenamesRefreshesSavesAndDeletesIt()
+        public void EditingAGateRenamesRefreshesSavesAndDeletesIt()
         {
             if (AppProcess.Fork(this)) return;
             using var run = new AppRun();
@@ -195,7 +195,7 @@ namespace GateControl.Tests
         }
 
         [Fact]
-        public void J8_APendingRegistrationIsListedSentAgainOrDeleted()
+        public void APendingRegistrationIsListedSentAgainOrDeleted()
         {
             if (AppProcess.Fork(this)) return;
             var old = new DeviceRegistrationItem { Name = "Old", SimId = "8936000000000000555", IpAddress = "127.0.0.1", Port = "1" };

@@ -14,7 +14,7 @@ using Xunit;
 
 namespace GateControl.Tests
 {
-    /// <summary>J6, J9-J12: the gate's tables, each through its dashboard page against GateServer.</summary>
+    /// <summary>The gate's tables, each through its dashboard page against GateServer.</summary>
     public class GateTableTests
     {
         /// <summary>A tap on a button the page's code handles.</summary>

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace GateControl.Tests
 {
-    /// <summary>J5: the main screen opens a gate and shows its live state; J19: the menus.</summary>
+    /// <summary>The main screen opens a gate and shows its live state; the menus.</summary>
     public class MainScreenTests
     {
         [Fact]

@@ -21,7 +21,7 @@ using static GateControl.Utils.PushType;
 
 namespace GateControl.Tests
 {
-    /// <summary>J20: push notifications; J7: the registration request a push opens.</summary>
+    /// <summary>Push notifications; the registration request a push opens.</summary>
     public class PushTests
     {
         /// <summary>The app's component registered for an intent action, as the system finds it in the manifest.</summary>

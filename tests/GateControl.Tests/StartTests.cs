@@ -12,7 +12,7 @@ using Xunit;
 
 namespace GateControl.Tests
 {
-    /// <summary>J1: the start, the first screen and the password lock; navigation.</summary>
+    /// <summary>The start, the first screen and the password lock; navigation.</summary>
     public class StartTests
     {
         [Fact]

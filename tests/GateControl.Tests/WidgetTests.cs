@@ -13,7 +13,7 @@ using Resource = GateControl.Droid.Resource;
 namespace GateControl.Tests
 {
     // Not beside the other class that writes the widget's language file (language.xml in the personal folder).
-    /// <summary>J21: the home-screen shortcut and widget.</summary>
+    /// <summary>The home-screen shortcut and widget.</summary>
     [Collection("language.xml")]
     public class WidgetTests
     {
