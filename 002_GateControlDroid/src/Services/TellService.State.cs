@@ -154,8 +154,9 @@ namespace GateControl.Droid.Services
             return holidaysNumberOfDownloaded;
         }
 
-        // TellService.2 downloads global rules page by page, so their counters work like the
-        // others (TellServiceWithoutMvvmCross has no global rule download and returns 0).
+        // TellService.TimeControlsAndGlobalRules downloads global rules page by page, so their
+        // counters work like the others (TellServiceWithoutMvvmCross has no global rule download
+        // and returns 0).
         public int GlobalRulesNumberOfDownloaded()
         {
             return globalRulesNumberOfDownloaded;
