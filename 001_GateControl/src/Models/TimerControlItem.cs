@@ -1,54 +1,67 @@
-using System.Collections.Generic;
-using System.Xml.Serialization;
-using System.Reflection;
-using GateControl.Utils;
-using GateControl.Enums;
+using System.Collections.ObjectModel;
+using GateControl.Models.Bases;
 using GateControl.Services;
+using GateControl.Utils;
+using Newtonsoft.Json;
 
 namespace GateControl.Models
 {
     /// <summary>
-    /// Timer model serialized under the TimerControl XML namespace, and also passed between screens
-    /// as JSON.
+    /// Timer entry with a weekly DaysList and output flags. Name follows the same character rule as
+    /// EntrySchemeItem.
     /// </summary>
-    [XmlRoot(Namespace = "TimerControl")]
-    public class TimerControlItem : GcItem
+    public class TimerControlItem : BaseModel
     {
-        #region Constructors
+        private string _name;
 
-        public TimerControlItem()
-            : base()
-        {
-        }
-
-        #endregion
-
-        #region Properties
-
-        private string _functionName;
         /// <summary>
-        /// Display name of the timer's function; the setter goes through SetProperty so bound views
-        /// get notified.
+        /// Resolved on each access and excluded from JSON, since it is a service.
         /// </summary>
-        public virtual string FunctionName
-        {
-            get
-            {
-                return _functionName;
-            }
+        [JsonIgnore]
+        public IDialogService DialogService => MvvmCross.Mvx.IoCProvider.Resolve<IDialogService>();
 
+        public bool IsEnable { get; set; }
+        public string controlMode { get; set; }
+        public string Name
+        {
+            get => _name;
             set
             {
-                SetProperty(ref _functionName, value);
+                if (!string.IsNullOrEmpty(value))
+                {
+                    // A matching name is not stored. Raising the change with the old value makes
+                    // the bound field revert.
+                    if (CharacterHelper.CharacterRegex.IsMatch(value))
+                    {
+                        RaisePropertyChanged(() => Name);
+                        // The warning is shown on the main thread because the setter may be called
+                        // from elsewhere.
+                        InvokeOnMainThread(() =>
+                        {
+                            DialogService.ShowSaveSuccessfullyBox(SharedTextSource.GetText("CharacterHeader"),
+                                $"{SharedTextSource.GetText("CharacterText")}~^<>=|$&");
+                        }
+                       , true);
+                    }
+                    else
+                    {
+                        _name = value;
+                        RaisePropertyChanged(() => Name);
+                    }
+                }
+                else
+                {
+                    _name = value;
+                    RaisePropertyChanged(() => Name);
+                }
             }
         }
 
-        #endregion
+        public ObservableCollection<DaysItem> DaysList { get; set; }
 
-        /// <summary>
-        /// No properties are excluded for this type; the shared empty list is returned.
-        /// </summary>
-        public override List<PropertyInfo> GetIgnoredProperties() { return TellService.EmptyList; }
+        public bool IsOut1 { get; set; }
+        public bool IsOut2 { get; set; }
 
+        public bool IsVisibleOuts { get; set; }
     }
 }
