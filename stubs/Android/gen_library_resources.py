@@ -1,7 +1,7 @@
 #!/usr/bin/env python3
 # Generates LibraryResources.cs: the library `Resource` id classes that the app's
 # Resource.designer.cs (UpdateIdValues) assigns to. Compile-time shapes only; every value is 0.
-# Usage: python3 gen_library_resources.py ../../002_GateControlDroid/src/Resource.designer.cs > LibraryResources.cs
+# Usage: python3 gen_library_resources.py ../../GateControl.Droid/src/Resource.designer.cs > LibraryResources.cs
 import re, sys
 from collections import OrderedDict
 
