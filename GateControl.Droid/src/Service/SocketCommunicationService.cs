@@ -108,8 +108,8 @@ namespace GateControl.Droid.Service
             
             var readResult = readTask.Result;
             readTask.Dispose();
-            Array.Resize(ref buffer, readResult > 0 ? readResult : 0);
-            return readResult > 0 ? buffer : new byte[0];
+            Array.Resize(ref buffer, readResult);
+            return buffer;
         }
 
         private bool IsConnected(SocketLite.Services.TcpSocketClient socketClient)
