@@ -61,6 +61,10 @@ namespace GateControl.Tests
             AndroidStandIn.WidgetViews[1].ClickIntents[Resource.Id.button_layout].Send();
             AppRun.Until(() => AndroidStandIn.ExternalIntents.Count > 0);
             Assert.Equal("tel:%2331%23" + gate.GCPhoneNumber, AndroidStandIn.ExternalIntents[^1].Data.ToString());
+            // A tap for a gate deleted since has no number to dial.
+            GateControl.Services.Settings.SavedNewButtonList = new System.Collections.Generic.List<GateControl.Models.NewButtonItem>();
+            AndroidStandIn.WidgetViews[1].ClickIntents[Resource.Id.button_layout].Send();
+            AppRun.Until(() => AndroidStandIn.Toasts[^1].Text == "The gate controller's phone number is not set.");
 
             File.Delete(languageFile);
             widget.OnDeleted(context, new[] { 1 });

@@ -59,8 +59,7 @@ namespace GateControl.Droid.Views.Widget
         }
 
         /// <summary>
-        /// Returns null when no stored button has this SimId, and callers dereference the result
-        /// without checking.
+        /// Returns null when no stored button has this SimId.
         /// </summary>
         private NewButtonItem ReadNewButtonItem(string simId)
         {
@@ -193,7 +192,8 @@ namespace GateControl.Droid.Views.Widget
             if (_networkService.CheckSim())
             {
                 var selectedNewButtonItem = ReadNewButtonItem(simId);
-                var phone = selectedNewButtonItem.GCPhoneNumber;
+                // A gate no longer stored has no phone number to dial.
+                var phone = selectedNewButtonItem?.GCPhoneNumber;
                 if (string.IsNullOrEmpty(phone))
                 {
                     CustomToast.ShowToast(this, emptyPhoneNumber, "");
