@@ -189,6 +189,8 @@ namespace GateControl.Tests
             AppRun.Press(AppRun.Screen, "DeleteCommand");
             AppRun.Confirm();
             AppRun.Until(() => run.Server.Commands.Any(c => c.StartsWith("CMGC => APP.DEL:<appid=")) && AndroidStandIn.TopActivity is DashboardView);
+            // The delete's channel is closed after it.
+            AppRun.Until(() => run.Server.Commands.SkipWhile(c => !c.StartsWith("CMGC => APP.DEL:")).Contains("SRCLOSE=CM"));
             Assert.Empty(Settings.SavedNewButtonList);
             Assert.Empty(dashboard.MainScreen.GcButtonList);
             Assert.Empty(run.Server.Phones);

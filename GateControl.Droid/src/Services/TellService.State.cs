@@ -468,8 +468,9 @@ namespace GateControl.Droid.Services
                 Initialization(nbitem);
 
                 // UNAPP is the case of ServerChannelOpen that sends APP.DEL, as DeleteGcObj does in
-                // TellServiceWithoutMvvmCross. The channel is not closed here.
+                // TellServiceWithoutMvvmCross.
                 ServerChannelOpen(string.Empty, TableNameEnum.UNAPP);
+                ServerChannelClose("SRCLOSE=CM");
             }
         }
 
