@@ -766,6 +766,7 @@ namespace GateControl.Droid.Service
                 }
 
                 string[] readedRowsStringArray = System.Text.RegularExpressions.Regex.Split(_serverResponse, "\r\n");
+                bool rowFound = false;
 
                 foreach (string item in readedRowsStringArray)
                 {
@@ -858,6 +859,7 @@ namespace GateControl.Droid.Service
 
                     if (item.Contains("><"))
                     {
+                        rowFound = true;
                         try
                         {
                             nextPairStartIndex = getNextRowValue(item);
@@ -867,6 +869,10 @@ namespace GateControl.Droid.Service
                             nextPairStartIndex = alreadyReadingStep * n;
                         }
                     }
+                }
+                if (!rowFound)
+                {
+                    break;
                 }
 
                 alreadyReadingStep++;
@@ -1878,7 +1884,7 @@ namespace GateControl.Droid.Service
                                 string getNormalDateFormatDate2 = GetNormalDateFormat(date2);
 
                                 visibleTypeField = visibleTypeField + "${dtime}&t$'" + getNormalDateFormatDate1 + "'<AND>";
-                                visibleTypeField += date2 != null ? "${dtime}&u$'" + getNormalDateFormatDate2 + "'" : "${dtime}&u$'" + DateTime.Now.ToString("{0:YYYY.MM.dd. HH:mm:ss}");
+                                visibleTypeField += date2 != null ? "${dtime}&u$'" + getNormalDateFormatDate2 + "'" : "${dtime}&u$'" + GetNormalDateFormat(DateTime.Now) + "'";
                             }
 
                             /* remove last <and> string */
@@ -2249,6 +2255,7 @@ namespace GateControl.Droid.Service
                 Initialization(_nbitem);
 
                 ServerChannelOpen(string.Empty, TableNameEnum.IsGCGateControlMode);
+                ServerChannelClose("SRCLOSE=CM");
 
                 if (!_nbitem.IsSuccessfulLoginToGC)
                 {
@@ -4436,7 +4443,7 @@ namespace GateControl.Droid.Service
 
                         string response = Receive();
 
-                        if (!_serverResponse.Contains("OK\r\n") && !_serverResponse.Contains("ERROR\r\n"))
+                        if (!response.Contains("OK\r\n") && !response.Contains("ERROR\r\n"))
                         {
                             break;
                         }
@@ -5007,7 +5014,7 @@ namespace GateControl.Droid.Service
             try
             {
                 string encode = ((encodeStr.Length % 4) == 2) ? (encodeStr + "==") :
-                    ((encodeStr.Length % 4) == 1) ? (encodeStr + "=") :
+                    ((encodeStr.Length % 4) == 3) ? (encodeStr + "=") :
                     encodeStr;
 
                 encodeStr = encode;
@@ -6107,6 +6114,7 @@ namespace GateControl.Droid.Service
                 Initialization(_nbitem);
 
                 ServerChannelOpen(string.Empty, TableNameEnum.DeleteGcObj);
+                ServerChannelClose("SRCLOSE=CM");
             }
         }
 

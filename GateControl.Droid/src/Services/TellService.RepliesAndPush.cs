@@ -627,11 +627,11 @@ namespace GateControl.Droid.Services
             try
             {
                 // Restores the base64 padding that is left out. A length of 10 (remainder 2) gets
-                // "==" to reach 12. A remainder of 1 gets "=". Other lengths are passed unchanged.
+                // "==" to reach 12. A remainder of 3 gets "=". Other lengths are passed unchanged.
                 encodeStr = (encodeStr.Length % 4) switch
                 {
                     2 => encodeStr + "==",
-                    1 => (encodeStr + "="),
+                    3 => (encodeStr + "="),
                     _ => (encodeStr),
                 };
 
