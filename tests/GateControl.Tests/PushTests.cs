@@ -71,8 +71,12 @@ namespace GateControl.Tests
             using var token = Mvx.IoCProvider.Resolve<IMvxMessenger>().Subscribe<AndroidPushDataMessage>(m => published = m.ExtraData);
             Push(new Dictionary<string, string> { ["type"] = "gate", ["simid"] = home.SimId, ["gate1"] = "1" });
             Assert.Contains("\"gate1\":\"1\"", published);
+            // Only the main page on screen selects it, not one the menu has replaced.
+            run.ShowPage<MainScreenFragment>(0);
+            int selections = 0;
+            using var selected = Mvx.IoCProvider.Resolve<IMvxMessenger>().Subscribe<SelectedGateControlMessage>(m => selections++);
             Push(new Dictionary<string, string> { ["type"] = "gateError", ["viewPage"] = "Dashboard", ["simid"] = home.SimId });
-            Assert.Equal(home.SimId, dashboard.MainScreen.SelectedNewButtonItem?.SimId);
+            Assert.Equal((home.SimId, 1), (dashboard.MainScreen.SelectedNewButtonItem?.SimId, selections));
 
             // A registration push without the gate's address: the request screen names what is missing.
             var incomplete = Registration(run, home.SimId, "Zoe");

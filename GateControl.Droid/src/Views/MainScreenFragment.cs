@@ -45,6 +45,8 @@ namespace GateControl.Droid.Views
         ExtraButton littleGateOpenBtn;
         ExtraButton bigGateOpenBtn;
         private string simId;
+        Action<string> _selectedSimIdChangedHandler;
+        Action<string> _openCameraBySimIdHandler;
 
         public MainScreenFragment()
         {
@@ -56,10 +58,9 @@ namespace GateControl.Droid.Views
         /// </summary>
         public MainScreenFragment(string simid)
         {
-            // These handlers subscribe to static events, so they keep this fragment reachable
-            // until they are removed.
-            DashboardView.SelectedSimIdChangedEvent += id => SelectGc(id);
-            DashboardView.OpenCameraBySimIdEvent += id => OpenCameraById(id);
+            // These handlers subscribe to static events, so OnDestroy removes them again.
+            DashboardView.SelectedSimIdChangedEvent += _selectedSimIdChangedHandler = id => SelectGc(id);
+            DashboardView.OpenCameraBySimIdEvent += _openCameraBySimIdHandler = id => OpenCameraById(id);
 
             this.simId = simid;
         }
@@ -664,10 +665,12 @@ namespace GateControl.Droid.Views
         }
 
         /// <summary>
-        /// All four subscription tokens are unsubscribed here.
+        /// All four subscription tokens and both static event handlers are removed here.
         /// </summary>
         public override void OnDestroy()
         {
+            DashboardView.SelectedSimIdChangedEvent -= _selectedSimIdChangedHandler;
+            DashboardView.OpenCameraBySimIdEvent -= _openCameraBySimIdHandler;
             Mvx.IoCProvider.Resolve<IMvxMessenger>().Unsubscribe<SendGateMessage>(_tokenRefreshGateStates);
             Mvx.IoCProvider.Resolve<IMvxMessenger>().Unsubscribe<ReconstructMessage>(_tokenReconstruct);
             Mvx.IoCProvider.Resolve<IMvxMessenger>().Unsubscribe<ChangeThemeMessage>(_token);
