@@ -149,6 +149,8 @@ namespace Android.Telephony
         Lte = 13,
         Ehrpd = 14,
         Hspap = 15,
+        TdScdma = 17,
+        Nr = 20,
     }
 
     public enum SimState

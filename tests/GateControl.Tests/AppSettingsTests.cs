@@ -133,14 +133,17 @@ namespace GateControl.Tests
             run.WaitFor<ModuleSettingsViewModel>();
             AppRun.Bound<Button>(AppRun.Screen, "Click", "CancelCommand").PerformClick();
 
-            // The main screen's camera buttons play the URLs CAM? gave in the video player.
+            // The main screen's camera buttons play the URLs CAM? gave in the video player, on a 5G phone network too.
             run.WaitFor<DashboardViewModel>();
             var page = ((DashboardView)AndroidStandIn.TopActivity).SupportFragmentManager.Fragments.OfType<MainScreenFragment>().Single().View;
             AppRun.ItemClick(page.FindViewById<GridView>(Resource.Id.gridView), 0);
+            (AndroidStandIn.NetworkType, AndroidStandIn.MobileNetworkType) = (Android.Net.ConnectivityType.Mobile, Android.Telephony.NetworkType.Nr);
+            var opens = AndroidStandIn.MediaPlayerOpens.Count;
             AppRun.Bound<Button>(page, "Click", "ShowFirstCameraCommand").PerformClick();
             run.WaitFor<ShowCameraViewModel>();
-            Assert.Equal("rtsp://127.0.0.1:554/cam1", AndroidStandIn.MediaPlayerOpens.Last().ConnectionUrl);
+            Assert.Equal((opens + 1, "rtsp://127.0.0.1:554/cam1"), (AndroidStandIn.MediaPlayerOpens.Count, AndroidStandIn.MediaPlayerOpens.Last().ConnectionUrl));
             AndroidStandIn.Dispatch(() => AndroidStandIn.TopActivity.OnBackPressed());
+            AndroidStandIn.NetworkType = Android.Net.ConnectivityType.Wifi;
             // A stream that does not open asks for the camera's login and plays again with it.
             AndroidStandIn.MediaPlayerConnects = false;
             AppRun.Bound<Button>(page, "Click", "ShowSecondCameraCommand").PerformClick();

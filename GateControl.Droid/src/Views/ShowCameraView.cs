@@ -509,6 +509,10 @@ namespace GateControl.Droid.Views
                             return true; // ~ 10+ Mbps
                         case NetworkType.Umts:
                             return true;
+                        case NetworkType.TdScdma:
+                            return true; // ~ 1-2 Mbps
+                        case NetworkType.Nr:
+                            return true; // ~ 100+ Mbps
                         case NetworkType.Unknown:
                             return false;
                         default:
