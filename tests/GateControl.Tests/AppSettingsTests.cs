@@ -125,6 +125,18 @@ namespace GateControl.Tests
             Assert.Equal("rtsp://127.0.0.1:554/cam1", AndroidStandIn.MediaPlayerOpens.Last().ConnectionUrl);
             AppRun.Bound<Button>(AppRun.Screen, "Click", "CancelCommand").PerformClick();
             run.WaitFor<RenderVideoPlayerViewModel>();
+            // A test stream that asks for a login, with no video address saved for it: the test screen names the address invalid.
+            AndroidStandIn.MediaPlayerConnects = false;
+            playerView.FindViewById<Button>(Resource.Id.VideoTestButton).PerformClick();
+            run.WaitFor<CameraAuthViewModel>();
+            AndroidStandIn.MediaPlayerConnects = true;
+            AndroidStandIn.TopActivity.FindViewById<EditText>(Resource.Id.username_edit).Text = "cam";
+            AndroidStandIn.TopActivity.FindViewById<EditText>(Resource.Id.pwd_edit).Text = "secret";
+            AppRun.Bound<Button>(AppRun.Screen, "Click", "okBtnCommand").PerformClick();
+            run.WaitFor<ShowCameraTestViewModel>();
+            Assert.Contains("The video address is not valid.", AndroidStandIn.Toasts.Last().Text);
+            AppRun.Bound<Button>(AppRun.Screen, "Click", "CancelCommand").PerformClick();
+            run.WaitFor<RenderVideoPlayerViewModel>();
             playerView.FindViewById<Button>(Resource.Id.SaveButton).PerformClick();
             Assert.Same(cameras, run.WaitFor<CameraSettingsViewModel>());
             Assert.Equal("org.videolan.vlc", Settings.SavedRenderUrlToPlayerList.Single(p => p.CamUrl == "rtsp://127.0.0.1:554/cam1").PackageName);

@@ -49,7 +49,8 @@ namespace GateControl.Droid.Views
             {
                 if (isFast)
                 {
-                    if (Model.CameraUrl.StartsWith("rtsp://"))
+                    // A missing URL falls through to the BadUrl message below.
+                    if (Model.CameraUrl?.StartsWith("rtsp://") == true)
                     {
                         try
                         {
@@ -71,7 +72,7 @@ namespace GateControl.Droid.Views
                             new DialogService(this).ShowSaveSuccessfullyBox(header, text);
                         }
                     }
-                    else if (Model.CameraUrl.StartsWith("http://") || Model.CameraUrl.StartsWith("https://"))
+                    else if (Model.CameraUrl?.StartsWith("http://") == true || Model.CameraUrl?.StartsWith("https://") == true)
                     {
                         var image = FindViewById<ImageView>(Resource.Id.imageView);
                         image.Visibility = global::Android.Views.ViewStates.Visible;

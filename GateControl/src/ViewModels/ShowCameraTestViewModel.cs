@@ -45,11 +45,10 @@ namespace GateControl.ViewModels
                 CameraUrl = url;
                 CameraPackageName = packageName;
             }
-            // Credentials are only applied when both parts are present. If no URL was passed,
-            // CameraUrl is still null here and reading Length throws.
+            // Credentials are only applied when both parts are present and a URL was passed.
             if (!string.IsNullOrEmpty(username) && !string.IsNullOrEmpty(pwd))
             {
-                if (CameraUrl.Length > 8)
+                if (CameraUrl != null && CameraUrl.Length > 8)
                 {
                     // Everything up to the last '@' is dropped, so credentials already in the URL
                     // are replaced, not duplicated.
