@@ -175,10 +175,9 @@ namespace GateControl.ViewModels
                     Name = gr.Name;
                     IsAllowed = gr.IsAllowed;
                     AoDText = gr.IsAllowed == true ? SharedTextSource.GetText("Allowed") : SharedTextSource.GetText("Denied");
-                    // Dereferences ToDate.Value without a null check. On Android a loaded rule
-                    // with no end date throws InvalidOperationException here. The end is stored
-                    // first, so the FromDate setter below checks the start against it.
-                    if (CurrentPlatform == PlatformEnum.Android)
+                    // The end is stored first, so the FromDate setter below checks the start
+                    // against it. A rule with no end date keeps the current one.
+                    if (CurrentPlatform == PlatformEnum.Android && gr.ToDate != null)
                         _toDate = gr.ToDate.Value;
                     // The dates are only restored when the code is not empty. A null SecurityItem
                     // still passes this test.
@@ -603,9 +602,8 @@ namespace GateControl.ViewModels
             set
             {
                 bool isProblem = false;
-                // SelectedItem is dereferenced here, so selecting X before any controller is set
-                // throws NullReferenceException.
-                if (value == GlobalSecurityV8Enum.GroupRulesUserTypeX && SelectedItem.GcMode == 5)
+                // With no controller set there is no GcMode to refuse X for.
+                if (value == GlobalSecurityV8Enum.GroupRulesUserTypeX && SelectedItem != null && SelectedItem.GcMode == 5)
                 {
                     if (isMessage == false)
                     {
