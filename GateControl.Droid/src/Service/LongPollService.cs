@@ -133,7 +133,8 @@ namespace GateControl.Droid.Service
 
         public void StatusBody()
         {
-            if (!GateControl.Services.Settings.IsWaiting)
+            // Each status answered asks for the next in this loop, so a long session keeps one frame.
+            while (!GateControl.Services.Settings.IsWaiting)
             {
                 var lastStampValue = nbitem.StatusTimeStamp;
                 message = "SRGETDEVICESTATUS=T=" + lastStampValue;
@@ -141,9 +142,9 @@ namespace GateControl.Droid.Service
                 Send(OpenerByte + message + crc + ClosingByte);
                 serverResponse = Receive();
 
-                if (processingReceive())
+                if (!processingReceive())
                 {
-                    StatusBody();
+                    break;
                 }
             }
         }
