@@ -18,9 +18,11 @@ namespace GateControl.Droid.Views.Calendar
         public class ViewHolderImpl : ViewHolder
         {
             private readonly ExtraButtonOnlyText[] _buttons;
+            private readonly ItemAdapter _adapter;
 
-            public ViewHolderImpl(View convertView)
+            public ViewHolderImpl(View convertView, ItemAdapter adapter)
             {
+                _adapter = adapter;
                 _buttons = new[]
                 {
                     convertView.FindViewById<ExtraButtonOnlyText>(Resource.Id.day1Monday),
@@ -44,7 +46,7 @@ namespace GateControl.Droid.Views.Calendar
                 {
                     // Index is taken to be 1-based, which gives the 0-based column used by
                     // Week.SwitchSelected.
-                    OnDataSetChanged(button.Date, button.Index - 1);
+                    _adapter.OnDataSetChanged(button.Date, button.Index - 1);
                 }
             }
 
@@ -102,12 +104,11 @@ namespace GateControl.Droid.Views.Calendar
         internal delegate void NotifyDataSetChangedDelegate(DateTime selectedDate, int dayOfWeek);
 
         /// <summary>
-        /// Static event: each adapter adds a handler and never removes it, so one tap reaches every
-        /// adapter still subscribed.
+        /// Each adapter's own event, so a tap reaches only the calendar it was made in.
         /// </summary>
-        internal static event NotifyDataSetChangedDelegate DataSetChanged;
+        internal event NotifyDataSetChangedDelegate DataSetChanged;
 
-        private static void OnDataSetChanged(DateTime selectedDate, int dayofweek)
+        private void OnDataSetChanged(DateTime selectedDate, int dayofweek)
         {
             DataSetChanged?.Invoke(selectedDate, dayofweek);
         }
@@ -180,7 +181,7 @@ namespace GateControl.Droid.Views.Calendar
 
         protected override ViewHolder CreateViewHolder(View convertView, int position)
         {
-            return new ViewHolderImpl(convertView);
+            return new ViewHolderImpl(convertView, this);
         }
     }
 }
